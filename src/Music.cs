@@ -1,0 +1,9 @@
+/// <summary>
+/// Button and chip sounds played through AudioManager.PlayMusic.
+/// </summary>
+public enum Music
+{
+    BUTTON,
+    CHIPS,
+    UNDO
+}
