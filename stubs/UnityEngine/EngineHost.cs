@@ -15,6 +15,9 @@ namespace UnityEngine
         public static string PlayerPrefsPath = "playerprefs.txt";
         public static string ApplicationVersion = "1.0";
 
+        // When true, Run keeps pace with real time as RunUntil does (for runs that wait on a server).
+        public static bool RealTimePacing;
+
         // ---- placeholder hooks (cleared by Reset) ----
         public static Dictionary<string, int> ArrayLengths = new Dictionary<string, int>();
         public static int DefaultArrayLength = 10;
@@ -238,26 +241,46 @@ namespace UnityEngine
             }
         }
 
-        // Steps until the clock has advanced by the given seconds.
+        // Steps until the clock has advanced by the given seconds. Simulated time, as fast as it goes;
+        // only while a WWW download is in flight (or with RealTimePacing) the frames keep pace with
+        // real time, so that what happens outside the frame loop can keep up as in the game.
         public static void Run(float seconds, float step = 0.05f)
         {
-            double end = s_unscaledTime + seconds;
+            double end = s_unscaledTime + seconds, paceStart = -1;
+            var wall = new System.Diagnostics.Stopwatch();
             do
             {
+                if (RealTimePacing || WWW.s_inFlight > 0)
+                {
+                    if (paceStart < 0) { paceStart = s_unscaledTime; wall.Restart(); }
+                    KeepPace(wall, s_unscaledTime - paceStart);
+                }
+                else paceStart = -1;
                 double left = end - s_unscaledTime;
                 Step((float)Math.Max(Math.Min(step, left), 0.0001));
             } while (s_unscaledTime < end - 1e-5);
         }
 
+        // Steps until the condition holds or timeoutSeconds have passed on the clock; returns the
+        // condition. The frames keep pace with real time (the clock never runs ahead of the wall
+        // clock), so what happens outside the frame loop (a server, HTTP) keeps up with the game.
         public static bool RunUntil(Func<bool> condition, float timeoutSeconds, float step = 0.05f)
         {
-            double end = s_unscaledTime + timeoutSeconds;
+            double start = s_unscaledTime, end = start + timeoutSeconds;
+            var wall = System.Diagnostics.Stopwatch.StartNew();
             while (!condition())
             {
                 if (s_unscaledTime >= end - 1e-5) return false;
+                KeepPace(wall, s_unscaledTime - start);
                 Step(step);
             }
             return true;
+        }
+
+        static void KeepPace(System.Diagnostics.Stopwatch wall, double simulated)
+        {
+            double ahead = simulated - wall.Elapsed.TotalSeconds;
+            if (ahead > 0.001) System.Threading.Thread.Sleep(TimeSpan.FromSeconds(ahead));
         }
 
         // ================= destruction =================

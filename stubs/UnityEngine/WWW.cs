@@ -40,6 +40,7 @@ namespace UnityEngine
             }
         }
 
+        internal static int s_inFlight;
         volatile bool m_done;
         byte[] m_bytes = new byte[0];
         string m_error;
@@ -51,6 +52,7 @@ namespace UnityEngine
         {
             this.url = url;
             var client = Client;
+            System.Threading.Interlocked.Increment(ref s_inFlight);
             Task.Run(async () =>
             {
                 try
@@ -66,7 +68,11 @@ namespace UnityEngine
                 {
                     m_error = e.InnerException != null ? e.Message + " (" + e.InnerException.Message + ")" : e.Message;
                 }
-                finally { m_done = true; }
+                finally
+                {
+                    m_done = true;
+                    System.Threading.Interlocked.Decrement(ref s_inFlight);
+                }
             });
         }
 
