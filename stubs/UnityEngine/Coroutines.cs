@@ -101,53 +101,48 @@ namespace UnityEngine
         // Runs the coroutine up to its next yield and records what it waits for.
         static void Advance(Coroutine co)
         {
-            while (true)
+            object current;
+            try
             {
-                object current;
-                try
-                {
-                    if (!co.m_routine.MoveNext()) { Finish(co); return; }
-                    current = co.m_routine.Current;
-                }
-                catch (Exception e)
-                {
-                    Debug.LogException(e, co.m_owner);
-                    Finish(co);
-                    return;
-                }
-                if (co.m_done) return;
-                co.m_minFrame = s_frame + 1;
-                co.m_until = null;
-                co.m_endOfFrame = false;
-                co.m_waitingOn = null;
-                switch (current)
-                {
-                    case null:
-                        return;
-                    case WaitForSeconds w:
-                        double until = s_time + w.m_Seconds;
-                        co.m_until = () => s_time >= until - 1e-6;
-                        return;
-                    case WaitForEndOfFrame _:
-                        co.m_endOfFrame = true;
-                        co.m_minFrame = s_inStep && !s_inEndOfFrame ? s_frame : s_frame + 1;
-                        return;
-                    case CustomYieldInstruction c:
-                        co.m_until = () => !c.keepWaiting;
-                        return;
-                    case AsyncOperation op:
-                        co.m_until = () => op.isDone;
-                        return;
-                    case Coroutine other:
-                        if (!other.m_done) { co.m_waitingOn = other; other.m_waiters.Add(co); }
-                        return;
-                    case IEnumerator e:
-                        var child = StartCoroutine(co.m_owner, e, co);
-                        if (!child.m_done && !co.m_done) { co.m_waitingOn = child; child.m_waiters.Add(co); }
-                        return;
-                    default:
-                        return;
-                }
+                if (!co.m_routine.MoveNext()) { Finish(co); return; }
+                current = co.m_routine.Current;
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e, co.m_owner);
+                Finish(co);
+                return;
+            }
+            if (co.m_done) return;
+            co.m_minFrame = s_frame + 1;
+            co.m_until = null;
+            co.m_endOfFrame = false;
+            co.m_waitingOn = null;
+            switch (current)
+            {
+                case WaitForSeconds w:
+                    double until = s_time + w.m_Seconds;
+                    co.m_until = () => s_time >= until - 1e-6;
+                    break;
+                case WaitForEndOfFrame _:
+                    co.m_endOfFrame = true;
+                    co.m_minFrame = s_inStep && !s_inEndOfFrame ? s_frame : s_frame + 1;
+                    break;
+                case CustomYieldInstruction c:
+                    co.m_until = () => !c.keepWaiting;
+                    break;
+                case AsyncOperation op:
+                    co.m_until = () => op.isDone;
+                    break;
+                case Coroutine other:
+                    if (!other.m_done) { co.m_waitingOn = other; other.m_waiters.Add(co); }
+                    break;
+                case IEnumerator e:
+                    // A nested routine runs as a sub-coroutine at once; this one waits for its end.
+                    var child = StartCoroutine(co.m_owner, e, co);
+                    if (!child.m_done && !co.m_done) { co.m_waitingOn = child; child.m_waiters.Add(co); }
+                    break;
+                // null and anything else: the next frame.
             }
         }
 

@@ -70,11 +70,8 @@ namespace UnityEngine
 
         internal static void BeginBuild() => s_buildDepth++;
 
-        internal static void ComponentCreated(Component c)
-        {
-            if (s_buildDepth == 0) { BeginBuild(); s_pending.Add(c); EndBuild(); }
-            else s_pending.Add(c);
-        }
+        // Components are always made inside a build (AddComponent, a scene, Instantiate).
+        internal static void ComponentCreated(Component c) => s_pending.Add(c);
 
         internal static void EndBuild()
         {
@@ -105,7 +102,7 @@ namespace UnityEngine
         static readonly Dictionary<(Type, string, int), MethodInfo> s_methods = new Dictionary<(Type, string, int), MethodInfo>();
 
         // A method by name and argument count, any visibility, searched from the type up to its bases.
-        public static MethodInfo FindMethod(Type type, string name, int argCount = 0)
+        internal static MethodInfo FindMethod(Type type, string name, int argCount = 0)
         {
             var key = (type, name, argCount);
             if (s_methods.TryGetValue(key, out var m)) return m;

@@ -142,6 +142,8 @@ namespace UnityEngine
                     for (var o = owner; (object)o != null; o = o.m_placeholderOwner, depth++)
                         if (type.IsInstanceOfType(o)) return o;
                     if (depth > 8) return null;
+                    var single = ExistingSingleton(type);
+                    if ((object)single != null) return single;
                 }
                 var go = NewPlaceholderObject(name, owner.m_go, prefab);
                 var comp = go.AddComponentInternal(type);
@@ -153,6 +155,35 @@ namespace UnityEngine
             var asset = (Object)Activator.CreateInstance(type, true);
             asset.name = name;
             return asset;
+        }
+
+        // For a manager type with a static Instance (a singleton), the one that exists: a field of that
+        // type would be wired to it in a scene, and a second one would take over Instance.
+        static Component ExistingSingleton(Type type)
+        {
+            const BindingFlags statics = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy;
+            object current = null;
+            bool singleton = false;
+            foreach (var n in new[] { "Instance", "instance" })
+            {
+                var p = type.GetProperty(n, statics);
+                var f = type.GetField(n, statics);
+                if (p != null && type.IsAssignableFrom(p.PropertyType) && p.GetIndexParameters().Length == 0)
+                {
+                    // The getter is not called (it may make one); an auto-property's field is read.
+                    singleton = true;
+                    current = p.DeclaringType.GetField("<" + n + ">k__BackingField", statics)?.GetValue(null);
+                }
+                else if (f != null && type.IsAssignableFrom(f.FieldType)) { singleton = true; current = f.GetValue(null); }
+                if (current is Component live && !live.m_destroyed) return live;
+            }
+            if (!singleton) return null;
+            foreach (var g in HierarchyOrder())
+                foreach (var c in g.m_components)
+                    if (c.GetType() == type && !c.m_destroyed && (object)c.m_placeholderOwner == null) return c;
+            foreach (var c in s_pending)
+                if (c.GetType() == type && !c.m_destroyed && (object)c.m_placeholderOwner == null && c.m_go.InScene) return c;
+            return null;
         }
 
         static GameObject NewPlaceholderObject(string name, GameObject parent, bool asset)
