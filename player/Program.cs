@@ -17,6 +17,7 @@ public static class Program
         EngineHost.HttpProxy = null;
         var version = Environment.GetEnvironmentVariable("APP_VERSION");
         if (!string.IsNullOrEmpty(version)) EngineHost.ApplicationVersion = version;
+        Scenes.ReadEnvironment();
         Scenes.Register();
         EngineHost.LoadScene(Scenes.FirstScene);
 

@@ -98,7 +98,7 @@ public class Loader : MonoBehaviour
 		{
 			yield return null;
 		}
-		if (http.isDone)
+		if (string.IsNullOrEmpty(http.error))
 		{
 			resultData = jsonData(http);
 		}
