@@ -3,8 +3,8 @@
 // [typeCode, value] so that its SmartFox type survives the trip:
 //   n null, b bool, y byte, s short, i int, l long, f float, d double, u utf string, t text,
 //   a array ([[code, value], ...]), o object ({key: [code, value], ...}).
-// Envelope keys (Text unless noted): "m" the message kind; the rest per kind, see SmartFox.cs and the
-// server's Sessions.cs.
+// Envelope: "m" (Text) names the message; its other keys are listed where each side handles it:
+// client to server in Requests.cs (login, logout, join, leave, ext, ping), server to client in SmartFox.cs.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
