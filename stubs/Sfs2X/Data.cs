@@ -142,10 +142,7 @@ namespace Sfs2X.Entities.Data
     {
         int Count { get; }
         int Size();
-        bool IsNull(int index);
         SFSDataWrapper GetWrappedElementAt(int index);
-        object GetElementAt(int index);
-        void RemoveElementAt(int index);
 
         bool GetBool(int index);
         byte GetByte(int index);
@@ -181,10 +178,7 @@ namespace Sfs2X.Entities.Data
 
         public int Count => items.Count;
         public int Size() => items.Count;
-        public bool IsNull(int index) => items[index].Type == SFSDataType.NULL;
         public SFSDataWrapper GetWrappedElementAt(int index) => items[index];
-        public object GetElementAt(int index) => items[index].Data;
-        public void RemoveElementAt(int index) => items.RemoveAt(index);
 
         /// <summary>Enumerates the stored values: SFSObject for objects, string for texts, boxed numbers.</summary>
         public IEnumerator GetEnumerator()

@@ -55,12 +55,6 @@ namespace Sfs2X.Entities.Managers
         private readonly Dictionary<int, User> users = new Dictionary<int, User>();
 
         public User GetUserById(int id) => users.TryGetValue(id, out User u) ? u : null;
-        public User GetUserByName(string name)
-        {
-            foreach (User u in users.Values) if (u.Name == name) return u;
-            return null;
-        }
-        public int UserCount => users.Count;
 
         internal void Add(User user) => users[user.Id] = user;
         internal void Clear() => users.Clear();

@@ -1,7 +1,5 @@
 // Stand-in for the SFSLitJson namespace bundled with SmartFoxServer's client: JsonMapper.ToObject and
 // JsonData, handing on to the LitJson package (its casts throw as LitJson's do, e.g. (double) on an int).
-using System.Collections.Generic;
-
 namespace SFSLitJson
 {
     public static class JsonMapper
@@ -20,11 +18,6 @@ namespace SFSLitJson
         public JsonData this[string prop_name] => Wrap(inner[prop_name]);
         public JsonData this[int index] => Wrap(inner[index]);
         public int Count => inner.Count;
-        public bool IsArray => inner.IsArray;
-        public bool IsObject => inner.IsObject;
-        public ICollection<string> Keys => inner.Keys;
-        public bool ContainsKey(string key) => inner.ContainsKey(key);
-        public string ToJson() => inner.ToJson();
         public override string ToString() => inner.ToString();
 
         public static explicit operator int(JsonData data) => (int)data.inner;

@@ -3,8 +3,9 @@
 // [typeCode, value] so that its SmartFox type survives the trip:
 //   n null, b bool, y byte, s short, i int, l long, f float, d double, u utf string, t text,
 //   a array ([[code, value], ...]), o object ({key: [code, value], ...}).
-// Envelope: "m" (Text) names the message; its other keys are listed where each side handles it:
-// client to server in Requests.cs (login, logout, join, leave, ext, ping), server to client in SmartFox.cs.
+// Envelope: "m" (Text) names the message; its other keys are where each is built: client to server in
+// Sfs2X/Requests.cs (login, logout, join, leave, ext) and SmartFox.SendPing (ping), server to client in
+// GameServer/Requests.cs and Session.cs (listed at the top of Sfs2X/SmartFox.cs).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
