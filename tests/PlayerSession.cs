@@ -1,0 +1,61 @@
+using System;
+using System.IO;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts the program as the player does, in this process: the server stand-in on free ports with a
+/// fresh copy of its data and a short round, the engine pointed at it, the player's scenes, and the
+/// player's console with game time kept in step with real time.
+/// </summary>
+public sealed class PlayerSession : IDisposable
+{
+    public readonly Server Server = new Server();
+    public readonly PlayerConsole Console = new PlayerConsole(s => EngineHost.Run(s));
+    public readonly string Folder = Path.Combine(Path.GetTempPath(), "client-tests-" + Guid.NewGuid().ToString("N"));
+
+    public PlayerSession(bool startServer = true, string version = "1.0", int roundSeconds = 30, double revealSeconds = 2)
+    {
+        Directory.CreateDirectory(Folder);
+        string data = Path.Combine(Folder, "users.json");
+        File.Copy(Path.Combine(AppContext.BaseDirectory, "users.json"), data);
+        int httpPort = 1;
+        if (startServer)
+        {
+            var ports = Server.Start(new ServerSettings { Port = 0, HttpPort = 0, DataPath = data, Save = false, Quiet = true,
+                RoundSeconds = roundSeconds, RevealSeconds = revealSeconds, PowerChance = 0 });
+            Scenes.ServerPort = ports.SfsPort;
+            httpPort = ports.HttpPort;
+        }
+        EngineHost.Reset();
+        EngineHost.Log = s => { };
+        EngineHost.RealTimePacing = true;
+        EngineHost.HttpProxy = "http://127.0.0.1:" + httpPort;
+        EngineHost.PlayerPrefsPath = Path.Combine(Folder, "playerprefs.txt");
+        EngineHost.ApplicationVersion = version;
+        Scenes.PrinterDir = Path.Combine(Folder, "slips");
+        Scenes.Register();
+        EngineHost.LoadScene(Scenes.FirstScene);
+    }
+
+    public string Run(string command) => Console.Execute(command);
+
+    public GameObject Find(string path) => EngineHost.FindByPath(path);
+
+    public bool WaitFor(Func<bool> condition, float seconds = 10) => EngineHost.RunUntil(condition, seconds);
+
+    /// <summary>
+    /// Lets the game run until "show" lists the given text.
+    /// </summary>
+    public bool WaitForShown(string text, float seconds = 10) => WaitFor(() => Run("show").Contains(text), seconds);
+
+    public void Dispose()
+    {
+        EngineHost.Reset();
+        Server.Stop();
+        try { Directory.Delete(Folder, true); } catch (IOException) { }
+    }
+}
