@@ -1,0 +1,25 @@
+// The short table of values that only a scene would hold and the program's code relies on: array
+// lengths tied to another count, and values set on objects that come from placeholders.
+using System.Collections.Generic;
+using UnityEngine;
+
+public static partial class Scenes
+{
+    // "Type.field" -> the array's length in the scene.
+    static readonly Dictionary<string, int> ArrayLengthTable = new Dictionary<string, int>
+    {
+    };
+
+    static partial void RegisterSceneValues()
+    {
+        foreach (var entry in ArrayLengthTable)
+        {
+            EngineHost.ArrayLengths[entry.Key] = entry.Value;
+        }
+        EngineHost.ComponentAdded += OnComponentAdded;
+    }
+
+    static void OnComponentAdded(Component component)
+    {
+    }
+}
