@@ -238,8 +238,8 @@ public class Game52C : MonoBehaviour, GameCentre
     void Update()
     {
         // Keyboard shortcuts and input-field suppression only run when the UIManager input type is
-        // 0.
-        if ((int)UIManager.Instance.inputType == 0)
+        // KEYBOARD.
+        if (UIManager.Instance.inputType == INPUT_TYPE.KEYBOARD)
         {
             if (EventSystem.current.currentSelectedGameObject != null)
             {

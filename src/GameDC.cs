@@ -140,7 +140,7 @@ public class GameDC : MonoBehaviour, GameCentre
     void Update()
     {
 
-        if (UIManager.Instance.inputType == InputType.KEY_BOARD)
+        if (UIManager.Instance.inputType == INPUT_TYPE.KEYBOARD)
         {
             // UpdateKeyMapping reads currentSelectedGameObject without a null check, so it runs
             // only inside this branch.

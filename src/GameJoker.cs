@@ -138,7 +138,7 @@ public class GameJoker : MonoBehaviour, GameCentre
     /// </summary>
     void Update()
     {
-        if (UIManager.Instance.inputType == InputType.KEYBOARD) {
+        if (UIManager.Instance.inputType == INPUT_TYPE.KEYBOARD) {
             if (EventSystem.current.currentSelectedGameObject != null) 
             {
                 if (!EventSystem.current.currentSelectedGameObject.gameObject.GetComponent<InputField>()) 

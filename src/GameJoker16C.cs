@@ -240,13 +240,13 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 	public Text currentDateT;
 	public Text gameVersion;
 	/// <summary>
-	/// With mouse input, selecting anything other than an InputField closes every bet input field,
+	/// With keyboard input, selecting anything other than an InputField closes every bet input field,
 	/// and so does selecting nothing. Keyboard shortcuts are read only during COUNTDOWN and only
 	/// while something is selected, because UpdateKeyMapping navigates from the current selection.
 	/// </summary>
 	void Update()
 	{
-		if (UIManager.Instance.inputType == InputType.MOUSE)
+		if (UIManager.Instance.inputType == INPUT_TYPE.KEYBOARD)
 		{
 			if (EventSystem.current.currentSelectedGameObject != null)
 			{

@@ -342,8 +342,8 @@ public class GameR : MonoBehaviour, GameCentre
 
     private void Update()
     {
-        // Input is handled only when UIManager's inputType is 0.
-        if ((int)UIManager.Instance.inputType == 0)
+        // Input is handled only when UIManager's inputType is KEYBOARD.
+        if (UIManager.Instance.inputType == INPUT_TYPE.KEYBOARD)
         {
             if (EventSystem.current.currentSelectedGameObject != null)
             {

@@ -79,7 +79,7 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 	}
 	void Update()
 	{
-		if(UIManager.Instance.inputType == KeyBoardMouseInputType.keyBoard)
+		if(UIManager.Instance.inputType == INPUT_TYPE.KEYBOARD)
 		{
 			if(EventSystem.current.currentSelectedGameObject != null)
 			{
