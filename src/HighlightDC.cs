@@ -1,0 +1,41 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// The Double Chance result marks: one per wheel ring, each showing its digit in its first child's
+/// text, and the win animation on this object's Animator.
+/// </summary>
+public class HighlightDC : MonoBehaviour
+{
+    public GameObject midHighlight;
+    public GameObject innerHighlight;
+
+    public const string HighlightState = "Highlight";
+    public const string IdleState = "Idle";
+
+    public void PlayHighlightAnim()
+    {
+        GetComponent<Animator>().Play(HighlightState);
+    }
+
+    public void StopHighlightAnim()
+    {
+        GetComponent<Animator>().Play(IdleState);
+    }
+
+    /// <summary>
+    /// Hides the marks and their digits before the next draw is revealed.
+    /// </summary>
+    public void Reset()
+    {
+        Hide(midHighlight);
+        Hide(innerHighlight);
+        StopHighlightAnim();
+    }
+
+    private static void Hide(GameObject mark)
+    {
+        mark.transform.GetChild(0).GetComponent<Text>().text = string.Empty;
+        mark.SetActive(false);
+    }
+}

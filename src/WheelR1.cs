@@ -1,0 +1,64 @@
+using UnityEngine;
+
+namespace UI
+{
+    /// <summary>
+    /// The Roulette wheel: it idles at a slow turn while betting is open, and on a draw spins with
+    /// the ball shown until the ball settles on the drawn number.
+    /// </summary>
+    public class WheelR1 : MonoBehaviour
+    {
+        public Transform ball;
+        public float spinTime = 8f;
+
+        /// <summary>
+        /// Seconds per idle turn; 0 when the wheel stands still.
+        /// </summary>
+        public int speed { get; private set; }
+
+        /// <summary>
+        /// The number the ball rests on; empty until a draw.
+        /// </summary>
+        public string luckyNo { get; private set; } = string.Empty;
+
+        /// <summary>
+        /// One full turn every speed seconds, until stopped.
+        /// </summary>
+        public void StartWheelSpin(int speed)
+        {
+            this.speed = speed;
+            LeanTween.cancel(gameObject);
+            LeanTween.rotateAroundLocal(gameObject, Vector3.back, 360f, speed).setLoopType(LeanTweenType.animationCurve);
+        }
+
+        public void StopWheelSpin()
+        {
+            speed = 0;
+            LeanTween.cancel(gameObject);
+        }
+
+        /// <summary>
+        /// The draw: the wheel turns and the ball comes to rest on luckyNo.
+        /// </summary>
+        public void SpinWheelSeq1(string luckyNo, int totalWon)
+        {
+            StopWheelSpin();
+            this.luckyNo = string.Empty;
+            ball.gameObject.SetActive(true);
+            LeanTween.rotateAroundLocal(gameObject, Vector3.back, 3 * 360f, spinTime).setOnComplete(() =>
+            {
+                this.luckyNo = luckyNo;
+            });
+        }
+
+        /// <summary>
+        /// A new round: no ball, no number, the wheel still.
+        /// </summary>
+        public void ResetWheel()
+        {
+            StopWheelSpin();
+            ball.gameObject.SetActive(false);
+            luckyNo = string.Empty;
+        }
+    }
+}
