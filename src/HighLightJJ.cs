@@ -8,8 +8,8 @@ public class HighLightJJ : MonoBehaviour
 {
     public GameObject frame;
 
-    public const string HighlightState = "Highlight";
-    public const string IdleState = "Idle";
+    private const string HighlightState = "Highlight";
+    private const string IdleState = "Idle";
 
     public void PlayHighlightAnim()
     {

@@ -10,8 +10,8 @@ public class HighlightDC : MonoBehaviour
     public GameObject midHighlight;
     public GameObject innerHighlight;
 
-    public const string HighlightState = "Highlight";
-    public const string IdleState = "Idle";
+    private const string HighlightState = "Highlight";
+    private const string IdleState = "Idle";
 
     public void PlayHighlightAnim()
     {

@@ -9,8 +9,8 @@ public class HighlightSTW : MonoBehaviour
     public GameObject frame;
     public GameObject HighLightBG;
 
-    public const string HighlightState = "Highlight";
-    public const string IdleState = "Idle";
+    private const string HighlightState = "Highlight";
+    private const string IdleState = "Idle";
 
     public void PlayHighlightAnim()
     {

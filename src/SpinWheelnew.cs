@@ -22,8 +22,6 @@ public class SpinWheelnew : MonoBehaviour
     /// </summary>
     public string number { get; private set; } = string.Empty;
 
-    public bool spinning { get; private set; }
-
     /// <summary>
     /// Spins a few full turns and stops on the number's sector.
     /// </summary>
@@ -36,11 +34,9 @@ public class SpinWheelnew : MonoBehaviour
         }
         float time = spinTime + (wheelIndex - 1);
         float add = turns * 360f + AngleTo(sector);
-        spinning = true;
         LeanTween.cancel(gameObject);
         LeanTween.rotateAroundLocal(gameObject, Vector3.back, add, time).setOnComplete(() =>
         {
-            spinning = false;
             this.number = number;
         });
         angle = SectorAngle(sector);
@@ -59,7 +55,6 @@ public class SpinWheelnew : MonoBehaviour
         LeanTween.cancel(gameObject);
         LeanTween.rotateAroundLocal(gameObject, Vector3.back, AngleTo(sector), 0f);
         angle = SectorAngle(sector);
-        spinning = false;
         this.number = number;
     }
 

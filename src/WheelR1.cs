@@ -12,11 +12,6 @@ namespace UI
         public float spinTime = 8f;
 
         /// <summary>
-        /// Seconds per idle turn; 0 when the wheel stands still.
-        /// </summary>
-        public int speed { get; private set; }
-
-        /// <summary>
         /// The number the ball rests on; empty until a draw.
         /// </summary>
         public string luckyNo { get; private set; } = string.Empty;
@@ -26,14 +21,12 @@ namespace UI
         /// </summary>
         public void StartWheelSpin(int speed)
         {
-            this.speed = speed;
             LeanTween.cancel(gameObject);
             LeanTween.rotateAroundLocal(gameObject, Vector3.back, 360f, speed).setLoopType(LeanTweenType.animationCurve);
         }
 
         public void StopWheelSpin()
         {
-            speed = 0;
             LeanTween.cancel(gameObject);
         }
 
