@@ -13,10 +13,10 @@ using UnityEngine.UI;
 public class PlayerConsole
 {
     public const string Usage =
-        "commands: show | click OBJECT | call OBJECT COMPONENT METHOD [ARGS...] | type OBJECT TEXT | key KEYCODE | wait SECONDS | quit | help";
+        "commands: show [OBJECT] | click OBJECT | call OBJECT COMPONENT METHOD [ARGS...] | type OBJECT TEXT | key KEYCODE | wait SECONDS | quit | help";
 
     const string Help =
-        "show                                  active texts as path: text, then the active panels\n" +
+        "show [OBJECT]                         active texts (under OBJECT) as path: text, then the active panels (containers under a root, *Panel, *Dialog...)\n" +
         "click OBJECT                          tap an object (Button, Toggle, InputField, pointer handlers)\n" +
         "call OBJECT COMPONENT METHOD [ARGS]   call a public method of a component, arguments from text\n" +
         "type OBJECT TEXT                      type TEXT into an InputField (then end the edit)\n" +
@@ -45,7 +45,7 @@ public class PlayerConsole
         {
             switch (command)
             {
-                case "show": return Show();
+                case "show": return Show(rest);
                 case "click": return Click(rest);
                 case "call": return Call(rest);
                 case "type": return Type(rest);
@@ -68,23 +68,29 @@ public class PlayerConsole
 
     // ---- show ----
 
-    string Show()
+    // show [OBJECT]: the whole scene, or only what lies under OBJECT.
+    string Show(string under)
     {
+        var top = under.Length > 0 ? EngineHost.FindByPath(Split(under)[0]) : null;
+        if (under.Length > 0 && top == null) return "not found: " + under;
         var sb = new StringBuilder();
         var all = EngineHost.HierarchyOrder();
         foreach (var go in all)
         {
-            if (!go.activeInHierarchy) continue;
+            if (!go.activeInHierarchy || (top != null && !IsUnder(go.transform, top.transform))) continue;
             foreach (var text in go.GetComponents<Text>())
                 if (text.isActiveAndEnabled && !string.IsNullOrEmpty(text.text))
                     sb.Append(EngineHost.GetPath(go)).Append(": ").Append(text.text.Replace("\r", "").Replace("\n", "\\n")).Append('\n');
+            foreach (var field in go.GetComponents<InputField>())
+                if (field.isActiveAndEnabled && !string.IsNullOrEmpty(field.text))
+                    sb.Append(EngineHost.GetPath(go)).Append(": [").Append(field.text).Append("]\n");
         }
         var panels = new List<string>();
         foreach (var root in EngineHost.RootObjects())
         {
             if (!root.activeInHierarchy) continue;
             foreach (Transform child in root.transform)
-                if (child.gameObject.activeSelf) panels.Add(EngineHost.GetPath(child.gameObject));
+                if (child.gameObject.activeSelf && child.childCount > 0) panels.Add(EngineHost.GetPath(child.gameObject));
         }
         foreach (var go in all)
         {
@@ -98,6 +104,12 @@ public class PlayerConsole
         }
         sb.Append("panels: ").Append(panels.Count > 0 ? string.Join(", ", panels) : "(none)");
         return sb.ToString();
+    }
+
+    static bool IsUnder(Transform t, Transform top)
+    {
+        for (; t != null; t = t.parent) if (t == top) return true;
+        return false;
     }
 
     // ---- click ----

@@ -21,5 +21,9 @@ public static partial class Scenes
 
     static void OnComponentAdded(Component component)
     {
+        // Panels the main scene keeps hidden until the code shows them.
+        if (component is Header header) header.ClaimPopup.SetActive(false);
+        if (component is Aptitude.GameController controller) controller.alertBox.SetActive(false);
+        if (component is LobbyCS lobby) lobby.bannerDialog.SetActive(false);
     }
 }

@@ -4,12 +4,15 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The bar above the lobby and the games: title, close-game and mute buttons, the auto-claim
+/// The bar above the lobby and the games: title, balance, round id and status, close-game and mute buttons, the auto-claim
 /// checkbox and the claim-all popup, and the blocker that locks it while betting is closed.
 /// </summary>
 public class Header : MonoBehaviour
 {
     public Text titleTxt;
+    public Text balanceTxt;
+    public Text hidTxt;
+    public Text statusTxt;
     public Text lobbyTxt;
     public Button closeGameBtn;
     public Toggle autoClaimCheckBox;

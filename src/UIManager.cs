@@ -33,9 +33,6 @@ public class UIManager : MonoBehaviour
     public GameObject retryConPanel;
     public GameObject balanceCoinAnim;
     public ParticleSystem winPS;
-    public Text balanceTxt;
-    public Text hidTxt;
-    public Text statusTxt;
     public Image lobbyTab;
     public Sprite lobbyTabOn;
     public Sprite lobbyTabOff;
@@ -133,6 +130,8 @@ public class UIManager : MonoBehaviour
         {
             centre.StopGame();
             SFSConnect.Instance.LeaveRoom();
+            // Off at once, so the screen's chips stop updating before they go at the frame's end.
+            game.SetActive(false);
             Destroy(game);
         }
         AudioManager.Instance.Mute(false);
@@ -186,12 +185,12 @@ public class UIManager : MonoBehaviour
 
     public void UpdateBalance(int bal)
     {
-        balanceTxt.text = bal.ToString();
+        header.GetComponent<Header>().balanceTxt.text = bal.ToString();
     }
 
     public void UpdateHID(string spinID)
     {
-        hidTxt.text = spinID;
+        header.GetComponent<Header>().hidTxt.text = spinID;
     }
 
     /// <summary>
@@ -205,7 +204,7 @@ public class UIManager : MonoBehaviour
         }
         else
         {
-            statusTxt.text = msg;
+            header.GetComponent<Header>().statusTxt.text = msg;
         }
     }
 

@@ -52,6 +52,30 @@ public sealed class PlayerSession : IDisposable
     /// </summary>
     public bool WaitForShown(string text, float seconds = 10) => WaitFor(() => Run("show").Contains(text), seconds);
 
+    /// <summary>
+    /// Waits for the login panel, types the name and password and presses Return.
+    /// </summary>
+    public void LogIn(string user = "demo", string password = "demo123")
+    {
+        Assert.True(WaitFor(() => Find("Canvas/login") != null && Find("Canvas/login").activeInHierarchy, 20));
+        Run("type Canvas/login/usernameField " + user);
+        Run("type Canvas/login/passwordField " + password);
+        Run("key Return");
+    }
+
+    /// <summary>
+    /// Logs in and opens a game from the lobby as the scene's game button does; returns once the
+    /// server's init has reached the screen.
+    /// </summary>
+    public GameObject OpenGame(string room, string user = "demo", string password = "demo123")
+    {
+        LogIn(user, password);
+        Assert.True(WaitFor(() => Find("Canvas/lobby").activeInHierarchy));
+        Run("call Canvas/lobby LobbyCS gamePlayBtnPressed " + room);
+        Assert.True(WaitFor(() => UIManager.Instance.game != null && !string.IsNullOrEmpty(Aptitude.GameController.Instance.spinID)));
+        return UIManager.Instance.game;
+    }
+
     public void Dispose()
     {
         EngineHost.Reset();

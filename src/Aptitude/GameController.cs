@@ -664,6 +664,7 @@ namespace Aptitude
                         List<Bets> bets2 = new List<Bets>();
                         List<Bets> bets3 = new List<Bets>();
                         List<GroupBets> groupBets = new List<GroupBets>();
+                        Dictionary<string, int> ticketSeats = new Dictionary<string, int>();
                         foreach (SFSObject seatArr in seats2)
                         {
 
@@ -673,6 +674,7 @@ namespace Aptitude
                             int chips = (int)seatArr.GetFloat("chips");
                             string group = seatArr.GetText("groupId");
                             playedChips = playedChips + chips;
+                            ticketSeats[seatNo] = chips;
                             // Group games keep every seat as a group bet. Other games sort bets by
                             // seat length: 1, 2 or 3 digits. Any other length is counted in
                             // playedChips but dropped from every list.
@@ -713,6 +715,8 @@ namespace Aptitude
                         Debug.Log(balance);
                         Debug.Log(ticketID + " bet saved");
                         nextSpinHis = dt.GetText("next_spin");
+                        // The draw's result marks the seats of every ticket saved for it.
+                        multiBetHistory.AddLast(new MultiBet(ticketID, ticketSeats));
                         UIManager.Instance.UpdateBetSavedResponse(gameHistory, balance, ticketID, nextSpinHis);
                         break;
                     case "bet_not_saved":

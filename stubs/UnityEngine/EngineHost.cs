@@ -425,7 +425,8 @@ namespace UnityEngine
 
         public static void Reset()
         {
-            foreach (var root in s_roots.ToArray()) DestroyNow(root);
+            // Last made first, so a scene's scripts go before the managers they lean on.
+            for (int i = s_roots.Count - 1; i >= 0; i--) DestroyNow(s_roots[i]);
             foreach (var root in s_assetRoots.ToArray()) DestroyNow(root);
             s_roots.Clear();
             s_assetRoots.Clear();
