@@ -103,6 +103,14 @@ public class Button52C : MonoBehaviour
     }
 
     /// <summary>
+    /// true when betting closes: the seat takes no more taps until it is cleared for a new round.
+    /// </summary>
+    public void clearPlay(bool enable)
+    {
+        GetComponent<Button>().interactable = !enable;
+    }
+
+    /// <summary>
     /// Keyboard entry: opens the seat's input field and gives it the focus, so the screen's arrow
     /// keys move on from this seat.
     /// </summary>

@@ -574,10 +574,18 @@ public class Game52C : MonoBehaviour, GameCentre
 
     public void ClearGroupButtonValue()
     {
+        foreach (GroupBtn52C btn in FindObjectsOfType<GroupBtn52C>())
+        {
+            btn.clearV();
+        }
     }
 
     public void UpdateTotalBalanceGroup()
     {
+        foreach (GroupBtn52C btn in FindObjectsOfType<GroupBtn52C>())
+        {
+            btn.UpdateTotalAmount();
+        }
     }
 
     /// <summary>
@@ -726,6 +734,7 @@ public class Game52C : MonoBehaviour, GameCentre
     {
 
         yield return new WaitForSeconds(4f);
+        ShowWinDialog();
     }
 
     /// <summary>
@@ -1087,11 +1096,12 @@ public class Game52C : MonoBehaviour, GameCentre
     {
         foreach (Button52C btn in betButtons)
         {
-
+            btn.clearPlay(enable);
         }
 
         foreach (GroupBtn52C btn in grpBetButtons)
         {
+            btn.clearPlay(enable);
         }
     }
 
@@ -1319,6 +1329,8 @@ public class Game52C : MonoBehaviour, GameCentre
         }
 
         this.UpdateMsg();
+        this.powerSpinMode = powerM;
+        this.powerSpinValue = powerV;
         this.UpdatePowerModeOnRest(this.powerSpinMode, this.powerSpinValue);
         // Runs while seatBetDict still holds last round's entries, which are cleared a few steps
         // later.
@@ -1412,7 +1424,7 @@ public class Game52C : MonoBehaviour, GameCentre
 
     /// <summary>
     /// On success, updates the balance, reloads an open history panel and, with cancel printing on,
-    /// prints every history entry whose ticket id equals GameController.Instance.ticketID. On
+    /// prints every history entry whose ticket id equals tid. On
     /// either outcome the last MultiBet whose ticketID equals tid is removed from multiBetHistory;
     /// when none matches, mb stays null.
     /// </summary>
@@ -1435,7 +1447,7 @@ public class Game52C : MonoBehaviour, GameCentre
             {
                 foreach (GameHistory g in Aptitude.GameController.Instance.gameHistory)
                 {
-                    if (g.ticketId.ToString() == Aptitude.GameController.Instance.ticketID)
+                    if (g.ticketId.ToString() == tid)
                     {
                         UIManager.Instance.printJob.CreateData(g, PrinterJob.PrintType.CANCEL);
                     }
@@ -1778,7 +1790,8 @@ public class Game52C : MonoBehaviour, GameCentre
 
     /// <summary>
     /// Checks through ValidateMultiBet that one curChip fits on every seat of a row or column, then
-    /// looks up the group button named name, which must exist; any exception goes to onError.
+    /// looks up the group button named name, which must exist, adds curChip to each of its seats
+    /// and charges them together; any exception goes to onError.
     /// </summary>
     public void SendBetArrayRequest(int section, bool row, int tab, string name, Action<Exception> onError)
     {
@@ -1793,6 +1806,18 @@ public class Game52C : MonoBehaviour, GameCentre
 
                 this.ValidateMultiBet(section, row, tab, name);
                 GroupBtn52C gBtn = GameObject.Find(name).GetComponent<GroupBtn52C>();
+                gBtn.chipValueHistory.Add(this.curChip);
+                foreach (string seat in gBtn.ConnectButtons)
+                {
+                    chipValue_ = this.curChip;
+                    if (this.seatBetDict.ContainsKey(seat))
+                    {
+                        chipValue_ += this.seatBetDict[seat];
+                    }
+                    this.UpdateChipsOnSeat(seat, chipValue_);
+                    this.seatBetDict[seat] = chipValue_;
+                    betStake += this.curChip;
+                }
                 Aptitude.GameController.Instance.balance -= betStake;
                 this.inPlay += betStake;
                 this.UpdateBalance(Aptitude.GameController.Instance.balance);
@@ -1811,8 +1836,9 @@ public class Game52C : MonoBehaviour, GameCentre
     /// <summary>
     /// Builds the ticket from the current stakes and sends it as a PRINTER_BET extension request.
     /// Each seat stake becomes its own entry with group_id "FC_GRP1", a one-seat "seats" array and
-    /// the "bet" amount; group stakes carry an empty seats array. A non-empty table also snapshots
-    /// seatBetDict into previousBet and swaps bet for repeat. An empty table still sends a request
+    /// the "bet" amount; a group stake goes as "FC_GRP" plus its seat count with all its seats, and
+    /// is snapshot into previousGroupBet. A non-empty table also snapshots seatBetDict into
+    /// previousBet and swaps bet for repeat. An empty table still sends a request
     /// with an empty bets array.
     /// </summary>
     public void SendAllBetRequest()
@@ -1845,11 +1871,20 @@ public class Game52C : MonoBehaviour, GameCentre
         }
         if (this.groupBetDict.Count > 0)
         {
+            this.previousGroupBet.Clear();
             foreach (KeyValuePair<string, int> sbd in this.groupBetDict)
             {
+                this.previousGroupBet.Add(sbd.Key, sbd.Value);
                 GroupBtn52C btn = GameObject.Find(sbd.Key).GetComponent<GroupBtn52C>();
                 ISFSObject od = new SFSObject();
                 ISFSArray seatArr = new SFSArray();
+                od.PutText("group_id", "FC_GRP" + btn.ConnectButtons.Length);
+                foreach (string seat in btn.ConnectButtons)
+                {
+                    ISFSObject seatNo = new SFSObject();
+                    seatNo.PutText("seat", seat);
+                    seatArr.AddSFSObject(seatNo);
+                }
                 od.PutSFSArray("seats", seatArr);
                 od.PutInt("bet", sbd.Value);
                 betArray.AddSFSObject(od);
@@ -2119,10 +2154,10 @@ public class Game52C : MonoBehaviour, GameCentre
 
                     Debug.Log("doubledChips: " + doubleBetAmt_ + ",tripleBetLimit: " + Aptitude.GameController.Instance.tripleBetLimit);
                     // Every doubled amount, seat or group, is compared with singleBetLimit;
-                    // exceeding it throws to onError and stops the loop.
+                    // a stake that would exceed it stays as it is.
                     if (doubleBetAmt_ > Aptitude.GameController.Instance.singleBetLimit)
                     {
-                        throw new MaxLimitReachedException();
+                        folllowThrough = false;
                     }
                     if (folllowThrough)
                     {
@@ -2141,7 +2176,7 @@ public class Game52C : MonoBehaviour, GameCentre
                     }
                     else
                     {
-                        doubleSeatLimitReach = folllowThrough;
+                        doubleSeatLimitReach = true;
                     }
                 }
                 Debug.Log("chipsRequired: " + chipsRequired + ", balance: " + Aptitude.GameController.Instance.balance);
@@ -2327,10 +2362,10 @@ public class Game52C : MonoBehaviour, GameCentre
         }
     }
     /// <summary>
-    /// Validates one curChip on each seat of a row or column. A row checks three seats named i then
-    /// tab, so tab 4 gives "04", "14" and "24", and needs three chips of balance; a column checks
-    /// four seats named tab then i, so tab 7 gives "70" to "73" and needs four chips. The first
-    /// failing seat's exception is rethrown.
+    /// Validates one curChip on each seat of a row or column. A row checks the four seats named i
+    /// then tab, so tab 4 gives "04" to "34", and needs four chips of balance; a column checks the
+    /// thirteen seats named tab then i, so tab 2 gives "20" to "212", and needs thirteen chips. The
+    /// first failing seat's exception is rethrown.
     /// </summary>
     public void ValidateMultiBet(int section, bool row, int tab, string name)
     {
@@ -2338,9 +2373,9 @@ public class Game52C : MonoBehaviour, GameCentre
         string currSeat = null;
         if (row)
         {
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < 4; i++)
             {
-                multiBetTotalChips = this.curChip * 3;
+                multiBetTotalChips = this.curChip * 4;
                 if (multiBetTotalChips > Aptitude.GameController.Instance.balance)
                 {
                     throw new NotEnoughCoinsException();
@@ -2360,9 +2395,9 @@ public class Game52C : MonoBehaviour, GameCentre
         }
         else
         {
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < 13; i++)
             {
-                multiBetTotalChips = this.curChip * 4;
+                multiBetTotalChips = this.curChip * 13;
                 if (multiBetTotalChips > Aptitude.GameController.Instance.balance)
                 {
                     throw new NotEnoughCoinsException();
@@ -2786,9 +2821,10 @@ public class Game52C : MonoBehaviour, GameCentre
         {
             onError(e);
         }
-        // If validation threw, onError has already alerted and proposedAddChips_ is still 0, so
-        // FULL is returned and RandBet shows no second alert.
-        if (proposedAddChips_ <= Aptitude.GameController.Instance.balance + prevReqBets)
+        // Every seat drawn went into the request, or validation threw: then onError has already
+        // alerted and proposedAddChips_ is still 0, so FULL is returned and RandBet shows no second
+        // alert. (The balance is already charged here, so it cannot be compared again.)
+        if (proposedAddChips_ == 0 || betArray.Count == chip)
         {
             return RandomBet.FULL;
         }
