@@ -18,7 +18,7 @@ public class PlayerConsole
     const string Help =
         "show [OBJECT]                         active texts (under OBJECT) as path: text, then the active panels (containers under a root, *Panel, *Dialog...)\n" +
         "click OBJECT                          tap an object (Button, Toggle, InputField, pointer handlers)\n" +
-        "call OBJECT COMPONENT METHOD [ARGS]   call a public method of a component, arguments from text\n" +
+        "call OBJECT COMPONENT METHOD [ARGS]   call a public method of a component (or GameObject), arguments from text\n" +
         "type OBJECT TEXT                      type TEXT into an InputField (then end the edit)\n" +
         "key KEYCODE                           press a key for one frame (Return, Tab, UpArrow, enter, a, 1...)\n" +
         "wait SECONDS                          let the game run\n" +
@@ -176,7 +176,8 @@ public class PlayerConsole
         if (args.Count < 3) return "usage: call OBJECT COMPONENT METHOD [ARGS...]";
         var go = EngineHost.FindByPath(args[0]);
         if (!go) return "not found: " + args[0];
-        var component = FindComponent(go, args[1]);
+        // "GameObject" stands for the object itself (a scene's wiring may call SetActive on it).
+        UnityEngine.Object component = args[1] == "GameObject" ? go : FindComponent(go, args[1]);
         if (!component) return "no component " + args[1] + " on " + EngineHost.GetPath(go);
 
         var texts = args.GetRange(3, args.Count - 3);

@@ -41,6 +41,16 @@ public sealed class PlayerSession : IDisposable
         EngineHost.LoadScene(Scenes.FirstScene);
     }
 
+    /// <summary>
+    /// Quits and starts the program again, keeping its PlayerPrefs file.
+    /// </summary>
+    public void Restart()
+    {
+        EngineHost.Reset();
+        Scenes.Register();
+        EngineHost.LoadScene(Scenes.FirstScene);
+    }
+
     public string Run(string command) => Console.Execute(command);
 
     public GameObject Find(string path) => EngineHost.FindByPath(path);
