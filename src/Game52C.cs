@@ -108,7 +108,7 @@ public class Game52C : MonoBehaviour, GameCentre
     /// </summary>
     public Dictionary<string, int> seatBetDict { get; set; }
     /// <summary>
-    /// Stake per group key, kept apart from seatBetDict and submitted with an empty seats array.
+    /// Stake per group key, kept apart from seatBetDict and submitted with the group's seats.
     /// </summary>
     public Dictionary<string, int> groupBetDict { get; set; }
     /// <summary>
