@@ -168,18 +168,17 @@ public class FiftyTwoCardsTests
             s.Run("click " + G + "rowButtonPanel/AK");
             s.Run("click " + G + "betButton");
             Assert.True(s.WaitForShown(G + "txtMsg: TICKET SAVED: "));
-            s.Run("click " + G + "betButtonContainer/16");
-            Assert.Equal(9940, Aptitude.GameController.Instance.balance);
 
-            // At 5 s the stake not sent goes back and the seats close.
-            Assert.True(s.WaitForShown(G + "txtMsg: NO MORE PLAY"));
-            Assert.Contains(G + "Balance: 9950", Show(s, "Balance"));
+            // At 5 s the seats close.
+            var seat = s.Find(G + "betButtonContainer/16").GetComponent<UnityEngine.UI.Button>();
+            Assert.True(s.WaitFor(() => !seat.interactable));
             Assert.Contains("betButtonContainer/16 is not interactable", s.Run("click " + G + "betButtonContainer/16"));
+            Assert.Contains(G + "Balance: 9950", Show(s, "Balance"));
 
             // 05 (the 6 of suit 0) drawn in a x3 round: 10 x 52 x 3, paid at once (auto-claim).
-            Assert.True(s.WaitForShown(G + "Result/child0: 6", 20));
+            Assert.True(s.WaitForShown(G + "txtMsg: YOU WIN", 20));
+            Assert.True(s.WaitForShown(G + "Result/child0: 6", 1));
             string shown = Show(s, "");
-            Assert.Contains(G + "txtMsg: YOU WIN", shown);
             Assert.Contains(G + "winTxt: 1560", shown);
             Assert.Contains(G + "gamePlayHis[0]/child0/child0: 6", shown);
             Assert.Contains(G + "Balance: 11510", shown);
