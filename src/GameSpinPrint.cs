@@ -888,6 +888,8 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 		EnablePlayButton(ButtonType.EVENS, true);
 		EnablePlayButton(ButtonType.ODDS, true);
 		UpdateMsg();
+		powerSpinMode = powerM;
+		powerSpinValue = powerV;
 		UpdatePowerModeOnRest(powerSpinMode,powerSpinValue);
 		ClrAction (false);
 		UpdateNextSpinTxt (nextSpin);
@@ -970,7 +972,7 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 			}
 			if(UIManager.Instance.Print && UIManager.Instance.cancelPrint){
 				foreach(var history in Aptitude.GameController.Instance.gameHistory){
-					if(history.ticketId.ToString() == Aptitude.GameController.Instance.ticketID.ToString())
+					if(history.ticketId.ToString() == tid)
 					{
 						UIManager.Instance.printJob.CreateData(history,PrinterJob.PrintType.CANCEL);
 					}
@@ -1426,7 +1428,7 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 		if (seatBetDict.Count <= 0) {
 			EnablePlayButton (ButtonType.CLEAR, false);
 			EnablePlayButton (ButtonType.DOUBLE, false);
-			EnablePlayButton (ButtonType.REMOVE, false);
+			EnablePlayButton (ButtonType.BET, false);
 		}
 		Debug.Log (seatBetDict.Count + " seatbet");
 	}
@@ -1616,10 +1618,10 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 			string s = null;
 			if (name == "E") {
 				s = j.ToString ();
-				singleSeatsArr.Add (s);
+				if (j % 2 == 0) singleSeatsArr.Add (s);
 			} else {
 				s = j.ToString ();
-				singleSeatsArr.Add (s);
+				if (j % 2 != 0) singleSeatsArr.Add (s);
 			}
 		}
 		foreach (string sANum in singleSeatsArr) {
@@ -1917,6 +1919,7 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 		int reqC = 0;
 		ISFSArray betArray = new SFSArray ();
 		int balAfterDeductingRandomBetExistingChips = 0;
+		int bal = Aptitude.GameController.Instance.balance;
 		try {
 			ValidateRandBet (section, chip); //for balance overflow check;
 			List<string> seatArr = null;
@@ -1991,7 +1994,7 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 
 		// FULL when every picked seat fit, PARTIAL when only some went into betArray, NONE
 		// otherwise. The caller treats both PARTIAL and NONE as not enough points.
-		if(reqC <= Aptitude.GameController.Instance.balance + balAfterDeductingRandomBetExistingChips )
+		if(reqC <= bal + balAfterDeductingRandomBetExistingChips )
 		{
 			return Aptitude.RandomBet.FULL;
 		}
