@@ -90,6 +90,25 @@ public class ButtonSTW : MonoBehaviour
         valueUpdates(chip);
     }
 
+    /// <summary>
+    /// Undoes this seat (the scene wires it to the seat's right click): its unsent stake goes back
+    /// to the balance, and an empty board switches Bet, Clear and Double off.
+    /// </summary>
+    public void Remove()
+    {
+        int stake;
+        if (SpinToWin == null || !SpinToWin.seatBetDict.TryGetValue(seat, out stake))
+        {
+            return;
+        }
+        SpinToWin.SendClearSingleBetRequest(stake, seat);
+        SpinToWin.seatBetDict.Remove(seat);
+        if (SpinToWin.seatBetDict.Count == 0)
+        {
+            SpinToWin.ClrAction();
+        }
+    }
+
     public void clear()
     {
         valueTxt.text = string.Empty;

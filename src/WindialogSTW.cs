@@ -9,6 +9,17 @@ public class WindialogSTW : MonoBehaviour
     public Text winTxt;
     public Text powerSpinTxt;
 
+    /// <summary>
+    /// The closing animation ends with the box hidden.
+    /// </summary>
+    void Update()
+    {
+        if (GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("WindialogClose"))
+        {
+            EnableDialog(false);
+        }
+    }
+
     public void EnableDialog(bool enable)
     {
         gameObject.SetActive(enable);
