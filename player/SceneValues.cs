@@ -8,6 +8,9 @@ public static partial class Scenes
     // "Type.field" -> the array's length in the scene.
     static readonly Dictionary<string, int> ArrayLengthTable = new Dictionary<string, int>
     {
+        // Spin 2 Win: its four random buttons (2, 4, 6, 8 seats) and six chips.
+        { "GameSpinPrint.secLeftRandom", 4 },
+        { "GameSpinPrint.selectedChip", 6 },
     };
 
     static partial void RegisterSceneValues()
@@ -25,5 +28,20 @@ public static partial class Scenes
         if (component is Header header) header.ClaimPopup.SetActive(false);
         if (component is Aptitude.GameController controller) controller.alertBox.SetActive(false);
         if (component is LobbyCS lobby) lobby.bannerDialog.SetActive(false);
+        // Spin 2 Win: the seats' container is found as "BetContainer", a seat's first child is its number,
+        // the chips (their denominations) side by side in one bar, the status line in the instruction panel.
+        if (component is GameSpinPrint stw)
+        {
+            stw.singleBetContainer.name = "BetContainer";
+            int[] chips = { 1, 5, 10, 50, 100, 500 };
+            for (int i = 0; i < chips.Length; i++)
+            {
+                stw.selectedChip[i].GetComponent<HoverButton>().chips = chips[i];
+                stw.selectedChip[i].transform.SetParent(stw.transform.Find("chips"));
+                stw.selectedChip[i].transform.localPosition = new Vector3(100 * i, 0, 0);
+            }
+            stw.infoTextMsg.transform.SetParent(stw.instructionPanel.transform);
+        }
+        if (component is ButtonSTW seat) seat.transform.Find("number").SetAsFirstSibling();
     }
 }
