@@ -8,6 +8,8 @@ public static partial class Scenes
     // "Type.field" -> the array's length in the scene.
     static readonly Dictionary<string, int> ArrayLengthTable = new Dictionary<string, int>
     {
+        // 12 cards: the random buttons (4, 6, 8, 10 cards), the chips, the results strip.
+        { "GameJoker.secLeftRandom", 4 }, { "GameJoker.selectedChip", 6 }, { "GameJoker.gamePlayHis", 10 },
     };
 
     static partial void RegisterSceneValues()
@@ -25,5 +27,34 @@ public static partial class Scenes
         if (component is Header header) header.ClaimPopup.SetActive(false);
         if (component is Aptitude.GameController controller) controller.alertBox.SetActive(false);
         if (component is LobbyCS lobby) lobby.bannerDialog.SetActive(false);
+        // 12 cards: the cards "vs" (value 0-2, suit 0-3); rows (a suit) and columns (a value) with the
+        // cards they connect, not placeholders (the screen tells them from cards by a seat's component);
+        // the chips side by side in their panel, with their denominations.
+        if (component is GameJoker jj)
+        {
+            for (int v = 0; v < 3; v++)
+            {
+                for (int s = 0; s < 4; s++) jj.betButtonContainer.Find("" + v + s);
+                JJGroup(jj.columnButtonPanel, "A" + "KQJ"[v], false, v, new[] { v + "0", v + "1", v + "2", v + "3" });
+            }
+            for (int s = 0; s < 4; s++) JJGroup(jj.rowButtonPanel, "A" + "HDCS"[s], true, s, new[] { "0" + s, "1" + s, "2" + s });
+            Transform chips = jj.transform.Find("chipPanel");
+            for (int i = 0; i < jj.selectedChip.Length; i++)
+            {
+                jj.selectedChip[i].transform.SetParent(chips);
+                jj.selectedChip[i].GetComponent<HoverButton>().chips = new[] { 10, 20, 50, 100, 500, 1000 }[i];
+            }
+        }
+    }
+
+    static void JJGroup(Transform panel, string name, bool row, int tab, string[] cards)
+    {
+        GameObject button = new GameObject(name);
+        button.transform.SetParent(panel);
+        button.AddComponent<UnityEngine.UI.Button>();
+        GroupButtonJJ group = button.AddComponent<GroupButtonJJ>();
+        group.row = row;
+        group.tab = tab;
+        group.ConnectButtons = cards;
     }
 }

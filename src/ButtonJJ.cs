@@ -78,18 +78,26 @@ public class ButtonJJ : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows the seat's stake; a stake lights the screen's Bet, Clear and Double buttons. flag is
-    /// unused: every caller passes false.
+    /// Shows the seat's stake; a stake lights the screen's play buttons. flag is unused: every
+    /// caller passes false.
     /// </summary>
     public void valueUpdates(int chip, bool flag)
     {
         ShowStake(chip);
         if (chip > 0)
         {
-            UIManager.Instance.EnablePlayButton(ButtonType.BET, true);
-            UIManager.Instance.EnablePlayButton(ButtonType.CLEAR, true);
-            UIManager.Instance.EnablePlayButton(ButtonType.DOUBLE, true);
+            EnablePlayButtons();
         }
+    }
+
+    /// <summary>
+    /// A stake on the board lights the screen's Bet, Clear and Double buttons.
+    /// </summary>
+    public static void EnablePlayButtons()
+    {
+        UIManager.Instance.EnablePlayButton(ButtonType.BET, true);
+        UIManager.Instance.EnablePlayButton(ButtonType.CLEAR, true);
+        UIManager.Instance.EnablePlayButton(ButtonType.DOUBLE, true);
     }
 
     /// <summary>

@@ -1070,6 +1070,8 @@ public class GameJoker : MonoBehaviour, GameCentre
             FirstGame = false;
         }
         UpdateMsg();
+        powerSpinMode = powerM;
+        powerSpinValue = powerV;
         UpdatePowerModeOnRest(powerSpinMode, powerSpinValue);
 
         // clear button's value
@@ -1196,9 +1198,7 @@ public class GameJoker : MonoBehaviour, GameCentre
             {
                 foreach (GameHistory singleTicket in GameController.Instance.gameHistory)
                 {
-                    // The ticket to print is matched against GameController's ticketID rather than
-                    // tid.
-                    if (singleTicket.ticketId.ToString() == GameController.Instance.ticketID)
+                    if (singleTicket.ticketId.ToString() == tid)
                     {
                         UIManager.Instance.printJob.CreateData(singleTicket, PrinterJob.PrintType.CANCEL, 0);
                     }
@@ -1625,14 +1625,14 @@ public class GameJoker : MonoBehaviour, GameCentre
     }
 
     /// <summary>
-    /// previousBet is replaced only when seats have stakes, so an empty BET keeps the last snapshot
-    /// for Repeat.
+    /// previousBet and previousGroupBet are replaced only when the board has stakes, so an empty BET
+    /// keeps the last snapshot for Repeat.
     /// </summary>
     public void SendAllBetRequest()
     {
         ISFSArray seatChipArr = new SFSArray();
 
-        if (seatBetDict.Count > 0)
+        if (seatBetDict.Count > 0 || groupBetDict.Count > 0)
         {
             EnablePlayButton(ButtonType.REPEAT, true); 
             EnablePlayButton(ButtonType.BET, false);
@@ -1642,6 +1642,11 @@ public class GameJoker : MonoBehaviour, GameCentre
             {
                 previousBet.Add(k.Key, k.Value);
 
+            }
+            previousGroupBet.Clear();
+            foreach (KeyValuePair<string, int> k in groupBetDict)
+            {
+                previousGroupBet.Add(k.Key, k.Value);
             }
         }
         Debug.Log(seatBetDict.Count + " seat bet count");
@@ -1937,10 +1942,10 @@ public class GameJoker : MonoBehaviour, GameCentre
                     Debug.Log("doubledChips: " + modifiedChip + ",tripleBetLimit: " + GameController.Instance.tripleBetLimit);
                     
                     // The doubled amount is checked against singleBetLimit for every key, group
-                    // keys included. Going over it throws to onError from inside the loop.
+                    // keys included. A key over it keeps its old stake.
                     if (modifiedChip > GameController.Instance.singleBetLimit)
                     {
-                        throw new MaxLimitReachedException();
+                        isMaxLimitBet = true;
                     }
 
 
@@ -2536,6 +2541,7 @@ public class GameJoker : MonoBehaviour, GameCentre
         ISFSArray dataArray = new SFSArray();
 
         int inPlayChip = 0;
+        int balance = GameController.Instance.balance;
         try
         {
 
@@ -2630,7 +2636,7 @@ public class GameJoker : MonoBehaviour, GameCentre
             onError(ex);
         }
 
-        if (betAmount <= GameController.Instance.balance + inPlayChip)
+        if (betAmount <= balance + inPlayChip)
         {
             return RandomBet.FULL;
         }

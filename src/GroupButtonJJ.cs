@@ -3,8 +3,9 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// A 12 Cards row or column button: a tap stakes the current chip on every seat it connects. Its
-/// chip badge (an Image with a Text child, given by the screen) shows what it has placed.
+/// A 12 Cards row or column button: a tap stakes the current chip on every seat it connects; the
+/// scene's wiring (GroupBet) stakes it on the row or column as one bet. Its chip badge (an Image
+/// with a Text child, given by the screen) shows what it has placed.
 /// </summary>
 public class GroupButtonJJ : MonoBehaviour
 {
@@ -20,6 +21,11 @@ public class GroupButtonJJ : MonoBehaviour
     public int GroupbetCount;
     public List<int> chipValueHistory = new List<int>();
     public int[] childBetValue = new int[4];
+
+    /// <summary>
+    /// The stake on the row or column as one bet.
+    /// </summary>
+    private int groupStake;
 
     /// <summary>
     /// The random-bet section of this board, passed on with the group bet.
@@ -65,20 +71,34 @@ public class GroupButtonJJ : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// flag is unused: every caller passes false.
-    /// </summary>
-    public void valueUpdates(int chip, bool flag)
+    public void GroupBet()
     {
-        ShowStake(chip);
+        if (Cards != null)
+        {
+            Cards.SendGroupBetRequest(seat, seat, Cards.OnError);
+        }
     }
 
     /// <summary>
-    /// chip is what is left on the button after the undo.
+    /// chip is the group bet's stake; a stake lights the screen's play buttons. flag is unused:
+    /// every caller passes false.
+    /// </summary>
+    public void valueUpdates(int chip, bool flag)
+    {
+        groupStake = chip;
+        UpdateTotalAmount();
+        if (chip > 0)
+        {
+            ButtonJJ.EnablePlayButtons();
+        }
+    }
+
+    /// <summary>
+    /// chip is what is left of the group bet after the undo.
     /// </summary>
     public void OnUndo(int chip)
     {
-        ShowStake(chip);
+        valueUpdates(chip, false);
     }
 
     /// <summary>
@@ -87,6 +107,7 @@ public class GroupButtonJJ : MonoBehaviour
     public void clear(bool timeOver)
     {
         GroupbetCount = 0;
+        groupStake = 0;
         chipValueHistory.Clear();
         for (int i = 0; i < childBetValue.Length; i++)
         {
@@ -113,11 +134,11 @@ public class GroupButtonJJ : MonoBehaviour
     }
 
     /// <summary>
-    /// The badge shows the sum of the chips bet through this button this round.
+    /// The badge shows the group bet and the chips spread through this button this round.
     /// </summary>
     public void UpdateTotalAmount()
     {
-        int total = 0;
+        int total = groupStake;
         foreach (int chip in chipValueHistory)
         {
             total += chip;

@@ -352,10 +352,12 @@ namespace GameServer
                     return null;
                 }
                 if (b.seats.Count == 0) { fault = "bet " + i + ": no seats"; return null; }
+                if (b.stake == 0) continue; // a seat undone to 0 stays on the client's board
                 if (b.stake <= 0) { fault = "bet " + i + ": stake " + b.stake; return null; }
                 bets.Add(b);
             }
-            return bets;
+            if (bets.Count == 0) fault = "no bets";
+            return bets.Count > 0 ? bets : null;
         }
 
         private static long ReadId(ISFSObject p, string key)
