@@ -10,7 +10,7 @@
 //                      next_spin Text, ticket_time Text, seats [{seat Text, chips Float, groupId Text}]}}
 //           (a grouped bet is one seats entry: its seats joined by ",", its whole stake, its group id)
 //         | max_bet {balance Long}        a seat past its limit (TC/DC/STW), or the ticket past the room's max_ticket
-//         | bet_not_saved {balance Long}  betting closed, not in a room, no or bad bets, or the balance short
+//         | bet_not_saved {balance Long}  betting closed, not in a room, no bets (0 stakes are skipped) or bad ones, or the balance short
 //   claim_ticket             {ticket_id}  -> claim_ticket {ticket_id Long, balance Long}; ticket_id 0: refused
 //                                            (not the user's, not drawn, not won, cancelled or claimed already)
 //   delete                   {ticket_id}  -> delete {ticket_id Long, balance Long}, stake refunded; ticket_id 0:
