@@ -27,22 +27,23 @@ public static partial class Scenes
         if (component is Header header) header.ClaimPopup.SetActive(false);
         if (component is Aptitude.GameController controller) controller.alertBox.SetActive(false);
         if (component is LobbyCS lobby) lobby.bannerDialog.SetActive(false);
-        // 12 cards: the cards "vs" (value 0-2, suit 0-3); rows (a suit) and columns (a value) with the
-        // cards they connect, not placeholders (the screen tells them from cards by a seat's component);
-        // the chips side by side in their panel, with their denominations.
+        // 12 cards: the cards "vs" (value 0-2, suit 0-3), each with its image second (the won card's
+        // flash); rows (a suit) and columns (a value) with the cards they connect, not placeholders (the
+        // screen tells them from cards by a card's component); the chips in a panel of their own.
         if (component is GameJoker jj)
         {
             for (int v = 0; v < 3; v++)
             {
-                for (int s = 0; s < 4; s++) jj.betButtonContainer.Find("" + v + s);
+                for (int s = 0; s < 4; s++) jj.betButtonContainer.Find(v + "" + s + "/frame").parent.Find("card");
                 JJGroup(jj.columnButtonPanel, "A" + "KQJ"[v], false, v, new[] { v + "0", v + "1", v + "2", v + "3" });
             }
             for (int s = 0; s < 4; s++) JJGroup(jj.rowButtonPanel, "A" + "HDCS"[s], true, s, new[] { "0" + s, "1" + s, "2" + s });
             Transform chips = jj.transform.Find("chipPanel");
-            for (int i = 0; i < jj.selectedChip.Length; i++)
+            int[] denominations = { 10, 20, 50, 100, 500, 1000 };
+            for (int i = 0; i < denominations.Length; i++)
             {
                 jj.selectedChip[i].transform.SetParent(chips);
-                jj.selectedChip[i].GetComponent<HoverButton>().chips = new[] { 10, 20, 50, 100, 500, 1000 }[i];
+                jj.selectedChip[i].GetComponent<HoverButton>().chips = denominations[i];
             }
         }
     }
