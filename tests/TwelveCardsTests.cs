@@ -20,6 +20,11 @@ public class TwelveCardsTests
         return jj;
     }
 
+    static void Play(PlayerSession session, params string[] commands)
+    {
+        foreach (string command in commands) session.Run(command);
+    }
+
     static string Alert() => UIManager.Instance.alertDialog.activeSelf ? UIManager.Instance.alertDialog.GetComponent<AlertDialog>().msgTxt.text : "";
 
     static string Sprite(Transform card, int child) => card.GetChild(child).GetComponent<Image>().sprite.name;
@@ -46,10 +51,7 @@ public class TwelveCardsTests
         using (var session = new PlayerSession(roundSeconds: 12))
         {
             GameJoker jj = Open(session);
-            session.Run("click selectedChip[3]");
-            session.Run("click 01");
-            session.Run("call AD GroupButtonJJ GroupBet");
-            session.Run("click AK");
+            Play(session, "click selectedChip[3]", "click 01", "call AD GroupButtonJJ GroupBet", "click AK");
             Assert.Equal(200, jj.seatBetDict["01"]);
             Assert.Equal(new[] { 100, 200, 100, 100 }, new[] { "00", "01", "02", "03" }.Select(s => jj.seatBetDict[s]));
             Assert.Equal(100, jj.groupBetDict["AD"]);
@@ -57,11 +59,9 @@ public class TwelveCardsTests
             Assert.Equal("600", jj.txtInPlay.text);
             Assert.Equal("9400", jj.Balance.text);
 
-            session.Run("click selectedChip[5]");
-            session.Run("click 01");
+            Play(session, "click selectedChip[5]", "click 01");
             Assert.Equal(Constants.MAX_LIMIT_REACHED, Alert());
-            session.Run("click AQ");
-            session.Run("click AJ");
+            Play(session, "click AQ", "click AJ");
             Assert.Equal("1400", jj.Balance.text);
             session.Run("click AH");
             Assert.StartsWith(Constants.NOT_ENOUGH_POINTS, Alert());
@@ -87,12 +87,9 @@ public class TwelveCardsTests
             Assert.Empty(jj.seatBetDict);
             Assert.Equal("10000", jj.Balance.text);
 
-            session.Run("click selectedChip[2]");
-            session.Run("click 12");
-            session.Run("click 12");
-            session.Run("click 13");
-            session.Run("call GameJJ_PS GameJoker SendClearSingleBetRequest 50 12");
-            session.Run("call GameJJ_PS GameJoker SendClearSingleBetRequest 50 13");
+            Play(session, "click selectedChip[2]", "click 12", "click 12", "click 13",
+                "call GameJJ_PS GameJoker SendClearSingleBetRequest 50 12",
+                "call GameJJ_PS GameJoker SendClearSingleBetRequest 50 13");
             Assert.Equal(50, jj.seatBetDict["12"]);
             Assert.Equal(0, jj.seatBetDict["13"]);
             session.Run("click doubleUpBtn");
@@ -101,13 +98,11 @@ public class TwelveCardsTests
 
             // Keyboard: a selected card takes the shortcuts; Return sends the ticket (the undone card's 0
             // stake too), R repeats it.
-            session.Run("click 12");
-            session.Run("key D");
+            Play(session, "click 12", "key D");
             Assert.Equal(300, jj.seatBetDict["12"]);
             session.Run("key Return");
             Assert.True(session.WaitFor(() => jj.txtMsg.text.StartsWith(Constants.TICKET_SAVED)));
-            session.Run("click 20");
-            session.Run("key R");
+            Play(session, "click 20", "key R");
             Assert.Equal(300, jj.seatBetDict["12"]);
             Assert.False(jj.seatBetDict.ContainsKey("20"));
             Assert.Equal("9400", jj.Balance.text);
@@ -123,10 +118,7 @@ public class TwelveCardsTests
         using (var session = new PlayerSession(roundSeconds: 12))
         {
             GameJoker jj = Open(session);
-            session.Run("click selectedChip[3]");
-            session.Run("click 01");
-            session.Run("call AD GroupButtonJJ GroupBet");
-            session.Run("click betButton");
+            Play(session, "click selectedChip[3]", "click 01", "call AD GroupButtonJJ GroupBet", "click betButton");
             Assert.True(session.WaitFor(() => jj.txtMsg.text.StartsWith(Constants.TICKET_SAVED)));
             var ticket = session.Server.TicketsOf("demo").Single();
             Assert.Equal(Constants.TICKET_SAVED + ticket.id, jj.txtMsg.text);
@@ -148,9 +140,7 @@ public class TwelveCardsTests
             GameJoker jj = Open(session, "lowball", "low");
             session.Server.Command("next JJ1 01");
             session.Server.Command("power JJ1 3");
-            session.Run("click 01");
-            session.Run("call AD GroupButtonJJ GroupBet");
-            session.Run("click betButton");
+            Play(session, "click 01", "call AD GroupButtonJJ GroupBet", "click betButton");
             Assert.True(session.WaitFor(() => jj.txtMsg.text.StartsWith(Constants.TICKET_SAVED)));
             session.Run("click 02");
             Assert.Equal("20", jj.Balance.text);
@@ -182,8 +172,7 @@ public class TwelveCardsTests
         using (var session = new PlayerSession(roundSeconds: 12))
         {
             session.OpenGame("JJ1");
-            session.Run("call Canvas/header Header CloseTripleChance");
-            session.Run("wait 0.1");
+            Play(session, "call Canvas/header Header CloseTripleChance", "wait 0.1");
             Assert.True(session.Find("Canvas/lobby").activeInHierarchy);
             Assert.Null(session.Find("GameJJ_PS"));
             Assert.Empty(GameJoker.betButtons);
@@ -198,20 +187,14 @@ public class TwelveCardsTests
         using (var session = new PlayerSession(roundSeconds: 12))
         {
             GameJoker jj = Open(session);
-            session.Run("click selectedChip[5]");
-            session.Run("click secLeftRandom[2]");
+            Play(session, "click selectedChip[5]", "click secLeftRandom[2]");
             Assert.Equal(8, jj.seatBetDict.Count);
             Assert.Equal("", Alert());
             Assert.Equal("2000", jj.Balance.text);
             session.Run("click clearBtn");
 
-            session.Run("click selectedChip[4]");
-            session.Run("click 00");
-            session.Run("click selectedChip[3]");
-            session.Run("click 00");
-            session.Run("click 01");
-            session.Run("call AS GroupButtonJJ GroupBet");
-            session.Run("click doubleUpBtn");
+            Play(session, "click selectedChip[4]", "click 00", "click selectedChip[3]", "click 00", "click 01",
+                "call AS GroupButtonJJ GroupBet", "click doubleUpBtn");
             Assert.Equal(600, jj.seatBetDict["00"]);
             Assert.Equal(200, jj.seatBetDict["01"]);
             Assert.Equal(200, jj.groupBetDict["AS"]);
