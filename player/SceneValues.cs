@@ -34,7 +34,12 @@ public static partial class Scenes
         {
             for (int v = 0; v < 3; v++)
             {
-                for (int s = 0; s < 4; s++) jj.betButtonContainer.Find(v + "" + s + "/frame").parent.Find("card");
+                for (int s = 0; s < 4; s++)
+                {
+                    Transform card = jj.betButtonContainer.Find(v + "" + s);
+                    card.Find("back");
+                    card.Find("image");
+                }
                 JJGroup(jj.columnButtonPanel, "A" + "KQJ"[v], false, v, new[] { v + "0", v + "1", v + "2", v + "3" });
             }
             for (int s = 0; s < 4; s++) JJGroup(jj.rowButtonPanel, "A" + "HDCS"[s], true, s, new[] { "0" + s, "1" + s, "2" + s });

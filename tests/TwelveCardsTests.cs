@@ -161,7 +161,8 @@ public class TwelveCardsTests
             Assert.Equal("CardSuiteI[1]", Sprite(jj.Result, 1));
             Assert.Equal("CardValueI[0]", Sprite(jj.gamePlayHis[0], 0));
             Assert.Equal("CardSuiteI[1]", Sprite(jj.gamePlayHis[0], 1));
-            Assert.NotNull(session.Find("01/card").GetComponent<SpriteChangeJJ>());
+            Assert.Single(session.Find("01/image").GetComponents<SpriteChangeJJ>());
+            Assert.Empty(session.Find("02/image").GetComponents<SpriteChangeJJ>());
             Assert.Equal(Constants.YOU_WIN, jj.txtMsg.text);
         }
     }
