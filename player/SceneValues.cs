@@ -11,6 +11,8 @@ public static partial class Scenes
         // Spin 2 Win: its four random buttons (2, 4, 6, 8 seats) and six chips.
         { "GameSpinPrint.secLeftRandom", 4 },
         { "GameSpinPrint.selectedChip", 6 },
+        // 12 cards: the random buttons (4, 6, 8, 10 cards), the chips, the results strip.
+        { "GameJoker.secLeftRandom", 4 }, { "GameJoker.selectedChip", 6 }, { "GameJoker.gamePlayHis", 10 },
     };
 
     static partial void RegisterSceneValues()
@@ -43,5 +45,40 @@ public static partial class Scenes
             stw.infoTextMsg.transform.SetParent(stw.instructionPanel.transform);
         }
         if (component is ButtonSTW seat) seat.transform.Find("number").SetAsFirstSibling();
+        // 12 cards: the cards "vs" (value 0-2, suit 0-3), each with its image second (the won card's
+        // flash); rows (a suit) and columns (a value) with the cards they connect, not placeholders (the
+        // screen tells them from cards by a card's component); the chips in a panel of their own.
+        if (component is GameJoker jj)
+        {
+            for (int v = 0; v < 3; v++)
+            {
+                for (int s = 0; s < 4; s++)
+                {
+                    Transform card = jj.betButtonContainer.Find(v + "" + s);
+                    card.Find("back");
+                    card.Find("image");
+                }
+                JJGroup(jj.columnButtonPanel, "A" + "KQJ"[v], false, v, new[] { v + "0", v + "1", v + "2", v + "3" });
+            }
+            for (int s = 0; s < 4; s++) JJGroup(jj.rowButtonPanel, "A" + "HDCS"[s], true, s, new[] { "0" + s, "1" + s, "2" + s });
+            Transform chips = jj.transform.Find("chipPanel");
+            int[] denominations = { 10, 20, 50, 100, 500, 1000 };
+            for (int i = 0; i < denominations.Length; i++)
+            {
+                jj.selectedChip[i].transform.SetParent(chips);
+                jj.selectedChip[i].GetComponent<HoverButton>().chips = denominations[i];
+            }
+        }
+    }
+
+    static void JJGroup(Transform panel, string name, bool row, int tab, string[] cards)
+    {
+        GameObject button = new GameObject(name);
+        button.transform.SetParent(panel);
+        button.AddComponent<UnityEngine.UI.Button>();
+        GroupButtonJJ group = button.AddComponent<GroupButtonJJ>();
+        group.row = row;
+        group.tab = tab;
+        group.ConnectButtons = cards;
     }
 }
