@@ -1,13 +1,20 @@
 // The short table of values that only a scene would hold and the program's code relies on: array
 // lengths tied to another count, and values set on objects that come from placeholders.
+using System;
 using System.Collections.Generic;
+using System.Linq;
+using UI;
 using UnityEngine;
+using UnityEngine.UI;
 
 public static partial class Scenes
 {
     // "Type.field" -> the array's length in the scene.
     static readonly Dictionary<string, int> ArrayLengthTable = new Dictionary<string, int>
     {
+        // Roulette: 38 seats ("37" is 00) and five chips.
+        { "GameR.BetButtons", 38 },
+        { "GameR.selectedChip", 5 },
     };
 
     static partial void RegisterSceneValues()
@@ -25,5 +32,72 @@ public static partial class Scenes
         if (component is Header header) header.ClaimPopup.SetActive(false);
         if (component is Aptitude.GameController controller) controller.alertBox.SetActive(false);
         if (component is LobbyCS lobby) lobby.bannerDialog.SetActive(false);
+        // Roulette: the board, its group buttons, the chips, the result tray; a seat's field moves to the seats beside it.
+        if (component is GameR roulette) BuildRouletteTable(roulette);
+        if (component is BetButton seat) LinkSeatField(seat);
+    }
+
+    static readonly int[] RouletteChips = { 10, 50, 100, 500, 1000 };
+
+    static void BuildRouletteTable(GameR game)
+    {
+        // Seats "1"-"36" three to a row, then "0" and "37"; BetButtons stays in number order.
+        game.buttonContainer.gameObject.AddComponent<GridLayoutGroup>().constraintCount = 3;
+        for (int i = 0; i < game.BetButtons.Length; i++)
+        {
+            int n = (i + 1) % game.BetButtons.Length;
+            game.BetButtons[n].name = n.ToString();
+            game.BetButtons[n].transform.SetParent(game.buttonContainer);
+        }
+        foreach (ButtonConnecter.GroupBetType type in Enum.GetValues(typeof(ButtonConnecter.GroupBetType)))
+        {
+            var group = new GameObject(type.ToString(), typeof(Button));
+            group.transform.SetParent(game.midButtonContainer);
+            var connecter = group.AddComponent<ButtonConnecter>();
+            connecter._groupBetTypes = type;
+            connecter.ConnectButtons = Enumerable.Range(1, 36).Where(n => Covers(game, type, n)).Select(n => n.ToString()).ToArray();
+        }
+        // The chips in a row of their own, hover image and outline off until picked.
+        var chips = new GameObject("chips").transform;
+        chips.SetParent(game.transform);
+        for (int i = 0; i < game.selectedChip.Length; i++)
+        {
+            game.selectedChip[i].transform.SetParent(chips);
+            game.selectedChip[i].AddComponent<Image>().enabled = false;
+            game.selectedChip[i].AddComponent<Outline>().enabled = false;
+            game.selectedChip[i].AddComponent<HoverButton>().chips = RouletteChips[i];
+        }
+        UnityEngine.Object.Destroy(game.chipHightLight.gameObject);
+        game.chipHightLight = new GameObject("chipHightLight").transform;
+        // The drawn number and its image share the tray that is lowered while the wheel spins.
+        var tray = new GameObject("resultPanel").transform;
+        tray.SetParent(game.transform);
+        game.Result.transform.SetParent(tray);
+        game.winNumberI.transform.SetParent(tray);
+    }
+
+    static bool Covers(GameR game, ButtonConnecter.GroupBetType type, int n)
+    {
+        switch (type)
+        {
+            case ButtonConnecter.GroupBetType.C1: case ButtonConnecter.GroupBetType.C2: case ButtonConnecter.GroupBetType.C3:
+                return (n - 1) % 3 == type - ButtonConnecter.GroupBetType.C1;
+            case ButtonConnecter.GroupBetType.R1: case ButtonConnecter.GroupBetType.R2: case ButtonConnecter.GroupBetType.R3:
+                return (n - 1) / 12 == type - ButtonConnecter.GroupBetType.R1;
+            case ButtonConnecter.GroupBetType.FH: return n <= 18;
+            case ButtonConnecter.GroupBetType.SH: return n > 18;
+            case ButtonConnecter.GroupBetType.RED: return game.redButtonID.Contains(n.ToString());
+            case ButtonConnecter.GroupBetType.BLACK: return game.blackButtonID.Contains(n.ToString());
+            case ButtonConnecter.GroupBetType.ODD: return n % 2 == 1;
+            default: return n % 2 == 0;
+        }
+    }
+
+    static void LinkSeatField(BetButton seat)
+    {
+        var button = seat.GetComponent<Button>();
+        seat.inputField.navigation = new Navigation { mode = Navigation.Mode.Explicit,
+            selectOnLeft = button.FindSelectableOnLeft(), selectOnRight = button.FindSelectableOnRight(),
+            selectOnUp = button.FindSelectableOnUp(), selectOnDown = button.FindSelectableOnDown() };
     }
 }

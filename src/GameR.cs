@@ -752,8 +752,8 @@ public class GameR : MonoBehaviour, GameCentre
         }
         ShowSpinHistory();
 
-        // With 5 seconds or less left on joining, betting is already closed.
-        if (gameTime <= 5)      //Stop Betting
+        // With 10 seconds or less left on joining, betting is already closed.
+        if (gameTime <= 10)      //Stop Betting
         {
             gameState = GameState.STOP_BETTING;
             DisableUI();
@@ -987,7 +987,7 @@ public class GameR : MonoBehaviour, GameCentre
             {
                 foreach (var item in Aptitude.GameController.Instance.gameHistory)
                 {
-                    if (item.ticketId.ToString() == Aptitude.GameController.Instance.ticketID)
+                    if (item.ticketId.ToString() == tid)
                     {
                         UIManager.Instance.printJob.CreateData(item, PrinterJob.PrintType.CANCEL);
 
@@ -1616,6 +1616,8 @@ public class GameR : MonoBehaviour, GameCentre
                 Debug.Log(balac + " netCHip" + seat + " " + groupBetDict[seat]);
                 balac -= lastBet;
                 groupBetDict[seat] = balac;
+                // An emptied stake is dropped, as in the clrsb reply, so no zero bet is sent.
+                if (balac <= 0) groupBetDict.Remove(seat);
                 OnUndo(seat, balac);
             }
             else
@@ -1623,6 +1625,7 @@ public class GameR : MonoBehaviour, GameCentre
                 int balac = seatBetDict[seat];
                 balac -= lastBet;
                 seatBetDict[seat] = balac;
+                if (balac <= 0) seatBetDict.Remove(seat);
                 OnUndo(seat, balac);
             }
         }
@@ -2277,7 +2280,7 @@ public class GameR : MonoBehaviour, GameCentre
             onError(exp);
         }
         // FULL means every drawn seat fit, PARTIAL means some did, and NONE means none did.
-        if (chipSum <= Aptitude.GameController.Instance.balance + prevRandomBetChips)
+        if (chipSum == betArray.Count * curChip)
         {
             return Aptitude.RandomBet.FULL;
         }

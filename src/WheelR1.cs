@@ -31,7 +31,8 @@ namespace UI
         }
 
         /// <summary>
-        /// The draw: the wheel turns and the ball comes to rest on luckyNo.
+        /// The draw: the wheel turns and the ball comes to rest on luckyNo; then a win opens the
+        /// screen's win dialog.
         /// </summary>
         public void SpinWheelSeq1(string luckyNo, int totalWon)
         {
@@ -41,6 +42,10 @@ namespace UI
             LeanTween.rotateAroundLocal(gameObject, Vector3.back, 3 * 360f, spinTime).setOnComplete(() =>
             {
                 this.luckyNo = luckyNo;
+                if (totalWon > 0)
+                {
+                    FindObjectOfType<GameR>().ShowWindialog(totalWon.ToString());
+                }
             });
         }
 
