@@ -57,12 +57,13 @@ public static partial class Scenes
             connecter._groupBetTypes = type;
             connecter.ConnectButtons = Enumerable.Range(1, 36).Where(n => Covers(game, type, n)).Select(n => n.ToString()).ToArray();
         }
-        // The chips in a row of their own, hover image and outline off until picked.
+        // The chips in a row of their own, 100 apart, hover image and outline off until picked.
         var chips = new GameObject("chips").transform;
         chips.SetParent(game.transform);
         for (int i = 0; i < game.selectedChip.Length; i++)
         {
             game.selectedChip[i].transform.SetParent(chips);
+            game.selectedChip[i].transform.localPosition = new Vector3(i * 100, 0, 0);
             game.selectedChip[i].AddComponent<Image>().enabled = false;
             game.selectedChip[i].AddComponent<Outline>().enabled = false;
             game.selectedChip[i].AddComponent<HoverButton>().chips = RouletteChips[i];

@@ -44,7 +44,8 @@ public class RouletteTests
             session.Run("click Canvas/GameR/chips/selectedChip[2]");
             Assert.Equal(100, game.curChip);
             Assert.True(game.selectedChip[2].GetComponent<Outline>().enabled);
-            Assert.Same(game.selectedChip[2].transform.parent, game.chipHightLight.parent);
+            session.Run("wait 0.1");
+            Assert.Equal(game.selectedChip[2].transform.localPosition, game.chipHightLight.localPosition);
             session.Run("click 17");
             session.Run("click 37");
             foreach (var group in new[] { "C1", "C2", "C3", "R1", "R2", "R3", "FH", "SH", "RED", "BLACK", "ODD", "EVEN" })
