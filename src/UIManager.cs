@@ -128,6 +128,9 @@ public class UIManager : MonoBehaviour
         GameController.Instance.RemoveListener();
         if (centre != null)
         {
+            // Stakes not yet sent go back to the balance.
+            GameController.Instance.balance += centre.inplay;
+            UpdateBalance(GameController.Instance.balance);
             centre.StopGame();
             SFSConnect.Instance.LeaveRoom();
             // Off at once, so the screen's chips stop updating before they go at the frame's end.

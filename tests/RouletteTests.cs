@@ -196,6 +196,7 @@ public class RouletteTests
             session.Run("click 17");
             session.Run("key Escape");
             Assert.True(session.WaitFor(() => session.Find("Canvas/lobby").activeInHierarchy && session.Find("Canvas/GameR") == null));
+            Assert.Contains("Canvas/header/balanceTxt: 10000", Shown(session, "Canvas/header"));
             Assert.Empty(GameR.betButtons);
             session.Run("call Canvas/lobby LobbyCS gamePlayBtnPressed RT1");
             Assert.True(session.WaitForShown("txtMsg: PLACE YOUR CHIPS"));
