@@ -15,6 +15,9 @@ public static partial class Scenes
         // Roulette: 38 seats ("37" is 00) and five chips.
         { "GameR.BetButtons", 38 },
         { "GameR.selectedChip", 5 },
+        // Spin 2 Win: its four random buttons (2, 4, 6, 8 seats) and six chips.
+        { "GameSpinPrint.secLeftRandom", 4 },
+        { "GameSpinPrint.selectedChip", 6 },
     };
 
     static partial void RegisterSceneValues()
@@ -34,7 +37,22 @@ public static partial class Scenes
         if (component is LobbyCS lobby) lobby.bannerDialog.SetActive(false);
         // Roulette: the board, its group buttons, the chips, the result tray; a seat's field moves to the seats beside it.
         if (component is GameR roulette) BuildRouletteTable(roulette);
-        if (component is BetButton seat) LinkSeatField(seat);
+        if (component is BetButton rouletteSeat) LinkSeatField(rouletteSeat);
+        // Spin 2 Win: the seats' container is found as "BetContainer", a seat's first child is its number,
+        // the chips (their denominations) side by side in one bar, the status line in the instruction panel.
+        if (component is GameSpinPrint stw)
+        {
+            stw.singleBetContainer.name = "BetContainer";
+            int[] chips = { 1, 5, 10, 50, 100, 500 };
+            for (int i = 0; i < chips.Length; i++)
+            {
+                stw.selectedChip[i].GetComponent<HoverButton>().chips = chips[i];
+                stw.selectedChip[i].transform.SetParent(stw.transform.Find("chips"));
+                stw.selectedChip[i].transform.localPosition = new Vector3(100 * i, 0, 0);
+            }
+            stw.infoTextMsg.transform.SetParent(stw.instructionPanel.transform);
+        }
+        if (component is ButtonSTW seat) seat.transform.Find("number").SetAsFirstSibling();
     }
 
     static readonly int[] RouletteChips = { 10, 50, 100, 500, 1000 };
