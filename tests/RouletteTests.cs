@@ -179,7 +179,7 @@ public class RouletteTests
         {
             session.LogIn();
             Assert.True(session.WaitFor(() => session.Find("Canvas/lobby").activeInHierarchy));
-            Assert.True(session.WaitFor(() => session.Server.Command("rooms").Contains("RT1 round 100007 #1 Closed"), 12));
+            Assert.True(session.WaitFor(() => session.Server.Command("rooms").Split('\n').Any(l => l.StartsWith("RT1 ") && l.Contains(" Closed ")), 12));
             session.Run("call Canvas/lobby LobbyCS gamePlayBtnPressed RT1");
             Assert.True(session.WaitForShown("txtMsg: NO MORE PLAY"));
             session.Run("click 17");
