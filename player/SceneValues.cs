@@ -2,12 +2,16 @@
 // lengths tied to another count, and values set on objects that come from placeholders.
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 
 public static partial class Scenes
 {
     // "Type.field" -> the array's length in the scene.
     static readonly Dictionary<string, int> ArrayLengthTable = new Dictionary<string, int>
     {
+        // 16 cards: a random button per count (4, 6, 8, 10 cards) and the chips.
+        { "GameJoker16C.secLeftRandom", 4 },
+        { "GameJoker16C.selectedChip", 6 },
     };
 
     static partial void RegisterSceneValues()
@@ -25,5 +29,42 @@ public static partial class Scenes
         if (component is Header header) header.ClaimPopup.SetActive(false);
         if (component is Aptitude.GameController controller) controller.alertBox.SetActive(false);
         if (component is LobbyCS lobby) lobby.bannerDialog.SetActive(false);
+        if (component is GameJoker16C sixteen) SixteenCards(sixteen);
+    }
+
+    // 16 cards: the chips' values (under one parent, as HoverButton resets its siblings), the board's
+    // seats "vs" (value 0-3, suit 0-3) four to a row, and the row (suit) and column (value) buttons
+    // named as the screen's isGroupKey knows them.
+    static readonly int[] SixteenChips = { 1, 5, 10, 50, 100, 500 };
+    static readonly string[] SixteenRows = { "AH", "AD", "AC", "AS" };
+    static readonly string[] SixteenColumns = { "AK", "AQ", "AJ", "AA" };
+
+    static void SixteenCards(GameJoker16C game)
+    {
+        Transform chips = game.transform.Find("chips");
+        for (int i = 0; i < SixteenChips.Length; i++)
+        {
+            game.selectedChip[i].transform.SetParent(chips);
+            game.selectedChip[i].AddComponent<HoverButton>().chips = SixteenChips[i];
+        }
+        game.betButtonContainer.gameObject.AddComponent<GridLayoutGroup>().constraintCount = 4;
+        for (int i = 0; i < 16; i++) game.betButtonContainer.Find(i / 4 + "" + i % 4);
+        for (int i = 0; i < 4; i++)
+        {
+            SixteenGroup(game.rowButtonPanel, SixteenRows[i], true, i);
+            SixteenGroup(game.columnButtonPanel, SixteenColumns[i], false, i);
+        }
+    }
+
+    // Not a placeholder: asked whether it is a seat (GetComponent<ButtonSC>), it must say no.
+    static void SixteenGroup(Transform panel, string name, bool row, int tab)
+    {
+        var group = Child(panel.gameObject, name);
+        group.AddComponent<Button>();
+        var script = group.AddComponent<GroupButtonSC>();
+        script.row = row;
+        script.tab = tab;
+        script.ConnectButtons = new string[4];
+        for (int i = 0; i < 4; i++) script.ConnectButtons[i] = row ? i + "" + tab : tab + "" + i;
     }
 }

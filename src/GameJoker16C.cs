@@ -1267,7 +1267,7 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 		}
 
 		UpdateMsg();
-		UpdatePowerModeOnRest(powerSpinMode, powerSpinValue);
+		UpdatePowerModeOnRest(powerM, powerV);
 		ClrAction();
 		UpdateNextSpinTxt(nextSpin);
 		UpdateRoomID(roomID);
@@ -1393,7 +1393,7 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 			{
 				foreach (GameHistory gh in Aptitude.GameController.Instance.gameHistory)
 				{
-					if (gh.ticketId.ToString() == GameController.Instance.ticketID)
+					if (gh.ticketId.ToString() == tid)
 					{
 						UIManager.Instance.printJob.CreateData(gh, PrinterJob.PrintType.CANCEL,0);
 					}
@@ -1826,15 +1826,15 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 		}
 	}
 	/// <summary>
-	/// Snapshots the current seat stakes into previousBet before sending, which makes Repeat
-	/// possible. Each seat is sent as its own entry with group id "SC_GRP1". Each group is sent
-	/// once with "SC_GRP" plus its seat count, for example "SC_GRP4" for four seats, and carries
-	/// the group's chips.
+	/// Snapshots the current seat and group stakes into previousBet and previousGroupBet before
+	/// sending, which makes Repeat possible. Each seat is sent as its own entry with group id
+	/// "SC_GRP1". Each group is sent once with "SC_GRP" plus its seat count, for example "SC_GRP4"
+	/// for four seats, and carries the group's chips.
 	/// </summary>
 	public void SendAllBetRequest()
 	{
 		ISFSArray dt = new SFSArray();
-		if (seatBetDict.Count > 0)
+		if (seatBetDict.Count > 0 || groupBetDict.Count > 0)
 		{
 			EnablePlayButton(ButtonType.REPEAT, true);
 			EnablePlayButton(ButtonType.BET, false);
@@ -1842,6 +1842,11 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 			foreach (KeyValuePair<string, int> keyPairVar in seatBetDict)
 			{
 				previousBet.Add(keyPairVar.Key, keyPairVar.Value);
+			}
+			previousGroupBet.Clear();
+			foreach (KeyValuePair<string, int> keyPairVar in groupBetDict)
+			{
+				previousGroupBet.Add(keyPairVar.Key, keyPairVar.Value);
 			}
 		}
 		Debug.Log(seatBetDict.Count + " seat bet count");
@@ -2077,8 +2082,8 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 	/// Seats are taken in dictionary order, and a seat is doubled only while the running sum of
 	/// stakes still fits the balance. For example, with balance 50 and seats holding 20 and 40, the
 	/// sums are 20, which fits, and 60, which does not, so only the first seat doubles and 20 is
-	/// charged. A doubled stake above the single-bet limit throws MaxLimitReachedException, which
-	/// goes to onError.
+	/// charged. A doubled stake above the single-bet limit keeps its old stake and shows the limit
+	/// message.
 	/// </summary>
 	public void SendDoubleRequest(Action<Exception> onError)
 	{
@@ -2133,7 +2138,7 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 					Debug.Log("doubledChips: " + doubledChips + ",tripleBetLimit: " + GameController.Instance.tripleBetLimit);
 					if (doubledChips > GameController.Instance.singleBetLimit)
 					{
-						throw new MaxLimitReachedException();
+						chipMaxLimit = true;
 					}
 					if (!chipMaxLimit)
 					{
@@ -2271,10 +2276,10 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 	}
 
 	/// <summary>
-	/// A row covers three seats named digit i followed by tab; for example, tab 2 gives "02", "12"
-	/// and "22". A column covers four seats named tab followed by i; for example, tab 1 gives "10"
-	/// to "13". The balance must cover curChip times the seat count, and each seat must pass the
-	/// single-bet check.
+	/// A row covers four seats named digit i followed by tab; for example, tab 2 gives "02", "12",
+	/// "22" and "32". A column covers four seats named tab followed by i; for example, tab 1 gives
+	/// "10" to "13". The balance must cover curChip times the seat count, and each seat must pass
+	/// the single-bet check.
 	/// </summary>
 	public void ValidateMultiBet(int section, bool row, int tab, string name)
 	{
@@ -2283,9 +2288,9 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 		string seat = null;
 		if (row)
 		{
-			for (int i = 0; i < 3; i++)
+			for (int i = 0; i < 4; i++)
 			{
-				totalAmount = curChip * 3;
+				totalAmount = curChip * 4;
 				if (totalAmount > GameController.Instance.balance)
 				{
 					throw new NotEnoughCoinsException();
@@ -2680,6 +2685,7 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 		int reqChips = 0;
 		ISFSArray dtArr = new SFSArray();
 		int alreadyProBets = 0;
+		int funds = 0;
 
 		try
 		{
@@ -2767,13 +2773,14 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 					dtArr.AddSFSObject(bt);
 				}
 			}
+			funds = GameController.Instance.balance + alreadyProBets;
 			SendRandomBetRequest(section, dtArr, GameController.Instance.tripleBetTabIndex, alreadyProBets, existingBets, reqChips, alreadyProBets);
 		}
 		catch (Exception e)
 		{
 			onError.Invoke(e);
 		}
-		if (reqChips <= GameController.Instance.balance + alreadyProBets)
+		if (reqChips <= funds)
 		{
 			return RandomBet.FULL;
 		}

@@ -3,8 +3,9 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// A 16 Cards row or column button: a tap stakes the current chip on every seat it connects. Its
-/// chip badge (an Image with a Text child, given by the screen) shows what it has placed.
+/// A 16 Cards row or column button: a tap stakes the current chip on every seat it connects, and
+/// GroupBet stakes it on the group as one bet. Its chip badge (an Image with a Text child, given
+/// by the screen) shows what it has placed.
 /// </summary>
 public class GroupButtonSC : MonoBehaviour
 {
@@ -62,6 +63,18 @@ public class GroupButtonSC : MonoBehaviour
         if (Cards != null)
         {
             Cards.SendBetArrayRequest(Section, row, tab, seat, Cards.OnError);
+        }
+    }
+
+    /// <summary>
+    /// The scene's other wiring of the button: one stake of the current chip on the whole row or
+    /// column, sent as one bet over its four seats.
+    /// </summary>
+    public void GroupBet()
+    {
+        if (Cards != null)
+        {
+            Cards.SendGroupBetRequest(seat, seat, Cards.OnError);
         }
     }
 
