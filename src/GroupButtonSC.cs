@@ -126,11 +126,13 @@ public class GroupButtonSC : MonoBehaviour
     }
 
     /// <summary>
-    /// The badge shows the sum of the chips bet through this button this round.
+    /// The badge shows the sum of the chips bet through this button this round: its spreads and
+    /// its stake as a group.
     /// </summary>
     public void UpdateTotalAmount()
     {
-        int total = 0;
+        int total;
+        Cards.groupBetDict.TryGetValue(seat, out total);
         foreach (int chip in chipValueHistory)
         {
             total += chip;

@@ -21,6 +21,11 @@ public class SixteenCardsTests
 
     static string Sprite(PlayerSession s, string path) => s.Find(path).GetComponent<Image>().sprite.name;
 
+    static void Do(PlayerSession s, params string[] commands)
+    {
+        foreach (string command in commands) s.Run(command);
+    }
+
     static void WaitForNextRound(PlayerSession s)
     {
         string round = GameController.Instance.spinID;
@@ -61,20 +66,14 @@ public class SixteenCardsTests
             Assert.Equal("NOT ENOUGH POINTS AND TOP UP YOUR ACCOUNT OR CONTACT ADMINISTATOR", Text(s, "Canvas/alertDialog/msgTxt"));
             Assert.Equal("1500", Balance(s));
             Assert.Equal("Play", Badge(s, "00"));
-            s.Run("click Canvas/alertDialog/okBtn");
-            s.Run("click selectedChip[2]");
-            s.Run("click AC");
-            s.Run("call AK GroupButtonSC GroupBet");
+            Do(s, "click Canvas/alertDialog/okBtn", "click selectedChip[2]", "click AC",
+                "call AK GroupButtonSC GroupBet");
             Assert.Equal("10", Badge(s, "02"));
             Assert.Equal("10", Badge(s, "32"));
             Assert.Equal("10", Badge(s, "AC"));
             Assert.Equal("10", Badge(s, "AK"));
             Assert.Equal("1450", Balance(s));
-            s.Run("click selectedChip[5]");
-            s.Run("click 23");
-            s.Run("click 23");
-            s.Run("click selectedChip[2]");
-            s.Run("click 23");
+            Do(s, "click selectedChip[5]", "click 23", "click 23", "click selectedChip[2]", "click 23");
             Assert.Equal("1000", Badge(s, "23"));
             Assert.Equal("MAXIMUM LIMIT REACHED", Text(s, "Canvas/alertDialog/msgTxt"));
             Assert.Equal("450", Balance(s));
@@ -88,18 +87,14 @@ public class SixteenCardsTests
         using (var s = new PlayerSession(roundSeconds: 10))
         {
             s.OpenGame("SC1");
-            s.Run("click selectedChip[2]");
-            s.Run("click secLeftRandom[0]");
+            Do(s, "click selectedChip[2]", "click secLeftRandom[0]");
             Assert.Equal(4, GameObject.FindObjectOfType<GameJoker16C>().seatBetDict.Count);
             Assert.Equal("9960", Balance(s));
             s.Run("key c");
             Assert.Equal("10000", Balance(s));
-            s.Run("click 23");
-            s.Run("click 23");
-            s.Run("call Canvas/Game16C GameJoker16C SendClearSingleBetRequest 10 23");
+            Do(s, "click 23", "click 23", "call Canvas/Game16C GameJoker16C SendClearSingleBetRequest 10 23");
             Assert.Equal("10", Badge(s, "23"));
-            s.Run("call AA GroupButtonSC GroupBet");
-            s.Run("key d");
+            Do(s, "call AA GroupButtonSC GroupBet", "key d");
             Assert.Equal("20", Badge(s, "23"));
             Assert.Equal("9960", Balance(s));
             s.Run("key Return");
@@ -107,7 +102,7 @@ public class SixteenCardsTests
             WaitForNextRound(s);
             s.Run("key r");
             Assert.Equal("20", Badge(s, "23"));
-            Assert.Equal("20", GameObject.FindObjectOfType<GameJoker16C>().groupBetDict["AA"].ToString());
+            Assert.Equal("20", Badge(s, "AA"));
             Assert.Equal("40", Text(s, Screen + "txtInPlay"));
         }
     }
@@ -118,10 +113,7 @@ public class SixteenCardsTests
         using (var s = new PlayerSession(roundSeconds: 20))
         {
             s.OpenGame("SC1");
-            s.Run("click selectedChip[2]");
-            s.Run("click 23");
-            s.Run("call AH GroupButtonSC GroupBet");
-            s.Run("click betButton");
+            Do(s, "click selectedChip[2]", "click 23", "call AH GroupButtonSC GroupBet", "click betButton");
             Assert.True(s.WaitForShown(Screen + "txtMsg: TICKET SAVED: 1000001"));
             Assert.Equal("9980", Balance(s));
             Assert.Contains("demo balance 9980", s.Server.Command("users"));
@@ -145,10 +137,9 @@ public class SixteenCardsTests
             // The new round shows its own power mode.
             Assert.True(s.Find(Screen + "wheel/powerSpinImg").activeSelf);
             s.Server.Command("next SC1 23");
-            s.Run("click selectedChip[2]");
-            s.Run("click 23");
-            s.Run("click betButton");
-            Assert.True(s.WaitFor(() => !s.Find("betButton").GetComponent<Button>().interactable && !s.Find("12").GetComponent<Button>().interactable, 8));
+            Do(s, "click selectedChip[2]", "click 23", "click betButton");
+            Assert.True(s.WaitFor(() => !s.Find("betButton").GetComponent<Button>().interactable
+                && !s.Find("12").GetComponent<Button>().interactable, 8));
             Assert.True(s.WaitForShown(Screen + "windialog2X/powerSpinTxt: 2X", 25));
             Assert.Contains(Screen + "windialog2X/winTxt: 320", s.Run("show"));
             Assert.Equal("CardValueI[2]", Sprite(s, Screen + "Result/child0"));
@@ -180,12 +171,8 @@ public class SixteenCardsTests
         using (var s = new PlayerSession(roundSeconds: 20))
         {
             s.OpenGame("SC1");
-            s.Run("click selectedChip[2]");
-            s.Run("click 33");
-            s.Run("click selectedChip[5]");
-            s.Run("click 00");
-            s.Run("click 00");
-            s.Run("click doubleUpBtn");
+            Do(s, "click selectedChip[2]", "click 33", "click selectedChip[5]", "click 00", "click 00",
+                "click doubleUpBtn");
             Assert.Equal("1000", Badge(s, "00"));
             Assert.Equal("20", Badge(s, "33"));
             Assert.Equal("8980", Balance(s));
@@ -201,16 +188,14 @@ public class SixteenCardsTests
         {
             s.Server.Command("transfer_points demo -9900");
             s.OpenGame("SC1");
-            s.Run("click selectedChip[2]");
-            s.Run("click secLeftRandom[1]");
+            Do(s, "click selectedChip[2]", "click secLeftRandom[1]");
             Assert.False(s.Find("Canvas/alertDialog").activeSelf);
             // Ten cards replace the six: their 60 comes back first.
             s.Run("click secLeftRandom[3]");
             Assert.False(s.Find("Canvas/alertDialog").activeSelf);
             Assert.Equal("0", Balance(s));
             Assert.Equal(10, GameObject.FindObjectOfType<GameJoker16C>().seatBetDict.Count);
-            s.Run("click selectedChip[3]");
-            s.Run("click secLeftRandom[0]");
+            Do(s, "click selectedChip[3]", "click secLeftRandom[0]");
             Assert.True(s.Find("Canvas/alertDialog").activeSelf);
             Assert.Equal(2, GameObject.FindObjectOfType<GameJoker16C>().seatBetDict.Count);
             Assert.Equal("0", Balance(s));
