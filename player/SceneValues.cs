@@ -32,9 +32,7 @@ public static partial class Scenes
         if (component is GameJoker16C sixteen) SixteenCards(sixteen);
     }
 
-    // 16 cards: the chips' values (under one parent, as HoverButton resets its siblings), the board's
-    // seats "vs" (value 0-3, suit 0-3) four to a row, and the row (suit) and column (value) buttons
-    // named as the screen's isGroupKey knows them.
+    // 16 cards: chips under one parent (HoverButton resets its siblings), seats "vs", rows AH-AS, columns AK-AA.
     static readonly int[] SixteenChips = { 1, 5, 10, 50, 100, 500 };
     static readonly string[] SixteenRows = { "AH", "AD", "AC", "AS" };
     static readonly string[] SixteenColumns = { "AK", "AQ", "AJ", "AA" };
@@ -47,7 +45,6 @@ public static partial class Scenes
             game.selectedChip[i].transform.SetParent(chips);
             game.selectedChip[i].AddComponent<HoverButton>().chips = SixteenChips[i];
         }
-        game.betButtonContainer.gameObject.AddComponent<GridLayoutGroup>().constraintCount = 4;
         for (int i = 0; i < 16; i++) game.betButtonContainer.Find(i / 4 + "" + i % 4);
         for (int i = 0; i < 4; i++)
         {
