@@ -117,6 +117,7 @@ public class SixteenCardsTests
             Assert.True(s.WaitForShown(Screen + "txtMsg: TICKET SAVED: 1000001"));
             Assert.Equal("9980", Balance(s));
             Assert.Contains("demo balance 9980", s.Server.Command("users"));
+            Assert.Single(GameController.Instance.multiBetHistory);
             string slip = File.ReadAllText(Directory.GetFiles(Path.Combine(s.Folder, "slips"))[0]);
             Assert.Contains("SC_GRP1 23 : 10", slip);
             Assert.Contains("SC_GRP4 00,10,20,30 : 10", slip);
