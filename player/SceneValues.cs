@@ -20,6 +20,9 @@ public static partial class Scenes
         { "GameSpinPrint.selectedChip", 6 },
         // 12 cards: the random buttons (4, 6, 8, 10 cards), the chips, the results strip.
         { "GameJoker.secLeftRandom", 4 }, { "GameJoker.selectedChip", 6 }, { "GameJoker.gamePlayHis", 10 },
+        // 16 cards: a random button per count (4, 6, 8, 10 cards) and the chips.
+        { "GameJoker16C.secLeftRandom", 4 },
+        { "GameJoker16C.selectedChip", 6 },
     };
 
     static partial void RegisterSceneValues()
@@ -55,6 +58,7 @@ public static partial class Scenes
             stw.infoTextMsg.transform.SetParent(stw.instructionPanel.transform);
         }
         if (component is ButtonSTW seat) seat.transform.Find("number").SetAsFirstSibling();
+        if (component is GameJoker16C sixteen) SixteenCards(sixteen);
         // 12 cards: the cards "vs" (value 0-2, suit 0-3), each with its image second (the won card's
         // flash); rows (a suit) and columns (a value) with the cards they connect, not placeholders (the
         // screen tells them from cards by a card's component); the chips in a panel of their own.
@@ -155,5 +159,38 @@ public static partial class Scenes
         seat.inputField.navigation = new Navigation { mode = Navigation.Mode.Explicit,
             selectOnLeft = button.FindSelectableOnLeft(), selectOnRight = button.FindSelectableOnRight(),
             selectOnUp = button.FindSelectableOnUp(), selectOnDown = button.FindSelectableOnDown() };
+    }
+
+    // 16 cards: chips under one parent (HoverButton resets its siblings), seats "vs", rows AH-AS, columns AK-AA.
+    static readonly int[] SixteenChips = { 1, 5, 10, 50, 100, 500 };
+    static readonly string[] SixteenRows = { "AH", "AD", "AC", "AS" };
+    static readonly string[] SixteenColumns = { "AK", "AQ", "AJ", "AA" };
+
+    static void SixteenCards(GameJoker16C game)
+    {
+        Transform chips = game.transform.Find("chips");
+        for (int i = 0; i < SixteenChips.Length; i++)
+        {
+            game.selectedChip[i].transform.SetParent(chips);
+            game.selectedChip[i].AddComponent<HoverButton>().chips = SixteenChips[i];
+        }
+        for (int i = 0; i < 16; i++) game.betButtonContainer.Find(i / 4 + "" + i % 4);
+        for (int i = 0; i < 4; i++)
+        {
+            SixteenGroup(game.rowButtonPanel, SixteenRows[i], true, i);
+            SixteenGroup(game.columnButtonPanel, SixteenColumns[i], false, i);
+        }
+    }
+
+    // Not a placeholder: asked whether it is a seat (GetComponent<ButtonSC>), it must say no.
+    static void SixteenGroup(Transform panel, string name, bool row, int tab)
+    {
+        var group = Child(panel.gameObject, name);
+        group.AddComponent<Button>();
+        var script = group.AddComponent<GroupButtonSC>();
+        script.row = row;
+        script.tab = tab;
+        script.ConnectButtons = new string[4];
+        for (int i = 0; i < 4; i++) script.ConnectButtons[i] = row ? i + "" + tab : tab + "" + i;
     }
 }
