@@ -2,13 +2,18 @@
 // lengths tied to another count, and values set on objects that come from placeholders.
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 
 public static partial class Scenes
 {
     // "Type.field" -> the array's length in the scene.
     static readonly Dictionary<string, int> ArrayLengthTable = new Dictionary<string, int>
     {
+        // Triple Chance: one random button per count of sec2RandBetChips / sec3RandBetChips; six chips.
+        { "Game.secLeftRandom", 7 }, { "Game.secRightRandom", 7 }, { "Game.selectedChip", 6 },
     };
+
+    static readonly int[] TripleChanceChips = { 1, 5, 10, 50, 100, 500 };
 
     static partial void RegisterSceneValues()
     {
@@ -25,5 +30,27 @@ public static partial class Scenes
         if (component is Header header) header.ClaimPopup.SetActive(false);
         if (component is Aptitude.GameController controller) controller.alertBox.SetActive(false);
         if (component is LobbyCS lobby) lobby.bannerDialog.SetActive(false);
+        // Triple Chance: the chips in one bar with their denominations; the right panel holds the
+        // triple panel, whose tab switch shows only the current tab from the first frame; the double
+        // board and each triple tab are grids ten seats wide; the insufficient-balance boxes hidden.
+        if (component is Game tc)
+        {
+            var chips = new GameObject("chips");
+            chips.transform.SetParent(tc.transform);
+            for (int i = 0; i < tc.selectedChip.Length; i++)
+            {
+                tc.selectedChip[i].transform.SetParent(chips.transform);
+                tc.selectedChip[i].GetComponent<HoverButton>().chips = TripleChanceChips[i];
+            }
+            tc.rightPanel.name = "RightPanel";
+            tc.tripleBetContainer.name = "TripleBetPanel";
+            tc.tripleBetContainer.transform.SetParent(tc.rightPanel.transform);
+            tc.tripleBetContainer.AddComponent<tripleNumberPanelSwitch>();
+            tc.doubleBetContainer.AddComponent<GridLayoutGroup>().constraintCount = 10;
+            for (int i = 0; i < 10; i++)
+                tc.tripleBetContainer.transform.Find((i * 100).ToString("000") + "Pan/InnerFrame").gameObject.AddComponent<GridLayoutGroup>().constraintCount = 10;
+            tc.insuffBalanceBox.SetActive(false);
+            tc.insuffBalanceBoxR.SetActive(false);
+        }
     }
 }

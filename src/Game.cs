@@ -673,6 +673,7 @@ public class Game : MonoBehaviour, GameCentre
 
 
     public void OpenPanel(bool open) {
+        wheelPanel.SetActive(open);
     }
 
     /// <summary>
@@ -792,7 +793,7 @@ public class Game : MonoBehaviour, GameCentre
         GameObject tripleBetTab = panelSwitch.GetTabById(index);
         // The triple slot is marked in a coroutine half a second later. This gives the panel
         // switch above time to show the right tab before its slot is looked up.
-        StartCoroutine(test(tripleBetTab, number, myNumberInTripleBet));
+        StartCoroutine(test(tripleBetTab, number, myNumberInTripleBet, myNumberInTripleBet ? seatBetDict[winningSeat] : 0));
 
         if (myNumberInTripleBet) {
             int chips = seatBetDict[winningSeat];
@@ -835,17 +836,15 @@ public class Game : MonoBehaviour, GameCentre
     }
 
     /// <summary>
-    /// Paints the winning triple slot on the given tab. It uses seatBetDict as it stood when the
-    /// coroutine started, so it reads after HighlightWonNumber has cleared it. The lookup by seat
-    /// then only finds a value if the dictionary was refilled.
+    /// Paints the winning triple slot on the given tab. chips is the seat's stake, taken before
+    /// HighlightWonNumber clears seatBetDict.
     /// </summary>
-    private IEnumerator test(GameObject panelTab, string number, bool tripleBetWon) {
+    private IEnumerator test(GameObject panelTab, string number, bool tripleBetWon, int chips) {
         yield return new WaitForSeconds(.5f);
         GameObject seatObj = panelTab.transform.Find("InnerFrame").Find(number).gameObject;
         GameController gameController = GameController.Instance;
         if (tripleBetWon) {
             string seat = seatObj.GetComponent<UISetup>().seat;
-            int chips = seatBetDict[seat];
             seatObj.GetComponent<Image>().sprite = myNumberWonImg;
             if (gameController.betPriceMap.ContainsKey(seat.Length)) {
                 int prize = gameController.betPriceMap[seat.Length];
@@ -895,6 +894,10 @@ public class Game : MonoBehaviour, GameCentre
     }
 
     public void EnableInfoAnimation(bool enable) {
+        if (enable)
+            infoBtn.GetComponent<Animator>().CrossFade("InfoBtnAnimation", 0f);
+        else
+            infoBtn.GetComponent<Animator>().CrossFade("InfoIdleAnimation", 0f);
     }
 
     public void EnableWinLabel(bool enable) {
@@ -988,6 +991,8 @@ public class Game : MonoBehaviour, GameCentre
     #endregion
 
     public void Blink() {
+        blinkAnimator.gameObject.SetActive(true);
+        blinkAnimator.Play("blinkanim");
     }
 
     public void SwitchDoubleBtn(bool switchs) {
@@ -1311,6 +1316,9 @@ public class Game : MonoBehaviour, GameCentre
 
 		UnityEngine.Debug.Log(nextSpin + " ext spin");
 		UpdateMsg();
+		this.powerSpinMode = powerM;
+		if (this.powerSpinMode)
+			this.powerSpinValue = powerV;
 		this.UpdatePowerModeOnRest(this.powerSpinMode, this.powerSpinValue);
         frameSparkle.Play("IdleFrameSparkle");
         highSparkle.Play("HighSparkleIdle");
@@ -1413,8 +1421,7 @@ public class Game : MonoBehaviour, GameCentre
             }
             if (UIManager.Instance.Print && UIManager.Instance.cancelPrint) {
                 foreach (GameHistory history in GameController.Instance.gameHistory) {
-                    // The printed ticket is matched against GameController.ticketID, not tid.
-                    if (history.ticketId.ToString() == GameController.Instance.ticketID) {
+                    if (history.ticketId.ToString() == tid) {
                         UIManager.Instance.printJob.CreateData (history, PrinterJob.PrintType.CANCEL, 0);
                     }
                 }
@@ -1888,6 +1895,8 @@ public class Game : MonoBehaviour, GameCentre
                 int existingBet = seatBetDict[seat];
                 existingBet -= lastBet;
                 seatBetDict[seat] = existingBet;
+                // An emptied seat leaves the board, or the ticket would carry a stake of 0.
+                if (existingBet <= 0) seatBetDict.Remove(seat);
                 OnUndo(seat, existingBet);
             }
         }
@@ -2410,6 +2419,7 @@ public class Game : MonoBehaviour, GameCentre
     /// </summary>
     public Aptitude.RandomBet GenRandomBet(int section, int chip, Action<System.Exception> onError) {
         int total =0;
+        bool full = true;
         ISFSArray betArray = new SFSArray ();
         int prevBetTotal = 0;
 
@@ -2483,15 +2493,15 @@ public class Game : MonoBehaviour, GameCentre
                 }
             }
 
+            full = total <= GameController.Instance.balance+prevBetTotal;
             this.SendRandomBetRequest (section, betArray, GameController.Instance.tripleBetTabIndex, prevBetTotal, prevBetSeatList, total, prevBetTotal);
         } catch (Exception e) {
             onError.Invoke(e);
         }
 
-        // FULL means every drawn seat fitted. PARTIAL means some did. NONE means none did or
-        // validation threw. When validation throws, betArray is empty and total is 0, so the first
-        // test still reads as FULL.
-        if (total <= GameController.Instance.balance+prevBetTotal) {
+        // FULL means every drawn seat fitted, tested before SendRandomBetRequest charged them.
+        // PARTIAL means some did. NONE means none did. When validation throws, full stays true.
+        if (full) {
             return RandomBet.FULL;
         } else if (betArray.Count > 0) {
             return RandomBet.PARTIAL;

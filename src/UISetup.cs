@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// A Triple Chance seat button ("7", "07", "472"): its seat is its GameObject's name. A tap stakes
-/// the current chip on it; in keyboard mode its input field takes a typed stake instead.
+/// the current chip on it; in keyboard mode it also opens its input field, which takes a typed stake.
 /// </summary>
 public class UISetup : MonoBehaviour
 {
@@ -48,6 +48,10 @@ public class UISetup : MonoBehaviour
         if (TripleChance != null)
         {
             TripleChance.SendBetRequest(seat, TripleChance.OnError);
+        }
+        if (UIManager.Instance.inputType == INPUT_TYPE.KEYBOARD)
+        {
+            numberSelection();
         }
     }
 
@@ -114,10 +118,19 @@ public class UISetup : MonoBehaviour
 
     /// <summary>
     /// Keyboard entry: opens the seat's input field and gives it the focus, so the screen's arrow
-    /// and Tab keys move on from this seat.
+    /// and Tab keys move on from this seat: the field's neighbours are the seat's.
     /// </summary>
     public void numberSelection()
     {
+        Button seatButton = GetComponent<Button>();
+        inputField.navigation = new Navigation
+        {
+            mode = Navigation.Mode.Explicit,
+            selectOnLeft = seatButton.FindSelectableOnLeft(),
+            selectOnRight = seatButton.FindSelectableOnRight(),
+            selectOnUp = seatButton.FindSelectableOnUp(),
+            selectOnDown = seatButton.FindSelectableOnDown()
+        };
         inputField.gameObject.SetActive(true);
         inputField.text = string.Empty;
         EventSystem.current.SetSelectedGameObject(inputField.gameObject, new BaseEventData(EventSystem.current));
