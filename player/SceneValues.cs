@@ -31,8 +31,8 @@ public static partial class Scenes
         if (component is Aptitude.GameController controller) controller.alertBox.SetActive(false);
         if (component is LobbyCS lobby) lobby.bannerDialog.SetActive(false);
         // Triple Chance: the chips in one bar with their denominations; the right panel holds the
-        // triple panel, whose tab switch shows only the current tab from the first frame; the double
-        // board and each triple tab are grids ten seats wide; the insufficient-balance boxes hidden.
+        // triple panel, both with the tab switch (it shows only the current tab from the first frame);
+        // the double board and each triple tab are grids ten seats wide; the insufficient-balance boxes hidden.
         if (component is Game tc)
         {
             var chips = new GameObject("chips");
@@ -45,6 +45,7 @@ public static partial class Scenes
             tc.rightPanel.name = "RightPanel";
             tc.tripleBetContainer.name = "TripleBetPanel";
             tc.tripleBetContainer.transform.SetParent(tc.rightPanel.transform);
+            tc.rightPanel.AddComponent<tripleNumberPanelSwitch>();
             tc.tripleBetContainer.AddComponent<tripleNumberPanelSwitch>();
             tc.doubleBetContainer.AddComponent<GridLayoutGroup>().constraintCount = 10;
             for (int i = 0; i < 10; i++)
