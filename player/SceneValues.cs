@@ -11,9 +11,10 @@ public static partial class Scenes
     {
         // Triple Chance: one random button per count of sec2RandBetChips / sec3RandBetChips; six chips.
         { "Game.secLeftRandom", 7 }, { "Game.secRightRandom", 7 }, { "Game.selectedChip", 6 },
+        // Spin 2 Win: its four random buttons (2, 4, 6, 8 seats) and six chips.
+        { "GameSpinPrint.secLeftRandom", 4 },
+        { "GameSpinPrint.selectedChip", 6 },
     };
-
-    static readonly int[] TripleChanceChips = { 1, 5, 10, 50, 100, 500 };
 
     static partial void RegisterSceneValues()
     {
@@ -35,12 +36,11 @@ public static partial class Scenes
         // the double board and each triple tab are grids ten seats wide; the insufficient-balance boxes hidden.
         if (component is Game tc)
         {
-            var chips = new GameObject("chips");
-            chips.transform.SetParent(tc.transform);
-            for (int i = 0; i < tc.selectedChip.Length; i++)
+            int[] chips = { 1, 5, 10, 50, 100, 500 };
+            for (int i = 0; i < chips.Length; i++)
             {
-                tc.selectedChip[i].transform.SetParent(chips.transform);
-                tc.selectedChip[i].GetComponent<HoverButton>().chips = TripleChanceChips[i];
+                tc.selectedChip[i].transform.SetParent(tc.transform.Find("chips"));
+                tc.selectedChip[i].GetComponent<HoverButton>().chips = chips[i];
             }
             tc.rightPanel.name = "RightPanel";
             tc.tripleBetContainer.name = "TripleBetPanel";
@@ -53,5 +53,20 @@ public static partial class Scenes
             tc.insuffBalanceBox.SetActive(false);
             tc.insuffBalanceBoxR.SetActive(false);
         }
+        // Spin 2 Win: the seats' container is found as "BetContainer", a seat's first child is its number,
+        // the chips (their denominations) side by side in one bar, the status line in the instruction panel.
+        if (component is GameSpinPrint stw)
+        {
+            stw.singleBetContainer.name = "BetContainer";
+            int[] chips = { 1, 5, 10, 50, 100, 500 };
+            for (int i = 0; i < chips.Length; i++)
+            {
+                stw.selectedChip[i].GetComponent<HoverButton>().chips = chips[i];
+                stw.selectedChip[i].transform.SetParent(stw.transform.Find("chips"));
+                stw.selectedChip[i].transform.localPosition = new Vector3(100 * i, 0, 0);
+            }
+            stw.infoTextMsg.transform.SetParent(stw.instructionPanel.transform);
+        }
+        if (component is ButtonSTW seat) seat.transform.Find("number").SetAsFirstSibling();
     }
 }
