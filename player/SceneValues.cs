@@ -15,6 +15,8 @@ public static partial class Scenes
         // Roulette: 38 seats ("37" is 00) and five chips.
         { "GameR.BetButtons", 38 },
         { "GameR.selectedChip", 5 },
+        // Triple Chance: one random button per count of sec2RandBetChips / sec3RandBetChips; six chips.
+        { "Game.secLeftRandom", 7 }, { "Game.secRightRandom", 7 }, { "Game.selectedChip", 6 },
         // Spin 2 Win: its four random buttons (2, 4, 6, 8 seats) and six chips.
         { "GameSpinPrint.secLeftRandom", 4 },
         { "GameSpinPrint.selectedChip", 6 },
@@ -43,6 +45,28 @@ public static partial class Scenes
         // Roulette: the board, its group buttons, the chips, the result tray; a seat's field moves to the seats beside it.
         if (component is GameR roulette) BuildRouletteTable(roulette);
         if (component is BetButton rouletteSeat) LinkSeatField(rouletteSeat);
+        // Triple Chance: the chips in one bar with their denominations; the right panel holds the
+        // triple panel, both with the tab switch (it shows only the current tab from the first frame);
+        // the double board and each triple tab are grids ten seats wide; the insufficient-balance boxes hidden.
+        if (component is Game tc)
+        {
+            int[] chips = { 1, 5, 10, 50, 100, 500 };
+            for (int i = 0; i < chips.Length; i++)
+            {
+                tc.selectedChip[i].transform.SetParent(tc.transform.Find("chips"));
+                tc.selectedChip[i].GetComponent<HoverButton>().chips = chips[i];
+            }
+            tc.rightPanel.name = "RightPanel";
+            tc.tripleBetContainer.name = "TripleBetPanel";
+            tc.tripleBetContainer.transform.SetParent(tc.rightPanel.transform);
+            tc.rightPanel.AddComponent<tripleNumberPanelSwitch>();
+            tc.tripleBetContainer.AddComponent<tripleNumberPanelSwitch>();
+            tc.doubleBetContainer.AddComponent<GridLayoutGroup>().constraintCount = 10;
+            for (int i = 0; i < 10; i++)
+                tc.tripleBetContainer.transform.Find((i * 100).ToString("000") + "Pan/InnerFrame").gameObject.AddComponent<GridLayoutGroup>().constraintCount = 10;
+            tc.insuffBalanceBox.SetActive(false);
+            tc.insuffBalanceBoxR.SetActive(false);
+        }
         // Spin 2 Win: the seats' container is found as "BetContainer", a seat's first child is its number,
         // the chips (their denominations) side by side in one bar, the status line in the instruction panel.
         if (component is GameSpinPrint stw)
