@@ -1,4 +1,3 @@
-using System;
 using Aptitude;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -131,14 +130,21 @@ public class LoginTests
         {
             session.Server.Command("lag 2000");
             session.OpenGame("TC1");
-            Assert.True(session.WaitFor(() => GameController.Instance.lagProcessed, 15));
-            double serverLeft = (session.Server.FindRoom("TC1").DrawAt - DateTime.Now).TotalSeconds;
-            Assert.InRange(serverLeft - UIManager.Instance.gameTime, 1.5, 4.5);
+            // The timer just before and just after the lag is handled: the lag's seconds come off it.
+            int before = 0;
+            Assert.True(session.WaitFor(() =>
+            {
+                if (GameController.Instance.lagProcessed) return true;
+                before = UIManager.Instance.gameTime;
+                return false;
+            }, 15));
+            Assert.InRange(before - UIManager.Instance.gameTime, 2, 4);
             Assert.False(session.Find("Canvas/retryConPanel").activeSelf);
-
+        }
+        using (var session = new PlayerSession())
+        {
             session.Server.Command("lag 6000");
-            session.Run("call Canvas/header Header CloseTripleChance");
-            session.Run("call Canvas/lobby LobbyCS gamePlayBtnPressed TC1");
+            session.OpenGame("TC1");
             Assert.True(session.WaitFor(() => session.Find("Canvas/retryConPanel").activeSelf, 20));
             Assert.Contains("Unable to connect server...", session.Run("show Canvas/alertDialog"));
         }
