@@ -3,8 +3,9 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// A 16 Cards row or column button: a tap stakes the current chip on every seat it connects. Its
-/// chip badge (an Image with a Text child, given by the screen) shows what it has placed.
+/// A 16 Cards row or column button: a tap stakes the current chip on every seat it connects, and
+/// GroupBet stakes it on the group as one bet. Its chip badge (an Image with a Text child, given
+/// by the screen) shows what it has placed.
 /// </summary>
 public class GroupButtonSC : MonoBehaviour
 {
@@ -66,6 +67,18 @@ public class GroupButtonSC : MonoBehaviour
     }
 
     /// <summary>
+    /// The scene's other wiring of the button: one stake of the current chip on the whole row or
+    /// column, sent as one bet over its four seats.
+    /// </summary>
+    public void GroupBet()
+    {
+        if (Cards != null)
+        {
+            Cards.SendGroupBetRequest(seat, seat, Cards.OnError);
+        }
+    }
+
+    /// <summary>
     /// flag is unused: every caller passes false.
     /// </summary>
     public void valueUpdates(int chip, bool flag)
@@ -113,11 +126,13 @@ public class GroupButtonSC : MonoBehaviour
     }
 
     /// <summary>
-    /// The badge shows the sum of the chips bet through this button this round.
+    /// The badge shows the sum of the chips bet through this button this round: its spreads and
+    /// its stake as a group.
     /// </summary>
     public void UpdateTotalAmount()
     {
-        int total = 0;
+        int total;
+        Cards.groupBetDict.TryGetValue(seat, out total);
         foreach (int chip in chipValueHistory)
         {
             total += chip;
