@@ -1267,7 +1267,7 @@ public class GameDC : MonoBehaviour, GameCentre
         this.gameTime = gameTime;
         inPlay = 0;
         UpdateMsg();
-        UpdatePowerModeOnRest(powerSpinMode, powerSpinValue);
+        UpdatePowerModeOnRest(powerM, powerV);
 
         ClrAction();
         UpdateNextSpinTxt(nextSpin);
@@ -1281,6 +1281,9 @@ public class GameDC : MonoBehaviour, GameCentre
         highlight.GetComponent<HighlightDC>().StopHighlightAnim();
         seatBetDict.Clear();
         UIManager.Instance.CloseWinDialog();
+        // Kept after CloseWinDialog, which picks the last draw's dialog by its power value.
+        powerSpinMode = powerM;
+        powerSpinValue = powerV;
         UpdateInPlayChips(inPlay);
         UpdateTimer((int)gameTime);
 
@@ -1368,7 +1371,7 @@ public class GameDC : MonoBehaviour, GameCentre
             {
                 foreach(GameHistory gh in Aptitude.GameController.Instance.gameHistory)
                 {
-                    if (gh.ticketId.ToString() == Aptitude.GameController.Instance.ticketID)
+                    if (gh.ticketId.ToString() == tid)
                     {
                         UIManager.Instance.printJob.CreateData(gh, PrinterJob.PrintType.CANCEL);
                     }
@@ -2543,6 +2546,7 @@ public class GameDC : MonoBehaviour, GameCentre
         ISFSArray randomBets = new SFSArray();
 
         int prevRandomPoints = 0;
+        int balance = Aptitude.GameController.Instance.balance;
         try
         {
             ValidateRandBet(section, chip);
@@ -2637,8 +2641,9 @@ public class GameDC : MonoBehaviour, GameCentre
             onError(e);
         }
 
-        // FULL when every drawn seat fits, PARTIAL when some were sent, NONE when none were.
-        if (totalRandomBetChipsRequired <= (Aptitude.GameController.Instance.balance + prevRandomPoints))
+        // FULL when every drawn seat fits, PARTIAL when some were sent, NONE when none were. The
+        // balance is the one before SendRandomBetRequest charged the seats.
+        if (totalRandomBetChipsRequired <= (balance + prevRandomPoints))
         {
             return RandomBet.FULL;
         }

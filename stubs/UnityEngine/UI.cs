@@ -141,6 +141,9 @@ namespace UnityEngine.UI
             }
             int index = siblings.IndexOf(this);
             if (index < 0) return null;
+            // Alone over a selectable parent (a seat's input field), it has the parent's place.
+            var under = parent.m_go.FindComponent<Selectable>();
+            if (siblings.Count == 1 && (object)under != null && under.enabled) return under.Find(null, direction, vertical);
             int step = 1;
             if (vertical)
             {
