@@ -21,8 +21,7 @@ public static partial class Scenes
         EngineHost.ComponentAdded += OnComponentAdded;
     }
 
-    static readonly int[] DcChips = { 1, 5, 10, 50, 100, 500 };
-
+    // A screen's chip buttons in one row ("chips") under it, named and valued by their denominations.
     static void Chips(GameObject game, GameObject[] chips, int[] values)
     {
         var row = new GameObject("chips");
@@ -44,7 +43,7 @@ public static partial class Scenes
         // Double Chance: the chips in one row with their denominations, the unused box hidden, seats in rows of 10.
         if (component is GameDC dc)
         {
-            Chips(dc.gameObject, dc.selectedChip, DcChips);
+            Chips(dc.gameObject, dc.selectedChip, new[] { 1, 5, 10, 50, 100, 500 });
             dc.insuffBalanceBox.SetActive(false);
             dc.singleBetContainer.AddComponent<UnityEngine.UI.GridLayoutGroup>().constraintCount = 10;
             dc.doubleBetContainer.AddComponent<UnityEngine.UI.GridLayoutGroup>().constraintCount = 10;
