@@ -25,6 +25,20 @@ public class DoubleChanceTests
 
     static string Show(PlayerSession s) => s.Run("show Canvas");
 
+    /// <summary>
+    /// "show" lists every one of the texts (a seat's stake is "...Container/SEAT/valueTxt: N").
+    /// </summary>
+    static void Shows(PlayerSession s, params string[] texts)
+    {
+        string shown = Show(s);
+        foreach (string text in texts)
+        {
+            Assert.Contains(text, shown);
+        }
+    }
+
+    const string Balance = "Canvas/header/balanceTxt: ";
+
     static void Bet(PlayerSession s, int chip, params string[] seats)
     {
         s.Run("click " + Dc + "chips/chip" + chip);
@@ -43,15 +57,11 @@ public class DoubleChanceTests
         using (var s = new PlayerSession())
         {
             GameDC dc = Open(s);
-            string shown = Show(s);
-            Assert.Contains("Canvas/header/balanceTxt: 10000", shown);
-            Assert.Matches(@"Canvas/header/hidTxt: \d+DC\d+", shown);
-            Assert.Matches(@"GameDC/txtTimer: 00:[0-3]\d", shown);
+            Assert.Matches(@"Canvas/header/hidTxt: \d+DC\d+", Show(s));
+            Assert.Matches(@"GameDC/txtTimer: 00:[0-3]\d", Show(s));
             Assert.InRange(dc.timerBg.fillAmount, 0.8f, 1f);
             string last = s.Server.FindRoom("DC1").Results[0].Lucky;
-            Assert.Contains("GameDC/gamePlayHis[0]: " + last, shown);
-            Assert.Contains("GameDC/gamePlayHis[10]: " + last[1], shown);
-            Assert.Contains("GameDC/spinTime[9]: ", shown);
+            Shows(s, Balance + "10000", "gamePlayHis[0]: " + last, "gamePlayHis[10]: " + last[1], "spinTime[9]: ");
         }
     }
 
@@ -62,23 +72,15 @@ public class DoubleChanceTests
         {
             Open(s, "player2", "pass2");
             Bet(s, 500, "5", "05");
-            string shown = Show(s);
-            Assert.Contains("singleBetContainer/5/valueTxt: 500", shown);
-            Assert.Contains("doubleBetContainer/05/valueTxt: 500", shown);
-            Assert.Contains("Canvas/header/balanceTxt: 1000", shown);
+            Shows(s, "singleBetContainer/5/valueTxt: 500", "doubleBetContainer/05/valueTxt: 500", Balance + "1000");
 
             Bet(s, 10, "05");
-            shown = Show(s);
-            Assert.Contains("Canvas/alertDialog/msgTxt: " + Constants.MAX_LIMIT_REACHED, shown);
-            Assert.Contains("doubleBetContainer/05/valueTxt: 500", shown);
+            Shows(s, "Canvas/alertDialog/msgTxt: " + Constants.MAX_LIMIT_REACHED, "doubleBetContainer/05/valueTxt: 500");
 
             s.Run("click Canvas/alertDialog/okBtn");
             Bet(s, 500, "6", "7", "8");
-            shown = Show(s);
-            Assert.Contains("NOT ENOUGH POINTS AND TOP UP", shown);
-            Assert.DoesNotContain("singleBetContainer/8/valueTxt", shown);
-            Assert.Contains("Canvas/header/balanceTxt: 0", shown);
-            Assert.Contains("GameDC/txtInPlay: 2000", shown);
+            Shows(s, "NOT ENOUGH POINTS AND TOP UP", Balance + "0", "GameDC/txtInPlay: 2000");
+            Assert.DoesNotContain("singleBetContainer/8/valueTxt", Show(s));
         }
     }
 
@@ -96,23 +98,19 @@ public class DoubleChanceTests
             s.Run("key Tab");
             s.Run("key DownArrow");
             s.Run("type " + Dc + "doubleBetContainer/10/inputField 40");
-            string shown = Show(s);
-            Assert.Contains("singleBetContainer/5/valueTxt: 30", shown);
-            Assert.Contains("singleBetContainer/6/valueTxt: 20", shown);
-            Assert.Contains("doubleBetContainer/10/valueTxt: 40", shown);
-            Assert.Contains("Canvas/header/balanceTxt: 9910", shown);
+            Shows(s, "singleBetContainer/5/valueTxt: 30", "singleBetContainer/6/valueTxt: 20",
+                "doubleBetContainer/10/valueTxt: 40", Balance + "9910");
 
             s.Run("key D");
-            Assert.Contains("doubleBetContainer/10/valueTxt: 80", Show(s));
+            Shows(s, "doubleBetContainer/10/valueTxt: 80");
             s.Run("key Return");
             Assert.True(s.WaitForShown("TICKET SAVED: "));
-            Assert.Contains("Canvas/header/balanceTxt: 9820", Show(s));
+            Shows(s, Balance + "9820");
             s.Run("key R");
-            Assert.Contains("singleBetContainer/6/valueTxt: 40", Show(s));
+            Shows(s, "singleBetContainer/6/valueTxt: 40");
             s.Run("key C");
-            shown = Show(s);
-            Assert.DoesNotContain("valueTxt", shown);
-            Assert.Contains("Canvas/header/balanceTxt: 9820", shown);
+            Shows(s, Balance + "9820");
+            Assert.DoesNotContain("valueTxt", Show(s));
 
             s.Run("key I");
             Assert.True(s.Find(Dc + "infoPanel").activeSelf);
@@ -134,28 +132,23 @@ public class DoubleChanceTests
             Assert.Equal(10, dc.seatBetDict.Count);
             Assert.All(dc.seatBetDict.Keys, seat => Assert.Equal(2, seat.Length));
             Assert.Equal(dc.randSpritesEnabled, s.Find(Dc + "secLeftRandom[1]").GetComponent<Image>().sprite);
-            Assert.Contains("Canvas/header/balanceTxt: 9900", Show(s));
+            Shows(s, Balance + "9900");
 
             s.Run("click " + Dc + "clearBtn");
             Assert.Empty(dc.seatBetDict);
-            Assert.Contains("Canvas/header/balanceTxt: 10000", Show(s));
+            Shows(s, Balance + "10000");
 
             Bet(s, 10, "5", "5", "05");
             s.Run("call " + Dc + " GameDC SendClearSingleBetRequest 10 5");
-            Assert.Contains("singleBetContainer/5/valueTxt: 10", Show(s));
+            Shows(s, "singleBetContainer/5/valueTxt: 10");
             s.Run("click " + Dc + "doubleUpBtn");
-            string shown = Show(s);
-            Assert.Contains("singleBetContainer/5/valueTxt: 20", shown);
-            Assert.Contains("doubleBetContainer/05/valueTxt: 20", shown);
-            Assert.Contains("Canvas/header/balanceTxt: 9960", shown);
+            Shows(s, "singleBetContainer/5/valueTxt: 20", "doubleBetContainer/05/valueTxt: 20", Balance + "9960");
 
             s.Run("click " + Dc + "betBtn");
             Assert.True(s.WaitForShown("TICKET SAVED: "));
             Assert.DoesNotContain("valueTxt", Show(s));
             s.Run("click " + Dc + "rebetBtn");
-            shown = Show(s);
-            Assert.Contains("doubleBetContainer/05/valueTxt: 20", shown);
-            Assert.Contains("Canvas/header/balanceTxt: 9920", shown);
+            Shows(s, "doubleBetContainer/05/valueTxt: 20", Balance + "9920");
         }
     }
 
@@ -169,8 +162,7 @@ public class DoubleChanceTests
             s.Run("click " + Dc + "betBtn");
             Assert.True(s.WaitForShown("TICKET SAVED: "));
             string id = GameController.Instance.ticketID;
-            Assert.Contains("GameDC/txtMsg: " + Constants.TICKET_SAVED + id, Show(s));
-            Assert.Contains("Canvas/header/balanceTxt: 9850", Show(s));
+            Shows(s, "GameDC/txtMsg: " + Constants.TICKET_SAVED + id, Balance + "9850");
             Assert.Equal(9850L, s.Server.Data.users[0].balance);
             string slip = File.ReadAllText(Assert.Single(Directory.GetFiles(Scenes.PrinterDir, "*" + id + "-BETSAVED.txt")));
             Assert.Contains("5 : 50", slip);
@@ -193,7 +185,7 @@ public class DoubleChanceTests
             long round = s.Server.FindRoom("DC1").GameId;
             Assert.True(s.WaitFor(() => s.Server.FindRoom("DC1").GameId != round && dc.gameTimeR > 7, 30));
             // The new round's power mode shows at its reset (fault 6).
-            Assert.Contains(Dc + "wheel/powerSpinTxt: 3X", Show(s));
+            Shows(s, Dc + "wheel/powerSpinTxt: 3X");
             s.Server.Command("power DC1 3");
             s.Server.Command("next DC1 45");
             string before = s.Server.FindRoom("DC1").Results[0].Lucky;
@@ -206,13 +198,8 @@ public class DoubleChanceTests
             Assert.Equal("4", dc.spinScriptCS2.number);
             Assert.Equal("5", dc.spinScriptCS3.number);
             Assert.True(s.WaitFor(() => s.Find(Dc + "windialog2X").activeSelf, 10));
-            string shown = Show(s);
-            Assert.Contains("windialog2X/winTxt: 2700", shown);
-            Assert.Contains("windialog2X/powerSpinTxt: 3X", shown);
-            Assert.Contains("Canvas/header/balanceTxt: 12680", shown);
-            Assert.Contains("gamePlayHis[0]: 45", shown);
-            Assert.Contains("gamePlayHis[10]: 5", shown);
-            Assert.Contains("gamePlayHis[1]: " + before, shown);
+            Shows(s, "windialog2X/winTxt: 2700", "windialog2X/powerSpinTxt: 3X", Balance + "12680",
+                "gamePlayHis[0]: 45", "gamePlayHis[10]: 5", "gamePlayHis[1]: " + before);
         }
     }
 
@@ -224,7 +211,7 @@ public class DoubleChanceTests
             s.OpenGame("DC1");
             s.Run("call Canvas/header Header CloseTripleChance");
             Assert.True(s.WaitFor(() => s.Find("Canvas/lobby").activeSelf && s.Find("Canvas/GameDC") == null));
-            Assert.Contains("Canvas/header/titleTxt: LOBBY", Show(s));
+            Shows(s, "Canvas/header/titleTxt: LOBBY");
             Assert.Empty(GameDC.betButtons);
         }
     }
@@ -253,18 +240,14 @@ public class DoubleChanceTests
 
             // A stake not sent is handed back when betting closes, and the board takes no more.
             Bet(s, 100, "9");
-            Assert.Contains("Canvas/header/balanceTxt: 9885", Show(s));
+            Shows(s, Balance + "9885");
             Assert.True(s.WaitFor(() => dc.gameTimeR <= 5, 15));
             s.Run("click " + Dc + "singleBetContainer/3");
-            Assert.Contains("Canvas/header/balanceTxt: 9985", Show(s));
+            Shows(s, Balance + "9985");
             Assert.Empty(dc.seatBetDict);
 
             Assert.True(s.WaitFor(() => s.Find(Dc + "betSlotInfoLayer/winDialogPrefab(Clone)").activeSelf, 30));
-            string shown = Show(s);
-            Assert.Contains("winDialogPrefab(Clone)/totalWinTxt: 945", shown);
-            Assert.Contains("winDialogPrefab(Clone)/singleWinTxt: 45", shown);
-            Assert.Contains("winDialogPrefab(Clone)/doubleWinTxt: 900", shown);
-            Assert.Contains("GameDC/winTxt: 945", shown);
+            Shows(s, "(Clone)/totalWinTxt: 945", "(Clone)/singleWinTxt: 45", "(Clone)/doubleWinTxt: 900", "GameDC/winTxt: 945");
         }
     }
 
@@ -278,13 +261,12 @@ public class DoubleChanceTests
             s.Run("click " + Dc + "secLeftRandom[4]");
             Assert.Equal(25, dc.seatBetDict.Count);
             Assert.DoesNotContain(Constants.NOT_ENOUGH_POINTS, Show(s));
-            Assert.Contains("Canvas/header/balanceTxt: 750", Show(s));
+            Shows(s, Balance + "750");
 
             s.Run("click " + Dc + "chips/chip100");
             s.Run("click " + Dc + "secLeftRandom[4]");
             Assert.Equal(20, dc.seatBetDict.Count);
-            Assert.Contains("GameDC/txtMsg: " + Constants.NOT_ENOUGH_POINTS, Show(s));
-            Assert.Contains("Canvas/header/balanceTxt: 0", Show(s));
+            Shows(s, "GameDC/txtMsg: " + Constants.NOT_ENOUGH_POINTS, Balance + "0");
         }
     }
 
@@ -297,12 +279,8 @@ public class DoubleChanceTests
             Bet(s, 100, "6");
             Bet(s, 500, "05", "7");
             s.Run("click " + Dc + "doubleUpBtn");
-            string shown = Show(s);
-            Assert.Contains("singleBetContainer/6/valueTxt: 200", shown);
-            Assert.Contains("doubleBetContainer/05/valueTxt: 500", shown);
-            Assert.Contains("singleBetContainer/7/valueTxt: 500", shown);
-            Assert.Contains("GameDC/txtMsg: " + Constants.MAX_LIMIT_REACHED, shown);
-            Assert.Contains("Canvas/header/balanceTxt: 800", shown);
+            Shows(s, "singleBetContainer/6/valueTxt: 200", "doubleBetContainer/05/valueTxt: 500", "singleBetContainer/7/valueTxt: 500",
+                "GameDC/txtMsg: " + Constants.MAX_LIMIT_REACHED, Balance + "800");
         }
     }
 }
