@@ -1,8 +1,6 @@
 using System.IO;
-using System.Text.RegularExpressions;
 using Aptitude;
 using Sfs2X.Entities.Data;
-using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
