@@ -1,14 +1,26 @@
 // The short table of values that only a scene would hold and the program's code relies on: array
 // lengths tied to another count, and values set on objects that come from placeholders.
+using System;
 using System.Collections.Generic;
+using System.Linq;
+using UI;
 using UnityEngine;
+using UnityEngine.UI;
 
 public static partial class Scenes
 {
     // "Type.field" -> the array's length in the scene.
     static readonly Dictionary<string, int> ArrayLengthTable = new Dictionary<string, int>
     {
-        // Double Chance: chips, the 7 random buttons of sec2RandBetChips, results strip (10 doubles + 10 singles)
+        // Roulette: 38 seats ("37" is 00) and five chips.
+        { "GameR.BetButtons", 38 },
+        { "GameR.selectedChip", 5 },
+        // Spin 2 Win: its four random buttons (2, 4, 6, 8 seats) and six chips.
+        { "GameSpinPrint.secLeftRandom", 4 },
+        { "GameSpinPrint.selectedChip", 6 },
+        // 12 cards: the random buttons (4, 6, 8, 10 cards), the chips, the results strip.
+        { "GameJoker.secLeftRandom", 4 }, { "GameJoker.selectedChip", 6 }, { "GameJoker.gamePlayHis", 10 },
+        // Double Chance: the chips, the 7 random buttons (sec2RandBetChips), results strip (10 doubles + 10 singles).
         { "GameDC.selectedChip", 6 }, { "GameDC.secLeftRandom", 7 }, { "GameDC.gamePlayHis", 20 }, { "GameDC.spinTime", 10 },
     };
 
@@ -21,32 +33,144 @@ public static partial class Scenes
         EngineHost.ComponentAdded += OnComponentAdded;
     }
 
-    // A screen's chip buttons in one row ("chips") under it, named and valued by their denominations.
-    static void Chips(GameObject game, GameObject[] chips, int[] values)
-    {
-        var row = new GameObject("chips");
-        row.transform.SetParent(game.transform);
-        for (int i = 0; i < chips.Length; i++)
-        {
-            chips[i].name = "chip" + values[i];
-            chips[i].transform.SetParent(row.transform);
-            chips[i].AddComponent<HoverButton>().chips = values[i];
-        }
-    }
-
     static void OnComponentAdded(Component component)
     {
         // Panels the main scene keeps hidden until the code shows them.
         if (component is Header header) header.ClaimPopup.SetActive(false);
         if (component is Aptitude.GameController controller) controller.alertBox.SetActive(false);
         if (component is LobbyCS lobby) lobby.bannerDialog.SetActive(false);
-        // Double Chance: the chips in one row with their denominations, the unused box hidden, seats in rows of 10.
+        // Roulette: the board, its group buttons, the chips, the result tray; a seat's field moves to the seats beside it.
+        if (component is GameR roulette) BuildRouletteTable(roulette);
+        if (component is BetButton rouletteSeat) LinkSeatField(rouletteSeat);
+        // Spin 2 Win: the seats' container is found as "BetContainer", a seat's first child is its number,
+        // the chips (their denominations) side by side in one bar, the status line in the instruction panel.
+        if (component is GameSpinPrint stw)
+        {
+            stw.singleBetContainer.name = "BetContainer";
+            int[] chips = { 1, 5, 10, 50, 100, 500 };
+            for (int i = 0; i < chips.Length; i++)
+            {
+                stw.selectedChip[i].GetComponent<HoverButton>().chips = chips[i];
+                stw.selectedChip[i].transform.SetParent(stw.transform.Find("chips"));
+                stw.selectedChip[i].transform.localPosition = new Vector3(100 * i, 0, 0);
+            }
+            stw.infoTextMsg.transform.SetParent(stw.instructionPanel.transform);
+        }
+        if (component is ButtonSTW seat) seat.transform.Find("number").SetAsFirstSibling();
+        // 12 cards: the cards "vs" (value 0-2, suit 0-3), each with its image second (the won card's
+        // flash); rows (a suit) and columns (a value) with the cards they connect, not placeholders (the
+        // screen tells them from cards by a card's component); the chips in a panel of their own.
+        if (component is GameJoker jj)
+        {
+            for (int v = 0; v < 3; v++)
+            {
+                for (int s = 0; s < 4; s++)
+                {
+                    Transform card = jj.betButtonContainer.Find(v + "" + s);
+                    card.Find("back");
+                    card.Find("image");
+                }
+                JJGroup(jj.columnButtonPanel, "A" + "KQJ"[v], false, v, new[] { v + "0", v + "1", v + "2", v + "3" });
+            }
+            for (int s = 0; s < 4; s++) JJGroup(jj.rowButtonPanel, "A" + "HDCS"[s], true, s, new[] { "0" + s, "1" + s, "2" + s });
+            Transform chips = jj.transform.Find("chipPanel");
+            int[] denominations = { 10, 20, 50, 100, 500, 1000 };
+            for (int i = 0; i < denominations.Length; i++)
+            {
+                jj.selectedChip[i].transform.SetParent(chips);
+                jj.selectedChip[i].GetComponent<HoverButton>().chips = denominations[i];
+            }
+        }
+        // Double Chance: the chips in a row "chips", named and valued by their denominations; the unused
+        // box hidden; seats in rows of 10.
         if (component is GameDC dc)
         {
-            Chips(dc.gameObject, dc.selectedChip, new[] { 1, 5, 10, 50, 100, 500 });
+            int[] chips = { 1, 5, 10, 50, 100, 500 };
+            for (int i = 0; i < chips.Length; i++)
+            {
+                dc.selectedChip[i].name = "chip" + chips[i];
+                dc.selectedChip[i].transform.SetParent(dc.transform.Find("chips"));
+                dc.selectedChip[i].GetComponent<HoverButton>().chips = chips[i];
+            }
             dc.insuffBalanceBox.SetActive(false);
-            dc.singleBetContainer.AddComponent<UnityEngine.UI.GridLayoutGroup>().constraintCount = 10;
-            dc.doubleBetContainer.AddComponent<UnityEngine.UI.GridLayoutGroup>().constraintCount = 10;
+            dc.singleBetContainer.AddComponent<GridLayoutGroup>().constraintCount = 10;
+            dc.doubleBetContainer.AddComponent<GridLayoutGroup>().constraintCount = 10;
         }
+    }
+
+    static void JJGroup(Transform panel, string name, bool row, int tab, string[] cards)
+    {
+        GameObject button = new GameObject(name);
+        button.transform.SetParent(panel);
+        button.AddComponent<UnityEngine.UI.Button>();
+        GroupButtonJJ group = button.AddComponent<GroupButtonJJ>();
+        group.row = row;
+        group.tab = tab;
+        group.ConnectButtons = cards;
+    }
+
+    static readonly int[] RouletteChips = { 10, 50, 100, 500, 1000 };
+
+    static void BuildRouletteTable(GameR game)
+    {
+        // Seats "1"-"36" three to a row, then "0" and "37"; BetButtons stays in number order.
+        game.buttonContainer.gameObject.AddComponent<GridLayoutGroup>().constraintCount = 3;
+        for (int i = 0; i < game.BetButtons.Length; i++)
+        {
+            int n = (i + 1) % game.BetButtons.Length;
+            game.BetButtons[n].name = n.ToString();
+            game.BetButtons[n].transform.SetParent(game.buttonContainer);
+        }
+        foreach (ButtonConnecter.GroupBetType type in Enum.GetValues(typeof(ButtonConnecter.GroupBetType)))
+        {
+            var group = new GameObject(type.ToString(), typeof(Button));
+            group.transform.SetParent(game.midButtonContainer);
+            var connecter = group.AddComponent<ButtonConnecter>();
+            connecter._groupBetTypes = type;
+            connecter.ConnectButtons = Enumerable.Range(1, 36).Where(n => Covers(game, type, n)).Select(n => n.ToString()).ToArray();
+        }
+        // The chips in a row of their own, 100 apart, hover image and outline off until picked.
+        var chips = new GameObject("chips").transform;
+        chips.SetParent(game.transform);
+        for (int i = 0; i < game.selectedChip.Length; i++)
+        {
+            game.selectedChip[i].transform.SetParent(chips);
+            game.selectedChip[i].transform.localPosition = new Vector3(i * 100, 0, 0);
+            game.selectedChip[i].AddComponent<Image>().enabled = false;
+            game.selectedChip[i].AddComponent<Outline>().enabled = false;
+            game.selectedChip[i].AddComponent<HoverButton>().chips = RouletteChips[i];
+        }
+        UnityEngine.Object.Destroy(game.chipHightLight.gameObject);
+        game.chipHightLight = new GameObject("chipHightLight").transform;
+        // The drawn number and its image share the tray that is lowered while the wheel spins.
+        var tray = new GameObject("resultPanel").transform;
+        tray.SetParent(game.transform);
+        game.Result.transform.SetParent(tray);
+        game.winNumberI.transform.SetParent(tray);
+    }
+
+    static bool Covers(GameR game, ButtonConnecter.GroupBetType type, int n)
+    {
+        switch (type)
+        {
+            case ButtonConnecter.GroupBetType.C1: case ButtonConnecter.GroupBetType.C2: case ButtonConnecter.GroupBetType.C3:
+                return (n - 1) % 3 == type - ButtonConnecter.GroupBetType.C1;
+            case ButtonConnecter.GroupBetType.R1: case ButtonConnecter.GroupBetType.R2: case ButtonConnecter.GroupBetType.R3:
+                return (n - 1) / 12 == type - ButtonConnecter.GroupBetType.R1;
+            case ButtonConnecter.GroupBetType.FH: return n <= 18;
+            case ButtonConnecter.GroupBetType.SH: return n > 18;
+            case ButtonConnecter.GroupBetType.RED: return game.redButtonID.Contains(n.ToString());
+            case ButtonConnecter.GroupBetType.BLACK: return game.blackButtonID.Contains(n.ToString());
+            case ButtonConnecter.GroupBetType.ODD: return n % 2 == 1;
+            default: return n % 2 == 0;
+        }
+    }
+
+    static void LinkSeatField(BetButton seat)
+    {
+        var button = seat.GetComponent<Button>();
+        seat.inputField.navigation = new Navigation { mode = Navigation.Mode.Explicit,
+            selectOnLeft = button.FindSelectableOnLeft(), selectOnRight = button.FindSelectableOnRight(),
+            selectOnUp = button.FindSelectableOnUp(), selectOnDown = button.FindSelectableOnDown() };
     }
 }
