@@ -25,6 +25,8 @@ public static partial class Scenes
         // 16 cards: a random button per count (4, 6, 8, 10 cards) and the chips.
         { "GameJoker16C.secLeftRandom", 4 },
         { "GameJoker16C.selectedChip", 6 },
+        // Double Chance: the chips, the 7 random buttons (sec2RandBetChips), results strip (10 doubles + 10 singles).
+        { "GameDC.selectedChip", 6 }, { "GameDC.secLeftRandom", 7 }, { "GameDC.gamePlayHis", 20 }, { "GameDC.spinTime", 10 },
         // 52 cards: a random button per count (5, 10, 15, 20 cards) and the chips.
         { "Game52C.secLeftRandom", 4 }, { "Game52C.selectedChip", 6 },
     };
@@ -109,6 +111,21 @@ public static partial class Scenes
                 jj.selectedChip[i].transform.SetParent(chips);
                 jj.selectedChip[i].GetComponent<HoverButton>().chips = denominations[i];
             }
+        }
+        // Double Chance: the chips in a row "chips", named and valued by their denominations; the unused
+        // box hidden; seats in rows of 10.
+        if (component is GameDC dc)
+        {
+            int[] chips = { 1, 5, 10, 50, 100, 500 };
+            for (int i = 0; i < chips.Length; i++)
+            {
+                dc.selectedChip[i].name = "chip" + chips[i];
+                dc.selectedChip[i].transform.SetParent(dc.transform.Find("chips"));
+                dc.selectedChip[i].GetComponent<HoverButton>().chips = chips[i];
+            }
+            dc.insuffBalanceBox.SetActive(false);
+            dc.singleBetContainer.AddComponent<GridLayoutGroup>().constraintCount = 10;
+            dc.doubleBetContainer.AddComponent<GridLayoutGroup>().constraintCount = 10;
         }
     }
 
