@@ -25,5 +25,16 @@ public static partial class Scenes
         if (component is Header header) header.ClaimPopup.SetActive(false);
         if (component is Aptitude.GameController controller) controller.alertBox.SetActive(false);
         if (component is LobbyCS lobby) lobby.bannerDialog.SetActive(false);
+        // Tickets: the auto-claim checkbox starts checked (a Toggle's default; init clears it when off), the info panel's texts and buttons sit on its pages.
+        if (component is Header claimHeader) claimHeader.autoClaimCheckBox.isOn = true;
+        if (component is InfoPanel info)
+        {
+            info.historyContent.SetParent(info.historyPage.transform);
+            info.historyMsgTxt.transform.SetParent(info.historyPage.transform);
+            info.ticketTxt.transform.SetParent(info.ticketPage.transform);
+            info.claimBtn.transform.SetParent(info.ticketPage.transform);
+            info.cancelBtn.transform.SetParent(info.ticketPage.transform);
+            info.paySlipTxt.transform.SetParent(info.paySlipPage.transform);
+        }
     }
 }

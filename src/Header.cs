@@ -78,8 +78,12 @@ public class Header : MonoBehaviour
         SFSConnect.Instance.SendExtensionRequest("auto_claim", data);
     }
 
+    /// <summary>
+    /// Today's tickets are fetched again, so the claim picks its tickets from the list as it stands.
+    /// </summary>
     public void OpenClaimPopup()
     {
+        GameController.Instance.loadHistory(PrinterJob.PrintType.CLAIM);
         ClaimPopup.SetActive(true);
     }
 

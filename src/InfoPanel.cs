@@ -2,12 +2,13 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 using Aptitude;
+using Sfs2X.Entities.Data;
 using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
 /// A screen's info panel: the rules page, today's tickets of this game with one ticket's details,
-/// and the pay slip. Claiming and cancelling from the list are not here yet.
+/// and the pay slip. The shown ticket can be claimed or cancelled; the server answers whether it may.
 /// </summary>
 public class InfoPanel : MonoBehaviour
 {
@@ -20,6 +21,9 @@ public class InfoPanel : MonoBehaviour
     public Text ticketTxt;
     public GameObject paySlipPage;
     public Text paySlipTxt;
+    public Button claimBtn;
+    public Button cancelBtn;
+    public Button paySlipBtn;
 
     /// <summary>
     /// How long the ticket list waits for its download.
@@ -27,7 +31,15 @@ public class InfoPanel : MonoBehaviour
     public float historyTimeout = 10f;
 
     private IEnumerator waitForHistory;
+    private int shownTicketId;
     private readonly SortedDictionary<int, List<PayslipSlot>> paySlip = new SortedDictionary<int, List<PayslipSlot>>();
+
+    void Awake()
+    {
+        claimBtn.onClick.AddListener(() => SendTicketRequest("claim_ticket"));
+        cancelBtn.onClick.AddListener(() => SendTicketRequest("delete"));
+        paySlipBtn.onClick.AddListener(() => GameController.Instance.SendPaySlipRequest());
+    }
 
     /// <summary>
     /// Opens the panel on the rules page.
@@ -76,6 +88,7 @@ public class InfoPanel : MonoBehaviour
             return;
         }
 
+        shownTicketId = ticket.ticketId;
         StringBuilder details = new StringBuilder();
         details.AppendLine("TICKET ID : " + ticket.ticketId);
         details.AppendLine("GAME ID : " + ticket.gameId);
@@ -127,6 +140,16 @@ public class InfoPanel : MonoBehaviour
         }
         paySlipTxt.text = rows.ToString().TrimEnd();
         ShowPage(paySlipPage);
+    }
+
+    /// <summary>
+    /// claim_ticket or delete for the shown ticket; the reply reaches the screen through GameController.
+    /// </summary>
+    private void SendTicketRequest(string cmd)
+    {
+        ISFSObject data = new SFSObject();
+        data.PutLong("ticket_id", shownTicketId);
+        SFSConnect.Instance.SendExtensionRequest(cmd, data);
     }
 
     private void ShowPage(GameObject page)

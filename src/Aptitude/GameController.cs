@@ -468,6 +468,8 @@ namespace Aptitude
 
                         balance = dt.GetInt("balance");
                         string gid = dt.GetInt("gid").ToString();
+                        // The drawn round, written as its tickets' game ids are: the auto-claim slips are picked by it.
+                        gameID = spinID;
                         seats = dt.GetSFSArray("lucky_nos");
 
                         spinHistory = new List<SpinHistory>();
@@ -1202,6 +1204,7 @@ namespace Aptitude
 
         public void SendPaySlipRequest()
         {
+            SFSConnect.Instance.SendExtensionRequest("paySlip", new SFSObject());
         }
 
         public void SendSpawnRequest()
