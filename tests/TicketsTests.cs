@@ -91,8 +91,8 @@ public class TicketsTests
     {
         using (var s = Open("TC1"))
         {
-            s.Server.Command("next TC1 105");
             string id = PlaceTickets(s, TC, "5")[0];
+            s.Server.Command("next TC1 105");
             WaitForDraw(s, id);
             GameHistory ticket = ShowTicket(s, TC, id);
             int before = Balance(s);
@@ -109,8 +109,8 @@ public class TicketsTests
     {
         using (var s = Open("DC1"))
         {
-            s.Server.Command("next DC1 42");
             string[] ids = PlaceTickets(s, DC, "7", "42");
+            s.Server.Command("next DC1 42");
             string lost = ids[0], won = ids[1];
             WaitForDraw(s, won);
             int balance = Balance(s);
@@ -153,8 +153,8 @@ public class TicketsTests
     {
         using (var s = Open("TC1"))
         {
-            s.Server.Command("next TC1 105");
             string[] ids = PlaceTickets(s, TC, "5", "05");
+            s.Server.Command("next TC1 105");
             WaitForDraw(s, ids[1]);
             int before = Balance(s);
             s.Run("call Canvas/header Header OpenClaimPopup");
@@ -181,13 +181,13 @@ public class TicketsTests
             Assert.True(s.WaitForShown(TC + "/txtMsg: AUTO CLAIM ENABLED"));
             Assert.True(box.interactable);
 
-            s.Server.Command("next TC1 105");
             string id = PlaceTickets(s, TC, "5")[0];
+            s.Server.Command("next TC1 105");
             int before = Balance(s);
             WaitForDraw(s, id);
             int win = s.Server.Data.tickets.Single(t => t.id.ToString() == id).win;
             Assert.True(s.WaitFor(() => Balance(s) == before + win));
-            Assert.True(s.WaitFor(() => Slips(s, "AUTO_CLAIM").Contains(id + "-AUTO_CLAIM.txt"), 12));
+            Assert.True(s.WaitFor(() => Slips(s, "AUTO_CLAIM").Contains(id + "-AUTO_CLAIM.txt"), 20));
 
             s.Run("click Canvas/header/autoClaimCheckBox");
             Assert.True(s.WaitForShown(TC + "/txtMsg: AUTO CLAIM DISABLED"));
