@@ -181,13 +181,14 @@ public class TicketsTests
             Assert.True(s.WaitForShown(TC + "/txtMsg: AUTO CLAIM ENABLED"));
             Assert.True(box.interactable);
 
-            string id = PlaceTickets(s, TC, "5")[0];
+            string id = PlaceTickets(s, TC, "5", "8")[0];
             s.Server.Command("next TC1 105");
             int before = Balance(s);
             WaitForDraw(s, id);
             int win = s.Server.Data.tickets.Single(t => t.id.ToString() == id).win;
             Assert.True(s.WaitFor(() => Balance(s) == before + win));
-            Assert.True(s.WaitFor(() => Slips(s, "AUTO_CLAIM").Contains(id + "-AUTO_CLAIM.txt"), 20));
+            Assert.True(s.WaitFor(() => Slips(s, "AUTO_CLAIM").Length > 0, 20));
+            Assert.Equal(new[] { id + "-AUTO_CLAIM.txt" }, Slips(s, "AUTO_CLAIM"));
 
             s.Run("click Canvas/header/autoClaimCheckBox");
             Assert.True(s.WaitForShown(TC + "/txtMsg: AUTO CLAIM DISABLED"));

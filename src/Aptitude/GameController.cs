@@ -1130,10 +1130,10 @@ namespace Aptitude
             int i = 0;
             foreach (GameHistory gameIm in gameHistory)
             {
-                if (gameIm.gameId == gameID)
+                if (gameIm.gameId == gameID && gameIm.winChips > 0)
                 {
-                    // Only tickets whose formatted game id equals gameID are printed; i counts the
-                    // printed tickets, not their position in the list.
+                    // Only the won tickets whose formatted game id equals gameID are printed; i counts
+                    // the printed tickets, not their position in the list.
                     UIManager.Instance.printJob.CreateData(gameIm, printType, i);
                     i++;
                 }
