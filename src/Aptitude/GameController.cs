@@ -468,6 +468,8 @@ namespace Aptitude
 
                         balance = dt.GetInt("balance");
                         string gid = dt.GetInt("gid").ToString();
+                        // The drawn round, written as its tickets' game ids are: the auto-claim slips are picked by it.
+                        gameID = spinID;
                         seats = dt.GetSFSArray("lucky_nos");
 
                         spinHistory = new List<SpinHistory>();
@@ -1128,10 +1130,10 @@ namespace Aptitude
             int i = 0;
             foreach (GameHistory gameIm in gameHistory)
             {
-                if (gameIm.gameId == gameID)
+                if (gameIm.gameId == gameID && gameIm.winChips > 0)
                 {
-                    // Only tickets whose formatted game id equals gameID are printed; i counts the
-                    // printed tickets, not their position in the list.
+                    // Only the won tickets whose formatted game id equals gameID are printed; i counts
+                    // the printed tickets, not their position in the list.
                     UIManager.Instance.printJob.CreateData(gameIm, printType, i);
                     i++;
                 }
@@ -1202,6 +1204,7 @@ namespace Aptitude
 
         public void SendPaySlipRequest()
         {
+            SFSConnect.Instance.SendExtensionRequest("paySlip", new SFSObject());
         }
 
         public void SendSpawnRequest()
