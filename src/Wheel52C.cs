@@ -2,8 +2,9 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The 52 Cards wheel's centre: its animation, the power-spin badge showing the multiplier's
-/// sprite (powerValSprite[value - 1], as in the screen's history), and the coin shower of a big win.
+/// The 52 Cards wheel's centre (16 Cards, Spin 2 Win and 12 Cards have the same): its animation,
+/// the power-spin badge showing the multiplier's sprite (powerValSprite[value - 1], as in the
+/// screen's history), and the coin shower of a big win.
 /// </summary>
 public class Wheel52C : MonoBehaviour
 {

@@ -1,65 +1,11 @@
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
-/// The 12 Cards wheel's centre: its animation, the power-spin badge showing the multiplier's
-/// sprite (powerValSprite[value - 1], as in the screen's history), and the coin shower of a big win.
+/// The 12 Cards wheel's centre: the same as 52 Cards' (its animation, the power-spin badge showing
+/// the multiplier's sprite, and the coin shower of a big win); it stops with the wheel's own state.
 /// </summary>
-public class WheelJJ : MonoBehaviour
+public class WheelJJ : Wheel52C
 {
-    public Animator centerWheel;
-    public Image powerSpinImg;
-    public Sprite[] powerValSprite;
-    public GameObject coins;
-    public float coinsTime = 3f;
-
-    /// <summary>
-    /// The round's power mode as it stands before the spin.
-    /// </summary>
-    public void ShowPowerModeBeforeSpin(int powerSpinValue, bool powerSpinMode)
-    {
-        ShowPowerMode(powerSpinValue, powerSpinMode);
-    }
-
-    /// <summary>
-    /// The multiplier the draw was played with.
-    /// </summary>
-    public void ShowPowerModeAfterSpin(int powerSpinValue, bool powerSpinMode)
-    {
-        ShowPowerMode(powerSpinValue, powerSpinMode);
-    }
-
-    /// <summary>
-    /// The new round's power mode.
-    /// </summary>
-    public void ShowPowerModeOnReset(int powerSpinValue, bool powerSpinMode)
-    {
-        ShowPowerMode(powerSpinValue, powerSpinMode);
-    }
-
-    /// <summary>
-    /// While the wheel turns, a power spin's badge swells and settles back.
-    /// </summary>
-    public void ScalePowerModeOnSpin(int powerSpinValue, bool powerSpinMode)
-    {
-        ShowPowerMode(powerSpinValue, powerSpinMode);
-        if (!powerSpinMode)
-        {
-            return;
-        }
-        GameObject badge = powerSpinImg.gameObject;
-        LeanTween.cancel(badge);
-        LeanTween.scale(badge, new Vector3(1.3f, 1.3f, 1.3f), 0.3f).setOnComplete(() =>
-        {
-            LeanTween.scale(badge, new Vector3(1f, 1f, 1f), 0.3f);
-        });
-    }
-
-    public void StartCenterWheelRotation(string anim)
-    {
-        centerWheel.Play(anim);
-    }
-
     /// <summary>
     /// The centre goes to anim and the wheel itself back to state.
     /// </summary>
@@ -67,35 +13,5 @@ public class WheelJJ : MonoBehaviour
     {
         centerWheel.Play(anim);
         GetComponent<Animator>().Play(state);
-    }
-
-    public void ThrowCoins()
-    {
-        coins.SetActive(true);
-        Invoke("HideCoins", coinsTime);
-    }
-
-    /// <summary>
-    /// Stops the badge's animation before a new spin and puts the badge back to its size.
-    /// </summary>
-    public void CancelTweens()
-    {
-        LeanTween.cancel(powerSpinImg.gameObject);
-        powerSpinImg.transform.localScale = new Vector3(1f, 1f, 1f);
-    }
-
-    private void HideCoins()
-    {
-        coins.SetActive(false);
-    }
-
-    private void ShowPowerMode(int powerSpinValue, bool powerSpinMode)
-    {
-        bool show = powerSpinMode && powerSpinValue > 1 && powerSpinValue - 1 < powerValSprite.Length;
-        powerSpinImg.gameObject.SetActive(show);
-        if (show)
-        {
-            powerSpinImg.sprite = powerValSprite[powerSpinValue - 1];
-        }
     }
 }
