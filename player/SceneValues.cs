@@ -58,9 +58,8 @@ public static partial class Scenes
             info.cancelBtn.transform.SetParent(info.ticketPage.transform);
             info.paySlipTxt.transform.SetParent(info.paySlipPage.transform);
         }
-        // Roulette: the board, its group buttons, the chips, the result tray; a seat's field moves to the seats beside it.
+        // Roulette: the board, its group buttons, the chips, the result tray.
         if (component is GameR roulette) BuildRouletteTable(roulette);
-        if (component is BetButton rouletteSeat) LinkSeatField(rouletteSeat);
         // Triple Chance: the chips in one bar with their denominations; the right panel holds the
         // triple panel, both with the tab switch (it shows only the current tab from the first frame);
         // the double board and each triple tab are grids ten seats wide; the insufficient-balance boxes hidden.
@@ -207,14 +206,6 @@ public static partial class Scenes
             case ButtonConnecter.GroupBetType.ODD: return n % 2 == 1;
             default: return n % 2 == 0;
         }
-    }
-
-    static void LinkSeatField(BetButton seat)
-    {
-        var button = seat.GetComponent<Button>();
-        seat.inputField.navigation = new Navigation { mode = Navigation.Mode.Explicit,
-            selectOnLeft = button.FindSelectableOnLeft(), selectOnRight = button.FindSelectableOnRight(),
-            selectOnUp = button.FindSelectableOnUp(), selectOnDown = button.FindSelectableOnDown() };
     }
 
     // 16 cards: chips under one parent (HoverButton resets its siblings), seats "vs", rows AH-AS, columns AK-AA.

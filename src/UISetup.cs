@@ -118,19 +118,10 @@ public class UISetup : MonoBehaviour
 
     /// <summary>
     /// Keyboard entry: opens the seat's input field and gives it the focus, so the screen's arrow
-    /// and Tab keys move on from this seat: the field's neighbours are the seat's.
+    /// and Tab keys move on from this seat.
     /// </summary>
     public void numberSelection()
     {
-        Button seatButton = GetComponent<Button>();
-        inputField.navigation = new Navigation
-        {
-            mode = Navigation.Mode.Explicit,
-            selectOnLeft = seatButton.FindSelectableOnLeft(),
-            selectOnRight = seatButton.FindSelectableOnRight(),
-            selectOnUp = seatButton.FindSelectableOnUp(),
-            selectOnDown = seatButton.FindSelectableOnDown()
-        };
         inputField.gameObject.SetActive(true);
         inputField.text = string.Empty;
         EventSystem.current.SetSelectedGameObject(inputField.gameObject, new BaseEventData(EventSystem.current));
