@@ -1,43 +1,20 @@
 using System;
-using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace UI
 {
     /// <summary>
-    /// A Roulette number button ("0" to "36", "37" for 00): its seat is its GameObject's name. A tap
-    /// stakes the current chip on it; in keyboard mode its input field takes a typed stake instead.
+    /// A Roulette number button ("0" to "36", "37" for 00): a tap stakes the current chip on it; in
+    /// keyboard mode its input field takes a typed stake instead.
     /// </summary>
-    public class BetButton : MonoBehaviour
+    public class BetButton : SeatButton<GameR>
     {
-        public InputField inputField;
         public Text valueTxt;
 
-        private GameR game;
-
-        public string seat
-        {
-            get { return gameObject.name; }
-        }
-
-        private GameR Roulette
-        {
-            get
-            {
-                if (game == null)
-                {
-                    game = FindObjectOfType<GameR>();
-                }
-                return game;
-            }
-        }
-
-        void Awake()
+        protected override void Awake()
         {
             GameR.betButtons.Add(this);
-            GetComponent<Button>().onClick.AddListener(OnSeatClicked);
-            inputField.onEndEdit.AddListener(OnStakeTyped);
+            base.Awake();
         }
 
         void OnDestroy()
@@ -45,27 +22,14 @@ namespace UI
             GameR.betButtons.Remove(this);
         }
 
-        private void OnSeatClicked()
+        protected override void StakeChip()
         {
-            if (Roulette != null)
-            {
-                Roulette.SendBetRequest(seat, ShowError);
-            }
+            GameScreen.SendBetRequest(seat, ShowError);
         }
 
-        /// <summary>
-        /// A typed stake replaces the seat's stake; an empty or non-numeric entry changes nothing.
-        /// </summary>
-        private void OnStakeTyped(string text)
+        protected override void StakeTyped(int stake)
         {
-            int stake;
-            if (Roulette == null || UIManager.Instance.inputType != INPUT_TYPE.KEYBOARD
-                || !int.TryParse(text, out stake) || stake <= 0)
-            {
-                return;
-            }
-            Roulette.SendBetRequest(seat, stake, ShowError);
-            inputField.text = string.Empty;
+            GameScreen.SendBetRequest(seat, stake, ShowError);
         }
 
         /// <summary>
@@ -85,9 +49,7 @@ namespace UI
             ShowStake(chip);
             if (chip > 0)
             {
-                UIManager.Instance.EnablePlayButton(ButtonType.BET, true);
-                UIManager.Instance.EnablePlayButton(ButtonType.CLEAR, true);
-                UIManager.Instance.EnablePlayButton(ButtonType.DOUBLE, true);
+                EnablePlayButtons();
             }
         }
 
@@ -105,9 +67,9 @@ namespace UI
         public void CheckForBet()
         {
             int chip = 0;
-            if (Roulette != null && Roulette.seatBetDict != null)
+            if (GameScreen != null && GameScreen.seatBetDict != null)
             {
-                Roulette.seatBetDict.TryGetValue(seat, out chip);
+                GameScreen.seatBetDict.TryGetValue(seat, out chip);
             }
             ShowStake(chip);
         }
@@ -116,23 +78,6 @@ namespace UI
         {
             ShowStake(0);
             inputField.text = string.Empty;
-        }
-
-        /// <summary>
-        /// Keyboard entry: opens the seat's input field and gives it the focus, so the screen's
-        /// arrow keys move on from this seat.
-        /// </summary>
-        public void numberSelection()
-        {
-            inputField.gameObject.SetActive(true);
-            inputField.text = string.Empty;
-            EventSystem.current.SetSelectedGameObject(inputField.gameObject, new BaseEventData(EventSystem.current));
-            inputField.ActivateInputField();
-        }
-
-        public void DisableInputField()
-        {
-            inputField.gameObject.SetActive(false);
         }
 
         private void ShowStake(int chip)

@@ -1,41 +1,19 @@
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
-/// A Double Chance seat button ("7", "07"): its seat is its GameObject's name. A tap stakes
-/// the current chip on it; in keyboard mode its input field takes a typed stake instead.
+/// A Double Chance seat button ("7", "07"): a tap stakes the current chip on it; in keyboard mode
+/// its input field takes a typed stake instead.
 /// </summary>
-public class ButtonDC : MonoBehaviour
+public class ButtonDC : SeatButton<GameDC>
 {
     public bool redBtn;
-    public InputField inputField;
     public Text valueTxt;
 
-    private GameDC game;
-
-    public string seat
-    {
-        get { return gameObject.name; }
-    }
-
-    private GameDC DoubleChance
-    {
-        get
-        {
-            if (game == null)
-            {
-                game = FindObjectOfType<GameDC>();
-            }
-            return game;
-        }
-    }
-
-    void Awake()
+    protected override void Awake()
     {
         GameDC.betButtons.Add(this);
-        GetComponent<Button>().onClick.AddListener(OnSeatClicked);
-        inputField.onEndEdit.AddListener(OnStakeTyped);
+        base.Awake();
     }
 
     void OnDestroy()
@@ -43,27 +21,14 @@ public class ButtonDC : MonoBehaviour
         GameDC.betButtons.Remove(this);
     }
 
-    private void OnSeatClicked()
+    protected override void StakeChip()
     {
-        if (DoubleChance != null)
-        {
-            DoubleChance.SendBetRequest(seat, DoubleChance.OnError);
-        }
+        GameScreen.SendBetRequest(seat, GameScreen.OnError);
     }
 
-    /// <summary>
-    /// A typed stake replaces the seat's stake; an empty or non-numeric entry changes nothing.
-    /// </summary>
-    private void OnStakeTyped(string text)
+    protected override void StakeTyped(int stake)
     {
-        int stake;
-        if (DoubleChance == null || UIManager.Instance.inputType != INPUT_TYPE.KEYBOARD
-            || !int.TryParse(text, out stake) || stake <= 0)
-        {
-            return;
-        }
-        DoubleChance.SendBetRequest(seat, stake, DoubleChance.OnError);
-        inputField.text = string.Empty;
+        GameScreen.SendBetRequest(seat, stake, GameScreen.OnError);
     }
 
     /// <summary>
@@ -79,13 +44,11 @@ public class ButtonDC : MonoBehaviour
         }
         valueTxt.gameObject.SetActive(true);
         valueTxt.text = chip.ToString();
-        if (DoubleChance != null)
+        if (GameScreen != null)
         {
-            GetComponent<Image>().sprite = redBtn ? DoubleChance.redSelectedImg : DoubleChance.greenSelectedImg;
+            GetComponent<Image>().sprite = redBtn ? GameScreen.redSelectedImg : GameScreen.greenSelectedImg;
         }
-        UIManager.Instance.EnablePlayButton(ButtonType.BET, true);
-        UIManager.Instance.EnablePlayButton(ButtonType.CLEAR, true);
-        UIManager.Instance.EnablePlayButton(ButtonType.DOUBLE, true);
+        EnablePlayButtons();
     }
 
     /// <summary>
@@ -105,26 +68,9 @@ public class ButtonDC : MonoBehaviour
         valueTxt.text = string.Empty;
         valueTxt.gameObject.SetActive(false);
         inputField.text = string.Empty;
-        if (DoubleChance != null)
+        if (GameScreen != null)
         {
-            GetComponent<Image>().sprite = redBtn ? DoubleChance.redImg : DoubleChance.greenImg;
+            GetComponent<Image>().sprite = redBtn ? GameScreen.redImg : GameScreen.greenImg;
         }
-    }
-
-    /// <summary>
-    /// Keyboard entry: opens the seat's input field and gives it the focus, so the screen's arrow
-    /// and Tab keys move on from this seat.
-    /// </summary>
-    public void numberSelection()
-    {
-        inputField.gameObject.SetActive(true);
-        inputField.text = string.Empty;
-        EventSystem.current.SetSelectedGameObject(inputField.gameObject, new BaseEventData(EventSystem.current));
-        inputField.ActivateInputField();
-    }
-
-    public void DisableInputField()
-    {
-        inputField.gameObject.SetActive(false);
     }
 }

@@ -1,18 +1,13 @@
 using System.Collections.Generic;
-using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
-/// A 16 Cards seat button ("vs": value, suit): its seat is its GameObject's name. A tap stakes the
-/// current chip on it; in keyboard mode its input field takes a typed stake instead. The stake
-/// shows on the chip badge the screen gives it (an Image with a Text child).
+/// A 16 Cards seat button ("vs": value, suit): a tap stakes the current chip on it; in keyboard mode
+/// its input field takes a typed stake instead. The stake shows on the chip badge (an Image with a
+/// Text child).
 /// </summary>
-public class ButtonSC : MonoBehaviour
+public class ButtonSC : CardSeatButton<GameJoker16C>
 {
-    public InputField inputField;
-    public GameObject valueChipG;
-
     /// <summary>
     /// Row and column bets that covered this seat this round, the last one's kind (row or column)
     /// and their group buttons' names, as the screen records them.
@@ -23,30 +18,10 @@ public class ButtonSC : MonoBehaviour
 
     private const string EmptyBadge = "Play";
 
-    private GameJoker16C game;
-
-    public string seat
-    {
-        get { return gameObject.name; }
-    }
-
-    private GameJoker16C Cards
-    {
-        get
-        {
-            if (game == null)
-            {
-                game = FindObjectOfType<GameJoker16C>();
-            }
-            return game;
-        }
-    }
-
-    void Awake()
+    protected override void Awake()
     {
         GameJoker16C.betButtons.Add(this);
-        GetComponent<Button>().onClick.AddListener(OnSeatClicked);
-        inputField.onEndEdit.AddListener(OnStakeTyped);
+        base.Awake();
     }
 
     void OnDestroy()
@@ -54,91 +29,25 @@ public class ButtonSC : MonoBehaviour
         GameJoker16C.betButtons.Remove(this);
     }
 
-    private void OnSeatClicked()
+    protected override void StakeChip()
     {
-        if (Cards != null)
-        {
-            Cards.SendBetRequest(seat, Cards.OnError);
-        }
+        GameScreen.SendBetRequest(seat, GameScreen.OnError);
     }
 
-    /// <summary>
-    /// A typed stake replaces the seat's stake; an empty or non-numeric entry changes nothing.
-    /// </summary>
-    private void OnStakeTyped(string text)
+    protected override void StakeTyped(int stake)
     {
-        int stake;
-        if (Cards == null || UIManager.Instance.inputType != INPUT_TYPE.KEYBOARD
-            || !int.TryParse(text, out stake) || stake <= 0)
-        {
-            return;
-        }
-        Cards.SendBetRequest(seat, stake, Cards.OnError);
-        inputField.text = string.Empty;
+        GameScreen.SendBetRequest(seat, stake, GameScreen.OnError);
     }
 
-    /// <summary>
-    /// Shows the seat's stake; a stake lights the screen's Bet, Clear and Double buttons. flag is
-    /// unused: every caller passes false.
-    /// </summary>
-    public void valueUpdates(int chip, bool flag)
-    {
-        ShowStake(chip);
-        if (chip > 0)
-        {
-            UIManager.Instance.EnablePlayButton(ButtonType.BET, true);
-            UIManager.Instance.EnablePlayButton(ButtonType.CLEAR, true);
-            UIManager.Instance.EnablePlayButton(ButtonType.DOUBLE, true);
-        }
-    }
-
-    /// <summary>
-    /// chip is what is left on the seat after the undo.
-    /// </summary>
-    public void OnUndo(int chip)
-    {
-        valueUpdates(chip, false);
-    }
-
-    /// <summary>
-    /// Empties the seat for a new board; once the time is over it also stops taking bets.
-    /// </summary>
-    public void clear(bool timeOver)
+    public override void clear(bool timeOver)
     {
         groupBetCount = 0;
         lastbetGroup = false;
         parentName.Clear();
-        ShowStake(0);
-        inputField.text = string.Empty;
-        GetComponent<Button>().interactable = !timeOver;
+        base.clear(timeOver);
     }
 
-    /// <summary>
-    /// true when betting closes: the seat takes no more taps until it is cleared for a new round.
-    /// </summary>
-    public void clearPlay(bool enable)
-    {
-        GetComponent<Button>().interactable = !enable;
-    }
-
-    /// <summary>
-    /// Keyboard entry: opens the seat's input field and gives it the focus, so the screen's arrow
-    /// keys move on from this seat.
-    /// </summary>
-    public void numberSelection()
-    {
-        inputField.gameObject.SetActive(true);
-        inputField.text = string.Empty;
-        EventSystem.current.SetSelectedGameObject(inputField.gameObject, new BaseEventData(EventSystem.current));
-        inputField.ActivateInputField();
-    }
-
-    public void DisableInputField()
-    {
-        inputField.gameObject.SetActive(false);
-    }
-
-    private void ShowStake(int chip)
+    protected override void ShowStake(int chip)
     {
         valueChipG.GetComponent<Image>().enabled = chip > 0;
         valueChipG.transform.GetChild(0).GetComponent<Text>().text = chip > 0 ? chip.ToString() : EmptyBadge;

@@ -1,40 +1,18 @@
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
-/// A Spin 2 Win seat button ("0" to "9"): its seat is its GameObject's name. A tap stakes the
-/// current chip on it; in keyboard mode its input field takes a typed stake instead.
+/// A Spin 2 Win seat button ("0" to "9"): a tap stakes the current chip on it; in keyboard mode its
+/// input field takes a typed stake instead.
 /// </summary>
-public class ButtonSTW : MonoBehaviour
+public class ButtonSTW : SeatButton<GameSpinPrint>
 {
-    public InputField inputField;
     public Text valueTxt;
 
-    private GameSpinPrint game;
-
-    public string seat
-    {
-        get { return gameObject.name; }
-    }
-
-    private GameSpinPrint SpinToWin
-    {
-        get
-        {
-            if (game == null)
-            {
-                game = FindObjectOfType<GameSpinPrint>();
-            }
-            return game;
-        }
-    }
-
-    void Awake()
+    protected override void Awake()
     {
         GameSpinPrint.betButtons.Add(this);
-        GetComponent<Button>().onClick.AddListener(OnSeatClicked);
-        inputField.onEndEdit.AddListener(OnStakeTyped);
+        base.Awake();
     }
 
     void OnDestroy()
@@ -42,27 +20,14 @@ public class ButtonSTW : MonoBehaviour
         GameSpinPrint.betButtons.Remove(this);
     }
 
-    private void OnSeatClicked()
+    protected override void StakeChip()
     {
-        if (SpinToWin != null)
-        {
-            SpinToWin.SendBetRequest(seat, SpinToWin.OnError);
-        }
+        GameScreen.SendBetRequest(seat, GameScreen.OnError);
     }
 
-    /// <summary>
-    /// A typed stake replaces the seat's stake; an empty or non-numeric entry changes nothing.
-    /// </summary>
-    private void OnStakeTyped(string text)
+    protected override void StakeTyped(int stake)
     {
-        int stake;
-        if (SpinToWin == null || UIManager.Instance.inputType != INPUT_TYPE.KEYBOARD
-            || !int.TryParse(text, out stake) || stake <= 0)
-        {
-            return;
-        }
-        SpinToWin.SendBetRequest(seat, stake, SpinToWin.OnError);
-        inputField.text = string.Empty;
+        GameScreen.SendBetRequest(seat, stake, GameScreen.OnError);
     }
 
     /// <summary>
@@ -77,9 +42,7 @@ public class ButtonSTW : MonoBehaviour
         }
         valueTxt.gameObject.SetActive(true);
         valueTxt.text = chip.ToString();
-        UIManager.Instance.EnablePlayButton(ButtonType.BET, true);
-        UIManager.Instance.EnablePlayButton(ButtonType.CLEAR, true);
-        UIManager.Instance.EnablePlayButton(ButtonType.DOUBLE, true);
+        EnablePlayButtons();
     }
 
     /// <summary>
@@ -97,15 +60,15 @@ public class ButtonSTW : MonoBehaviour
     public void Remove()
     {
         int stake;
-        if (SpinToWin == null || !SpinToWin.seatBetDict.TryGetValue(seat, out stake))
+        if (GameScreen == null || !GameScreen.seatBetDict.TryGetValue(seat, out stake))
         {
             return;
         }
-        SpinToWin.SendClearSingleBetRequest(stake, seat);
-        SpinToWin.seatBetDict.Remove(seat);
-        if (SpinToWin.seatBetDict.Count == 0)
+        GameScreen.SendClearSingleBetRequest(stake, seat);
+        GameScreen.seatBetDict.Remove(seat);
+        if (GameScreen.seatBetDict.Count == 0)
         {
-            SpinToWin.ClrAction();
+            GameScreen.ClrAction();
         }
     }
 
@@ -114,22 +77,5 @@ public class ButtonSTW : MonoBehaviour
         valueTxt.text = string.Empty;
         valueTxt.gameObject.SetActive(false);
         inputField.text = string.Empty;
-    }
-
-    /// <summary>
-    /// Keyboard entry: opens the seat's input field and gives it the focus, so the screen's arrow
-    /// keys move on from this seat.
-    /// </summary>
-    public void numberSelection()
-    {
-        inputField.gameObject.SetActive(true);
-        inputField.text = string.Empty;
-        EventSystem.current.SetSelectedGameObject(inputField.gameObject, new BaseEventData(EventSystem.current));
-        inputField.ActivateInputField();
-    }
-
-    public void DisableInputField()
-    {
-        inputField.gameObject.SetActive(false);
     }
 }

@@ -1,41 +1,19 @@
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
-/// A Triple Chance seat button ("7", "07", "472"): its seat is its GameObject's name. A tap stakes
-/// the current chip on it; in keyboard mode it also opens its input field, which takes a typed stake.
+/// A Triple Chance seat button ("7", "07", "472"): a tap stakes the current chip on it; in keyboard
+/// mode it also opens its input field, which takes a typed stake.
 /// </summary>
-public class UISetup : MonoBehaviour
+public class UISetup : SeatButton<Game>
 {
     public bool redBtn;
-    public InputField inputField;
     public Text valueTxt;
 
-    private Game game;
-
-    public string seat
-    {
-        get { return gameObject.name; }
-    }
-
-    private Game TripleChance
-    {
-        get
-        {
-            if (game == null)
-            {
-                game = FindObjectOfType<Game>();
-            }
-            return game;
-        }
-    }
-
-    void Awake()
+    protected override void Awake()
     {
         Game.betButtons.Add(this);
-        GetComponent<Button>().onClick.AddListener(OnSeatClicked);
-        inputField.onEndEdit.AddListener(OnStakeTyped);
+        base.Awake();
     }
 
     void OnDestroy()
@@ -43,31 +21,23 @@ public class UISetup : MonoBehaviour
         Game.betButtons.Remove(this);
     }
 
-    private void OnSeatClicked()
+    protected override void StakeChip()
     {
-        if (TripleChance != null)
-        {
-            TripleChance.SendBetRequest(seat, TripleChance.OnError);
-        }
+        GameScreen.SendBetRequest(seat, GameScreen.OnError);
+    }
+
+    protected override void StakeTyped(int stake)
+    {
+        GameScreen.SendBetRequest(seat, stake, GameScreen.OnError);
+    }
+
+    protected override void OnSeatClicked()
+    {
+        base.OnSeatClicked();
         if (UIManager.Instance.inputType == INPUT_TYPE.KEYBOARD)
         {
             numberSelection();
         }
-    }
-
-    /// <summary>
-    /// A typed stake replaces the seat's stake; an empty or non-numeric entry changes nothing.
-    /// </summary>
-    private void OnStakeTyped(string text)
-    {
-        int stake;
-        if (TripleChance == null || UIManager.Instance.inputType != INPUT_TYPE.KEYBOARD
-            || !int.TryParse(text, out stake) || stake <= 0)
-        {
-            return;
-        }
-        TripleChance.SendBetRequest(seat, stake, TripleChance.OnError);
-        inputField.text = string.Empty;
     }
 
     /// <summary>
@@ -83,14 +53,12 @@ public class UISetup : MonoBehaviour
         }
         valueTxt.gameObject.SetActive(true);
         valueTxt.text = chip.ToString();
-        if (TripleChance != null)
+        if (GameScreen != null)
         {
-            GetComponent<Image>().sprite = redBtn ? TripleChance.redSelectedImg : TripleChance.greenSelectedImg;
-            TripleChance.SwitchDoubleBtn(true);
+            GetComponent<Image>().sprite = redBtn ? GameScreen.redSelectedImg : GameScreen.greenSelectedImg;
+            GameScreen.SwitchDoubleBtn(true);
         }
-        UIManager.Instance.EnablePlayButton(ButtonType.BET, true);
-        UIManager.Instance.EnablePlayButton(ButtonType.CLEAR, true);
-        UIManager.Instance.EnablePlayButton(ButtonType.DOUBLE, true);
+        EnablePlayButtons();
     }
 
     /// <summary>
@@ -110,26 +78,9 @@ public class UISetup : MonoBehaviour
         valueTxt.text = string.Empty;
         valueTxt.gameObject.SetActive(false);
         inputField.text = string.Empty;
-        if (TripleChance != null)
+        if (GameScreen != null)
         {
-            GetComponent<Image>().sprite = redBtn ? TripleChance.redImg : TripleChance.greenImg;
+            GetComponent<Image>().sprite = redBtn ? GameScreen.redImg : GameScreen.greenImg;
         }
-    }
-
-    /// <summary>
-    /// Keyboard entry: opens the seat's input field and gives it the focus, so the screen's arrow
-    /// and Tab keys move on from this seat.
-    /// </summary>
-    public void numberSelection()
-    {
-        inputField.gameObject.SetActive(true);
-        inputField.text = string.Empty;
-        EventSystem.current.SetSelectedGameObject(inputField.gameObject, new BaseEventData(EventSystem.current));
-        inputField.ActivateInputField();
-    }
-
-    public void DisableInputField()
-    {
-        inputField.gameObject.SetActive(false);
     }
 }

@@ -30,14 +30,14 @@ namespace UnityEngine
         static readonly Dictionary<Type, FieldInfo[]> s_placeholderFields = new Dictionary<Type, FieldInfo[]>();
         static readonly Dictionary<Type, FieldInfo[]> s_copyFields = new Dictionary<Type, FieldInfo[]>();
 
-        // Serialized fields the scene would have set (public or [SerializeField], not [HideInInspector]).
+        // Serialized fields the scene would have set (public or [SerializeField], not [HideInInspector]),
+        // a base class's before its subclass's.
         static FieldInfo[] PlaceholderFields(Type type)
         {
             if (s_placeholderFields.TryGetValue(type, out var fields)) return fields;
             var list = new List<FieldInfo>();
             for (var t = type; t != null && !IsEngineBase(t); t = t.BaseType)
-                foreach (var f in t.GetFields(InstanceFields))
-                    if (IsSerializedField(f) && !f.IsDefined(typeof(HideInInspector), true)) list.Add(f);
+                list.InsertRange(0, Array.FindAll(t.GetFields(InstanceFields), f => IsSerializedField(f) && !f.IsDefined(typeof(HideInInspector), true)));
             return s_placeholderFields[type] = list.ToArray();
         }
 
