@@ -4,17 +4,9 @@ using UnityEngine;
 /// The 12 Cards result mark: the frame around the won card, and the win animation on this object's
 /// Animator.
 /// </summary>
-public class HighLightJJ : MonoBehaviour
+public class HighLightJJ : AnimatedHighlight
 {
     public GameObject frame;
-
-    private const string HighlightState = "Highlight";
-    private const string IdleState = "Idle";
-
-    public void PlayHighlightAnim()
-    {
-        GetComponent<Animator>().Play(HighlightState);
-    }
 
     /// <summary>
     /// Hides the mark before the next draw is revealed.
@@ -22,6 +14,6 @@ public class HighLightJJ : MonoBehaviour
     public void Reset()
     {
         frame.SetActive(false);
-        GetComponent<Animator>().Play(IdleState);
+        StopHighlightAnim();
     }
 }

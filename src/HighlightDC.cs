@@ -5,23 +5,10 @@ using UnityEngine.UI;
 /// The Double Chance result marks: one per wheel ring, each showing its digit in its first child's
 /// text, and the win animation on this object's Animator.
 /// </summary>
-public class HighlightDC : MonoBehaviour
+public class HighlightDC : AnimatedHighlight
 {
     public GameObject midHighlight;
     public GameObject innerHighlight;
-
-    private const string HighlightState = "Highlight";
-    private const string IdleState = "Idle";
-
-    public void PlayHighlightAnim()
-    {
-        GetComponent<Animator>().Play(HighlightState);
-    }
-
-    public void StopHighlightAnim()
-    {
-        GetComponent<Animator>().Play(IdleState);
-    }
 
     /// <summary>
     /// Hides the marks and their digits before the next draw is revealed.

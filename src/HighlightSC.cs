@@ -4,18 +4,10 @@ using UnityEngine;
 /// The 16 Cards result mark: the frame and the background behind the won card, and the win
 /// animation on this object's Animator.
 /// </summary>
-public class HighlightSC : MonoBehaviour
+public class HighlightSC : AnimatedHighlight
 {
     public Transform frame;
     public GameObject HighLightBG;
-
-    private const string HighlightState = "Highlight";
-    private const string IdleState = "Idle";
-
-    public void PlayHighlightAnim()
-    {
-        GetComponent<Animator>().Play(HighlightState);
-    }
 
     /// <summary>
     /// Hides the mark before the next draw is revealed.
@@ -24,6 +16,6 @@ public class HighlightSC : MonoBehaviour
     {
         frame.gameObject.SetActive(false);
         HighLightBG.SetActive(false);
-        GetComponent<Animator>().Play(IdleState);
+        StopHighlightAnim();
     }
 }
