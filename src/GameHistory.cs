@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Text;
 
 /// <summary>
 /// One ticket as the server keeps it: its bets by seat length, group bets, result and state.
@@ -46,5 +47,32 @@ public class GameHistory
         this.bonusSpin = bonusSpin;
         this.startChips = startChips;
         this.endChips = endChips;
+    }
+
+    /// <summary>
+    /// A line per bet, "seat : chips", the group bets with their group in front, as the ticket view
+    /// and the slips list them.
+    /// </summary>
+    public void AppendBets(StringBuilder text)
+    {
+        foreach (List<Bets> bets in new[] { bets1, bets2, bets3 })
+        {
+            if (bets == null)
+            {
+                continue;
+            }
+            foreach (Bets bet in bets)
+            {
+                text.AppendLine(bet.seatNo + " : " + bet.chips);
+            }
+        }
+        if (groupBets == null)
+        {
+            return;
+        }
+        foreach (GroupBets bet in groupBets)
+        {
+            text.AppendLine(bet.group + " " + bet.seatNo + " : " + bet.chips);
+        }
     }
 }

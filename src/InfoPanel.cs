@@ -95,16 +95,7 @@ public class InfoPanel : MonoBehaviour
         details.AppendLine("TICKET TIME : " + ticket.ticketTime);
         details.AppendLine("DRAW TIME : " + ticket.drawTime);
         details.AppendLine("RESULT : " + ticket.luckyNo);
-        AppendBets(details, ticket.bets1);
-        AppendBets(details, ticket.bets2);
-        AppendBets(details, ticket.bets3);
-        if (ticket.groupBets != null)
-        {
-            foreach (GroupBets bet in ticket.groupBets)
-            {
-                details.AppendLine(bet.group + " " + bet.seatNo + " : " + bet.chips);
-            }
-        }
+        ticket.AppendBets(details);
         details.AppendLine("PLAYED : " + ticket.playedChips);
         details.AppendLine("WON : " + ticket.winChips);
         details.Append("STATUS : " + TicketState(ticket));
@@ -205,18 +196,6 @@ public class InfoPanel : MonoBehaviour
         foreach (Transform row in historyContent)
         {
             Destroy(row.gameObject);
-        }
-    }
-
-    private static void AppendBets(StringBuilder details, List<Bets> bets)
-    {
-        if (bets == null)
-        {
-            return;
-        }
-        foreach (Bets bet in bets)
-        {
-            details.AppendLine(bet.seatNo + " : " + bet.chips);
         }
     }
 

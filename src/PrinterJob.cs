@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Text;
 using Printer;
 using UnityEngine;
@@ -26,13 +25,7 @@ public class PrinterJob : MonoBehaviour
         slip.AppendLine("TICKET ID : " + data.ticketId);
         slip.AppendLine("DRAW TIME : " + data.drawTime);
         slip.AppendLine("TICKET    : " + data.ticketTime);
-        AddBets(slip, data.bets1);
-        AddBets(slip, data.bets2);
-        AddBets(slip, data.bets3);
-        foreach (GroupBets bet in data.groupBets)
-        {
-            slip.AppendLine(bet.group + " " + bet.seatNo + " : " + bet.chips);
-        }
+        data.AppendBets(slip);
         slip.AppendLine("TOTAL     : " + data.playedChips);
         if (printType == PrintType.CLAIM || printType == PrintType.AUTO_CLAIM || printType == PrintType.ALL_CLAIM)
         {
@@ -40,13 +33,5 @@ public class PrinterJob : MonoBehaviour
         }
         string path = SlipPrinter.Print(data.ticketId + "-" + printType, slip.ToString());
         Debug.Log("printed " + path);
-    }
-
-    private static void AddBets(StringBuilder slip, List<Bets> bets)
-    {
-        foreach (Bets bet in bets)
-        {
-            slip.AppendLine(bet.seatNo + " : " + bet.chips);
-        }
     }
 }
