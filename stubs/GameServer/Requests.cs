@@ -382,21 +382,7 @@ namespace GameServer
             string refusal = t == null || t.user != u.name ? "no ticket " + id + " of " + u.name
                 : t.cancelled ? "cancelled" : !t.drawn ? "not drawn yet" : t.win <= 0 ? "not won"
                 : t.claimed ? "claimed already" : null;
-            SFSObject reply = new SFSObject();
-            if (refusal != null)
-            {
-                Log("   refused: " + refusal);
-                reply.PutLong("ticket_id", 0);
-            }
-            else
-            {
-                t.claimed = true;
-                u.balance += t.win;
-                Changed();
-                reply.PutLong("ticket_id", t.id);
-            }
-            reply.PutLong("balance", u.balance);
-            s.SendExt("claim_ticket", reply, room);
+            TicketResult(s, u, room, "claim_ticket", t, refusal, () => { t.claimed = true; u.balance += t.win; });
         }
 
         private void Delete(Session s, UserRecord u, GameRoom room, ISFSObject p)
@@ -405,6 +391,12 @@ namespace GameServer
             ticketsById.TryGetValue(id, out TicketRecord t);
             string refusal = t == null || t.user != u.name ? "no ticket " + id + " of " + u.name
                 : t.cancelled ? "cancelled already" : t.drawn ? "drawn already" : null;
+            TicketResult(s, u, room, "delete", t, refusal, () => { t.cancelled = true; u.balance += t.total; });
+        }
+
+        // Answers a request on one ticket: refused (ticket_id 0), or done by apply; the balance either way.
+        private void TicketResult(Session s, UserRecord u, GameRoom room, string cmd, TicketRecord t, string refusal, Action apply)
+        {
             SFSObject reply = new SFSObject();
             if (refusal != null)
             {
@@ -413,13 +405,12 @@ namespace GameServer
             }
             else
             {
-                t.cancelled = true;
-                u.balance += t.total;
+                apply();
                 Changed();
                 reply.PutLong("ticket_id", t.id);
             }
             reply.PutLong("balance", u.balance);
-            s.SendExt("delete", reply, room);
+            s.SendExt(cmd, reply, room);
         }
 
         private void ClaimToday(Session s, UserRecord u, GameRoom room)
