@@ -849,12 +849,11 @@ public class Game : MonoBehaviour, GameCentre
             if (gameController.betPriceMap.ContainsKey(seat.Length)) {
                 int prize = gameController.betPriceMap[seat.Length];
                 winTripleBetSlotInfoRUI.SetActive(true);
-                // The triple info box sits left of the slot, not right like the others. Its win
-                // text leaves out the power spin multiplier, unlike the single and double boxes.
+                // The triple info box sits left of the slot, not right like the others.
                 winTripleBetSlotInfoRUI.transform.position = seatObj.transform.position + new Vector3(-.5f, .7f, 0);
                 winTripleBetSlotInfoRUI.transform.Find("NumberTxt").GetComponent<Text>().text = seat;
                 winTripleBetSlotInfoRUI.transform.Find("PlayForTxt").GetComponent<Text>().text = chips.ToString();
-                winTripleBetSlotInfoRUI.transform.Find("WinTxt").GetComponent<Text>().text = (chips * prize).ToString();
+                winTripleBetSlotInfoRUI.transform.Find("WinTxt").GetComponent<Text>().text = (chips * prize * powerSpinValue).ToString();
             }
             UIManager.Instance.PlayWinPS(seatObj.transform, 3);
         }

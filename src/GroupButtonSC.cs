@@ -79,11 +79,16 @@ public class GroupButtonSC : MonoBehaviour
     }
 
     /// <summary>
-    /// flag is unused: every caller passes false.
+    /// chip is the group bet's stake; a stake lights the screen's play buttons. flag is unused:
+    /// every caller passes false.
     /// </summary>
     public void valueUpdates(int chip, bool flag)
     {
         ShowStake(chip);
+        if (chip > 0)
+        {
+            ButtonSC.EnablePlayButtons();
+        }
     }
 
     /// <summary>

@@ -122,6 +122,10 @@ public class SixteenCardsTests
             Assert.Contains("SC_GRP1 23 : 10", slip);
             Assert.Contains("SC_GRP4 00,10,20,30 : 10", slip);
             Assert.Equal("0", Text(s, Screen + "txtInPlay"));
+            // A board of group bets alone lights Bet too.
+            Do(s, "call AK GroupButtonSC GroupBet", "call AS GroupButtonSC GroupBet", "click betButton");
+            Assert.True(s.WaitForShown(Screen + "txtMsg: TICKET SAVED: 1000002"));
+            Assert.Equal("9960", Balance(s));
         }
     }
 

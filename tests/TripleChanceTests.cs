@@ -273,8 +273,8 @@ public class TripleChanceTests
         }
     }
 
-    // Fault 5: a triple win read the seat's stake after the board was emptied. The triple box shows
-    // no multiplier (meant); the single and double boxes do.
+    // Fault 5: a triple win read the seat's stake after the board was emptied. All three boxes
+    // show the power multiplier.
     [Fact]
     public void WinBoxesWithThePowerMultiplier()
     {
@@ -289,7 +289,7 @@ public class TripleChanceTests
             string boxes = Shown(s, "betSlotInfoLayer");
             Assert.Contains("WinTxt: 270\n", boxes);
             Assert.Contains("WinTxt: 2700\n", boxes);
-            Assert.Contains("WinTxt: 9000\n", boxes);
+            Assert.Contains("WinTxt: 27000\n", boxes);
         }
     }
 
