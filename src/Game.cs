@@ -1233,6 +1233,10 @@ public class Game : MonoBehaviour, GameCentre
         UpdateBalance(bal);
         UpdateNextSpinTxt(nextSpin);
         UIManager.Instance.UpdateHID(spinID);
+        // An init that comes again, e.g. after a reconnect, stops the running countdown first.
+        if (this.countdownTimerCo != null) {
+            StopCoroutine(this.countdownTimerCo);
+        }
         countdownTimerCo = this.StartCountdown();
         StartCoroutine(countdownTimerCo);
     }

@@ -780,6 +780,9 @@ public class GameR : MonoBehaviour, GameCentre
         UpdateNextSpinTxt(nextSpin);
         UIManager.Instance.UpdateHID(spinID);
 
+        // An init that comes again, e.g. after a reconnect, stops the running countdown first.
+        if (countdownTimerCo != null)
+            StopCoroutine(countdownTimerCo);
         countdownTimerCo = StartCountdown();
         StartCoroutine(countdownTimerCo);
     }

@@ -32,6 +32,13 @@ public class RouletteTests
             Assert.Contains("Canvas/GameR/gamePlayHis[0]/child0: ", shown);
             Assert.Contains("Canvas/GameR/TimerTxt: " + game.gameTimeR, shown);
             Assert.Equal((90 - game.gameTimeR) / 90f, game.TimerImage.fillAmount, 3);
+
+            // An init that comes again leaves one countdown running.
+            session.Run("call \"Main Camera\" GameController SendSpawnRequest");
+            session.Run("wait 1");
+            int timer = game.gameTimeR;
+            session.Run("wait 4");
+            Assert.InRange(timer - game.gameTimeR, 3, 5);
         }
     }
 

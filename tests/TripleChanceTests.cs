@@ -42,7 +42,7 @@ public class TripleChanceTests
         using (var s = new PlayerSession())
         {
             string last = Regex.Match(s.Server.Command("rooms"), @"TC1 .* last (\d{3})").Groups[1].Value;
-            Open(s);
+            Game game = Open(s);
             string shown = Shown(s, "Canvas");
             Assert.Contains("Canvas/header/balanceTxt: 10000", shown);
             Assert.Matches(@"hidTxt: \d+TC\d+", shown);
@@ -50,6 +50,12 @@ public class TripleChanceTests
             Assert.Contains("Canvas/Game90/txtMsg: PLACE YOUR CHIPS", shown);
             int timer = int.Parse(Regex.Match(shown, @"txtTimer: (\d+)").Groups[1].Value);
             Assert.True(s.WaitForShown("txtTimer: " + (timer - 2).ToString("D2"), 4));
+
+            // An init that comes again leaves one countdown running.
+            Play(s, "call \"Main Camera\" GameController SendSpawnRequest", "wait 1");
+            timer = game.gameTimeR;
+            Play(s, "wait 4");
+            Assert.InRange(timer - game.gameTimeR, 3, 5);
         }
     }
 
