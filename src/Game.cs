@@ -1647,9 +1647,9 @@ public class Game : MonoBehaviour, GameCentre
     public void SendBetRequest (string seat, int currentBet, Action<System.Exception> onError) {
         if (gameState == GameState.COUNTDOWN) {
             try {
-                int curchip = currentBet;
-                // This check adds currentBet to the seat's existing stake, so the limit is tested
-                // against old plus new even though the old stake is replaced below.
+                // The old stake is replaced below, so only the difference is validated: the check
+                // adds the old stake back for the limit and tests the balance with the rest.
+                int curchip = currentBet - (seatBetDict.ContainsKey(seat) ? seatBetDict[seat] : 0);
                 ValidateSingleBet(curchip, seat, false);
 
                 if (seatBetDict.ContainsKey(seat)) {

@@ -1254,7 +1254,9 @@ public class GameR : MonoBehaviour, GameCentre
         {
             try
             {
-                ValidateSingleBet(currentBet, seat);
+                // The old stake is replaced below, so only the difference is validated: the check
+                // adds the old stake back for the limit and tests the balance with the rest.
+                ValidateSingleBet(currentBet - (seatBetDict.ContainsKey(seat) ? seatBetDict[seat] : 0), seat);
 
                 if (seatBetDict.ContainsKey(seat))
                 {

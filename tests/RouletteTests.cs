@@ -87,7 +87,10 @@ public class RouletteTests
             var game = Open(session);
             session.Run("click 17");
             session.Run("key RightArrow");
+            // A typed stake replaces the seat's: 50 after 990 is within the limit of 1000.
+            session.Run("type Canvas/GameR/buttonContainer/18/inputField 990");
             session.Run("type Canvas/GameR/buttonContainer/18/inputField 50");
+            Assert.Equal(50, game.seatBetDict["18"]);
             session.Run("key DownArrow");
             Assert.True(game.BetButtons[21].GetComponent<BetButton>().inputField.gameObject.activeInHierarchy);
             session.Run("click RED");

@@ -92,7 +92,8 @@ public class TripleChanceTests
         using (var s = new PlayerSession())
         {
             Game game = Open(s);
-            Play(s, "click 5", "type 5/inputField 25", "key RightArrow");
+            // A typed stake replaces the seat's: 25 after 990 is within the limit of 1000.
+            Play(s, "click 5", "type 5/inputField 990", "type 5/inputField 25", "key RightArrow");
             Assert.EndsWith("singleBetContainer/6/inputField", Selected);
             Play(s, "type 6/inputField 30", "key Tab");
             Assert.EndsWith("000Pan/InnerFrame/000/inputField", Selected);
