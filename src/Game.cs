@@ -2422,7 +2422,7 @@ public class Game : MonoBehaviour, GameCentre
     /// </summary>
     public Aptitude.RandomBet GenRandomBet(int section, int chip, Action<System.Exception> onError) {
         int total =0;
-        bool full = true;
+        bool full = false;
         ISFSArray betArray = new SFSArray ();
         int prevBetTotal = 0;
 
@@ -2503,7 +2503,7 @@ public class Game : MonoBehaviour, GameCentre
         }
 
         // FULL means every drawn seat fitted, tested before SendRandomBetRequest charged them.
-        // PARTIAL means some did. NONE means none did. When validation throws, full stays true.
+        // PARTIAL means some did. NONE means none did, as when validation throws.
         if (full) {
             return RandomBet.FULL;
         } else if (betArray.Count > 0) {

@@ -2284,8 +2284,9 @@ public class GameR : MonoBehaviour, GameCentre
         {
             onError(exp);
         }
-        // FULL means every drawn seat fit, PARTIAL means some did, and NONE means none did.
-        if (chipSum == betArray.Count * curChip)
+        // FULL means every drawn seat fit, PARTIAL means some did, and NONE means none did, as
+        // when validation throws.
+        if (betArray.Count > 0 && chipSum == betArray.Count * curChip)
         {
             return Aptitude.RandomBet.FULL;
         }

@@ -224,6 +224,11 @@ public class RouletteTests
             Assert.True(session.WaitFor(() => GameController.Instance.balance == 60));
             Assert.Equal(RandomBet.FULL, game.GenRandomBet(1, 5, e => throw e));
             Assert.Equal(10, GameController.Instance.balance);
+
+            // A chip that neither the balance nor the refunded seats cover places nothing.
+            session.Run("click Canvas/GameR/chips/selectedChip[4]");
+            Assert.Equal(RandomBet.NONE, game.GenRandomBet(1, 5, e => { }));
+            Assert.Equal(10, GameController.Instance.balance);
         }
     }
 
