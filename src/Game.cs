@@ -2278,8 +2278,8 @@ public class Game : MonoBehaviour, GameCentre
     }
 
     /// <summary>
-    /// Only the previous ticket's total is compared to the balance. Current stakes, which Rebet
-    /// would refund, are not counted toward it.
+    /// The previous ticket's total is compared to the balance plus the current stakes, which Rebet
+    /// refunds before placing it.
     /// </summary>
     public void ValidateRebet () {
         int previousBetAmount = 0;
@@ -2290,7 +2290,7 @@ public class Game : MonoBehaviour, GameCentre
         foreach (KeyValuePair<string, int> betPair in previousBet) {
             totalBetAmount += betPair.Value;
         }
-        if (totalBetAmount > GameController.Instance.balance) {
+        if (totalBetAmount > GameController.Instance.balance + previousBetAmount) {
             throw new NotEnoughCoinsException ();
         }
     }

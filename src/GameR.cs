@@ -2022,9 +2022,9 @@ public class GameR : MonoBehaviour, GameCentre
             }
         }
 
-        // Only the previous round's total is compared with the balance. Current stakes are
-        // refunded by the clear in SendRebetRequest.
-        if (previousBetValue > Aptitude.GameController.Instance.balance)
+        // The previous round's total is compared with the balance plus the current stakes, which
+        // the clear in SendRebetRequest refunds.
+        if (previousBetValue > Aptitude.GameController.Instance.balance + chipsRequired)
         {
             throw new NotEnoughCoinsException();
         }
