@@ -1906,8 +1906,8 @@ public class Game : MonoBehaviour, GameCentre
 	}
 
     /// <summary>
-    /// Undoes several seats at once. Each seat in the array must already be in seatBetDict, and its
-    /// entry stays in the dictionary even when it reaches 0.
+    /// Undoes several seats at once. Each seat in the array must already be in seatBetDict, and an
+    /// emptied seat leaves it.
     /// </summary>
     public void SendUndoGroupBetRequest(ISFSArray betArray) {
         SFSObject newObject = new SFSObject();
@@ -1923,6 +1923,7 @@ public class Game : MonoBehaviour, GameCentre
                 existingBet = seatBetDict[seatNumber];
                 existingBet -= chip;
                 seatBetDict[seatNumber] = existingBet;
+                if (existingBet <= 0) seatBetDict.Remove(seatNumber);
                 OnUndo(seatNumber, existingBet);
             }
         }
