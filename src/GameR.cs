@@ -518,7 +518,8 @@ public class GameR : MonoBehaviour, GameCentre
     private void ShowInstructionPanel()
     {
         instructionPanel.SetActive(true);
-        // The panel hides 3 seconds after each message.
+        // The panel hides 3 seconds after the latest message; an earlier message's hide is dropped.
+        CancelInvoke(nameof(hideIns));
         Invoke(nameof(hideIns), 3);
     }
 
@@ -2141,7 +2142,7 @@ public class GameR : MonoBehaviour, GameCentre
 
     public void Clear(bool timeOver = false)
     {
-        ClrAction();
+        ClrAction(timeOver);
 
         // ClrAction reads the dictionaries first. Then every button is cleared, and the
         // dictionaries are emptied last.
