@@ -1133,20 +1133,23 @@ public class Game : MonoBehaviour, GameCentre
     #region GameCenter
     /// <summary>
     /// Deducts server-adjusted points. If the balance covers them, they are taken directly. If only
-    /// balance plus stakes in play cover them, the board is cleared first, which returns the
-    /// stakes, and then the points are taken. If even that is short, nothing is deducted but the
-    /// message still reports it.
+    /// balance plus stakes in play cover them while betting, the board is cleared first, which
+    /// returns the stakes, and then the points are taken. Else nothing is deducted and the player
+    /// is alerted.
     /// </summary>
     public void UpdateAdjustPointResponse (int data) {
 
         if (GameController.Instance.balance >= data) {
             GameController.Instance.balance -= data;
-        }else if (GameController.Instance.balance < data && GameController.Instance.balance + inPlay >= data){
+        }else if (GameController.Instance.balance < data && gameState == GameState.COUNTDOWN && GameController.Instance.balance + inPlay >= data){
             UIManager.Instance.ShowAlertDialog ("Insufficient Balance..\nContact admin.");
             // Clearing refunds inPlay into the balance, which is what makes the following
             // deduction affordable.
             SendClearRequest();
             GameController.Instance.balance -= data;                
+        }else {
+            UIManager.Instance.ShowAlertDialog ("Insufficient Balance..\nContact admin.");
+            return;
         }
 
         UpdateBalance (GameController.Instance.balance);

@@ -690,18 +690,23 @@ public class GameR : MonoBehaviour, GameCentre
     public void UpdateAdjustPointResponse(int data)
     {
         // The charge is taken directly when the balance covers it. If only the balance plus
-        // in-play covers it, the board is cleared first so in-play returns to the balance. When
-        // neither holds, the balance stays as it was.
+        // in-play covers it while betting, the board is cleared first so in-play returns to the
+        // balance. When neither holds, the balance stays as it was and the player is alerted.
         if (Aptitude.GameController.Instance.balance >= data)
         {
             Aptitude.GameController.Instance.balance -= data;
         }
-        else if (Aptitude.GameController.Instance.balance < data &&
+        else if (Aptitude.GameController.Instance.balance < data && gameState == GameState.COUNTDOWN &&
             Aptitude.GameController.Instance.balance + inPlay >= data)
         {
             UIManager.Instance.ShowAlertDialog("Insufficient Balance..\nContact admin.");
             SendClearRequest();
             Aptitude.GameController.Instance.balance -= data;
+        }
+        else
+        {
+            UIManager.Instance.ShowAlertDialog("Insufficient Balance..\nContact admin.");
+            return;
         }
 
         UpdateBalance(Aptitude.GameController.Instance.balance);
