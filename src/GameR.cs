@@ -1816,19 +1816,20 @@ public class GameR : MonoBehaviour, GameCentre
     #region "*** Validations ***"
     /// <summary>
     /// The balance is checked against the new chip alone. The limit is checked against the seat's
-    /// existing stake plus the new chip. Example: limit 100, stake 80 and chip 25 give 105, which
-    /// throws MaxLimitReachedException.
+    /// existing stake (with groupB, the group's in groupBetDict) plus the new chip. Example: limit
+    /// 100, stake 80 and chip 25 give 105, which throws MaxLimitReachedException.
     /// </summary>
     public void ValidateSingleBet(int bet, string seat, bool groupB = false)
     {
         int count = bet;
+        Dictionary<string, int> stakes = groupB ? groupBetDict : seatBetDict;
         if (count > Aptitude.GameController.Instance.balance)
         {
             throw new NotEnoughCoinsException();
         }
-        if (seatBetDict.ContainsKey(seat))
+        if (stakes.ContainsKey(seat))
         {
-            count += seatBetDict[seat];
+            count += stakes[seat];
         }
         if (count > Aptitude.GameController.Instance.singleBetLimit)
         {

@@ -69,6 +69,8 @@ public class RouletteTests
             session.Run("click Canvas/GameR/chips/selectedChip[4]");
             session.Run("click 17");
             Assert.Contains("txtMsg: MAXIMUM LIMIT REACHED", Shown(session, "Canvas/GameR"));
+            session.Run("click RED");
+            Assert.Equal(100, game.groupBetDict["RED"]);
             session.Server.Command("transfer_points demo -8000");
             Assert.True(session.WaitFor(() => GameController.Instance.balance == 600));
             session.Run("click 5");
