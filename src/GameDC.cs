@@ -2080,6 +2080,7 @@ public class GameDC : MonoBehaviour, GameCentre
                 List<string> outSeatList = new List<string>();
                 List<string> clearSeatList = new List<string>();
                 int tempChips = 0;
+                ValidateRebet();
                 // Keys are collected first because changing the dictionary while enumerating it
                 // can throw.
                 foreach (KeyValuePair<string, int> vPair in seatBetDict)
@@ -2385,7 +2386,8 @@ public class GameDC : MonoBehaviour, GameCentre
             previousBetChips = previousBetChips + studentBet.Value;
         }
 
-        if (previousBetChips > Aptitude.GameController.Instance.balance)
+        // The board's stakes are handed back before the repeat is charged, so they count too.
+        if (previousBetChips > Aptitude.GameController.Instance.balance + chipsRequired)
         {
             throw new NotEnoughCoinsException();
         }

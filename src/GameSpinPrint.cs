@@ -1781,9 +1781,9 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 		{
 			chipsRequired_reBet += seatbet.Value;
 		}
-		// Only the repeated total is checked against balance. The current board is refunded before
-		// the charge.
-		if (chipsRequired_reBet > Aptitude.GameController.Instance.balance) {
+		// The current board is refunded before the charge, so the repeated total is checked
+		// against balance plus the board.
+		if (chipsRequired_reBet > Aptitude.GameController.Instance.balance + chipsRequired) {
 			throw new NotEnoughCoinsException ();
 		}
 	}
