@@ -1668,6 +1668,12 @@ public class GameDC : MonoBehaviour, GameCentre
                 UpdateInPlayChips(inPlay);
 
                 int totalChipsOnSeat = 0; //current bet
+                if (seatBetDict.ContainsKey(seat))
+                {
+                    totalChipsOnSeat = seatBetDict[seat];
+                }
+                totalChipsOnSeat += singleChipBet;
+                seatBetDict[seat] = totalChipsOnSeat;
                 UpdateChipsOnSeat(GroupName, totalChipsOnSeat);
             }
             catch (Exception e)

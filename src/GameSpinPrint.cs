@@ -1191,7 +1191,7 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 		}
 	}
 	/// <summary>
-	/// The group's display is set to 0, and the stake is not recorded in seatBetDict.
+	/// The stake is added to the seat's in seatBetDict and the group shows the seat's total.
 	/// </summary>
 	public void SendGroupBetRequest(string seat,string GroupName,Action<Exception> onError){
 		AudioManager.Instance.PlayMusic(Music.BUTTON);
@@ -1205,6 +1205,11 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 				UpdateInPlayChips (inPlay);
 
 				int currentSeatvalue = 0;
+				if (seatBetDict.ContainsKey (seat)) {
+					currentSeatvalue = seatBetDict [seat];
+				}
+				currentSeatvalue += tempCurChip;
+				seatBetDict [seat] = currentSeatvalue;
 				UpdateChipsOnSeat (GroupName, currentSeatvalue);
 			} catch (Exception e) {
 				Debug.Log ("single Bet request"+e.ToString ());
