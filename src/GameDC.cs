@@ -1629,7 +1629,8 @@ public class GameDC : MonoBehaviour, GameCentre
         {
             try
             {
-                ValidateSingleBet(currentBet, seat);
+                // Only the difference is new: the limit check adds the old stake back to it.
+                ValidateSingleBet(currentBet - (seatBetDict.ContainsKey(seat) ? seatBetDict[seat] : 0), seat);
 
                 if (seatBetDict.ContainsKey(seat))
                 {

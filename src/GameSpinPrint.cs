@@ -1172,7 +1172,8 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 	public void SendBetRequest(string seat,int currentBet,Action<Exception> onError){
 		if (gameState == GameState.COUNTDOWN) {
 			try {
-				ValidateSingleBet (currentBet, seat);
+				// Only the difference is new: the limit check adds the old stake back to it.
+				ValidateSingleBet (currentBet - (seatBetDict.ContainsKey(seat) ? seatBetDict[seat] : 0), seat);
 				if(seatBetDict.ContainsKey(seat))
 				{
 					inPlay -= seatBetDict[seat];
