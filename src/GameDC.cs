@@ -1179,6 +1179,10 @@ public class GameDC : MonoBehaviour, GameCentre
         UpdateBalance(bal);
         UpdateNextSpinTxt(nextSpin);
         UIManager.Instance.UpdateHID(spinID);
+        if (countdownTimerCo != null)
+        {
+            StopCoroutine(countdownTimerCo);
+        }
         countdownTimerCo = StartCountdown();
         StartCoroutine(countdownTimerCo);
     }

@@ -813,6 +813,9 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 		UpdateBalance(bal);
 		UpdateNextSpinTxt(nextSpin);
 		UIManager.Instance.UpdateHID (spinID);
+		if (countdownTimerCo != null) {
+			StopCoroutine (countdownTimerCo);
+		}
 		countdownTimerCo = StartCountdown ();
 		StartCoroutine (countdownTimerCo);
 	}

@@ -269,6 +269,40 @@ public class DoubleChanceTests
     }
 
     [Fact]
+    public void SecondInitTypedStakeGroupStakeAndARepeatPastTheBalance()
+    {
+        using (var s = new PlayerSession())
+        {
+            GameDC dc = Open(s, "player2", "pass2", left: 20);
+            // A second init, as after a reconnect, leaves one countdown running.
+            GameController.Instance.SendSpawnRequest();
+            s.Run("wait 1");
+            int left = dc.gameTimeR;
+            s.Run("wait 3");
+            Assert.InRange(left - dc.gameTimeR, 2, 4);
+
+            // A typed stake replaces the seat's and is checked against the limit (500) alone.
+            Bet(s, 100, "05", "05", "05");
+            s.Run("key RightArrow");
+            s.Run("key LeftArrow");
+            s.Run("type " + Dc + "doubleBetContainer/05/inputField 450");
+            Shows(s, "doubleBetContainer/05/valueTxt: 450", Balance + "1550");
+
+            s.Run("call " + Dc + " GameDC SendGroupBetRequest 7 7 null");
+            Shows(s, "singleBetContainer/7/valueTxt: 100", Balance + "1450");
+            Bet(s, 500, "1", "2");
+            s.Run("click " + Dc + "betBtn");
+            Assert.True(s.WaitForShown("TICKET SAVED: "));
+            Assert.Contains("7 : 100", File.ReadAllText(Assert.Single(Directory.GetFiles(Scenes.PrinterDir, "*BETSAVED.txt"))));
+
+            // Repeating 1550 on a balance of 450 is refused.
+            s.Run("click " + Dc + "rebetBtn");
+            Shows(s, "GameDC/txtMsg: " + Constants.NOT_ENOUGH_POINTS, Balance + "450");
+            Assert.Empty(dc.seatBetDict);
+        }
+    }
+
+    [Fact]
     public void DoubleSkipsSeatsPastTheirLimitOrTheBalance()
     {
         using (var s = new PlayerSession())

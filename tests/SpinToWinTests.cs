@@ -49,6 +49,12 @@ public class SpinToWinTests
         using (var s = new PlayerSession(roundSeconds: 20))
         {
             var game = Open(s);
+            // A second init, as after a reconnect, leaves one countdown running.
+            Aptitude.GameController.Instance.SendSpawnRequest();
+            s.Run("wait 1");
+            int left = game.gameTimeR;
+            s.Run("wait 3");
+            Assert.InRange(left - game.gameTimeR, 2, 4);
             s.Run("click " + G + "chips/selectedChip[3]");
             s.Run("wait 0.1");
             Assert.Equal(50, game.curChip);
@@ -69,6 +75,20 @@ public class SpinToWinTests
             Assert.Contains("BetContainer/7/valueTxt: 600", shown);
             Assert.Contains("Canvas/alertDialog/msgTxt: MAXIMUM LIMIT REACHED", shown);
             Assert.Contains("txtInPlay: 650", shown);
+
+            // A typed stake replaces the seat's: 900 for 550 is within the limit of 1000.
+            s.Run("click Canvas/alertDialog/okBtn");
+            s.Run("click " + Seat("2"));
+            s.Run("key RightArrow");
+            s.Run("key LeftArrow");
+            s.Run("type " + Seat("2") + "/inputField 900");
+            // A group bet is kept on its seat.
+            s.Run("call " + G.TrimEnd('/') + " GameSpinPrint SendGroupBetRequest 3 3 null");
+            shown = Show(s, G);
+            Assert.Contains("BetContainer/2/valueTxt: 900", shown);
+            Assert.Contains("BetContainer/3/valueTxt: 500", shown);
+            Assert.Equal(500, game.seatBetDict["3"]);
+            Assert.Contains("txtInPlay: 2000", shown);
         }
     }
 
