@@ -1084,18 +1084,23 @@ public class GameDC : MonoBehaviour, GameCentre
     public void UpdateAdjustPointResponse(int data)
     {
         // If the balance covers the amount it is deducted directly. If only balance plus stakes
-        // cover it, the stakes are cleared first.
+        // cover it, the stakes are cleared first, which only COUNTDOWN allows. Otherwise nothing is
+        // deducted.
         if (Aptitude.GameController.Instance.balance >= data)
         {
             Aptitude.GameController.Instance.balance -= data;
         }
-        else if (Aptitude.GameController.Instance.balance < data && Aptitude.GameController.Instance.balance + inPlay >= data)
+        else if (gameState == GameState.COUNTDOWN && Aptitude.GameController.Instance.balance < data && Aptitude.GameController.Instance.balance + inPlay >= data)
         {
             // During COUNTDOWN, with balance 30, inPlay 50 and an amount of 60: the clear returns
             // 50 (80 in total), then 60 is deducted, leaving 20.
             UIManager.Instance.ShowAlertDialog("Insufficient Balance..\nContact admin.");
             SendClearRequest();
             Aptitude.GameController.Instance.balance -= data;
+        }
+        else
+        {
+            return;
         }
         UpdateBalance(Aptitude.GameController.Instance.balance);
         Debug.Log(data);

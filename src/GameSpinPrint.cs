@@ -736,16 +736,21 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 	{
 		// When the balance alone cannot cover data but balance plus inPlay can, the clear request
 		// refunds the in-play chips first, and only then is data deducted. The refund happens only
-		// during COUNTDOWN. Example: balance 30, inPlay 50, data 60 refunds to 80 and ends at 20.
+		// during COUNTDOWN, so otherwise nothing is deducted. Example: balance 30, inPlay 50, data
+		// 60 refunds to 80 and ends at 20.
 		if(Aptitude.GameController.Instance.balance >= data)
 		{
 			Aptitude.GameController.Instance.balance -= data;
 		}
-		else if(Aptitude.GameController.Instance.balance < data && Aptitude.GameController.Instance.balance + inPlay >= data)
+		else if(gameState == GameState.COUNTDOWN && Aptitude.GameController.Instance.balance < data && Aptitude.GameController.Instance.balance + inPlay >= data)
 		{
 			UIManager.Instance.ShowAlertDialog("Insufficient Balance..\nContact admin.");
 			SendClearRequest ();
 			Aptitude.GameController.Instance.balance -= data;
+		}
+		else
+		{
+			return;
 		}
 		UpdateBalance(Aptitude.GameController.Instance.balance);
 		Debug.Log(data);
