@@ -2661,7 +2661,7 @@ public class GameDC : MonoBehaviour, GameCentre
 
         // FULL when every drawn seat fits, PARTIAL when some were sent, NONE when none were. The
         // balance is the one before SendRandomBetRequest charged the seats.
-        if (totalRandomBetChipsRequired <= (balance + prevRandomPoints))
+        if (randomBets.Count > 0 && totalRandomBetChipsRequired <= (balance + prevRandomPoints))
         {
             return RandomBet.FULL;
         }

@@ -2008,7 +2008,7 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 
 		// FULL when every picked seat fit, PARTIAL when only some went into betArray, NONE
 		// otherwise. The caller treats both PARTIAL and NONE as not enough points.
-		if(reqC <= bal + balAfterDeductingRandomBetExistingChips )
+		if(((SFSArray)betArray).Count > 0 && reqC <= bal + balAfterDeductingRandomBetExistingChips )
 		{
 			return Aptitude.RandomBet.FULL;
 		}
