@@ -884,6 +884,7 @@ public class GameDC : MonoBehaviour, GameCentre
     public void UpdateStatusMsg(string msg)
     {
         txtMsg.text = msg;
+        CancelInvoke("HideMsg");
         Invoke("HideMsg", 5f);
         Blink();
     }

@@ -602,6 +602,7 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 	public void ShowInstructionpanel()
 	{
 		instructionPanel.gameObject.SetActive(true);
+        CancelInvoke("hideInstruction");
         Invoke("hideInstruction", 3);
 	}
 
