@@ -884,6 +884,7 @@ public class GameDC : MonoBehaviour, GameCentre
     public void UpdateStatusMsg(string msg)
     {
         txtMsg.text = msg;
+        CancelInvoke("HideMsg");
         Invoke("HideMsg", 5f);
         Blink();
     }
@@ -1084,18 +1085,23 @@ public class GameDC : MonoBehaviour, GameCentre
     public void UpdateAdjustPointResponse(int data)
     {
         // If the balance covers the amount it is deducted directly. If only balance plus stakes
-        // cover it, the stakes are cleared first.
+        // cover it, the stakes are cleared first, which only COUNTDOWN allows. Otherwise nothing is
+        // deducted.
         if (Aptitude.GameController.Instance.balance >= data)
         {
             Aptitude.GameController.Instance.balance -= data;
         }
-        else if (Aptitude.GameController.Instance.balance < data && Aptitude.GameController.Instance.balance + inPlay >= data)
+        else if (gameState == GameState.COUNTDOWN && Aptitude.GameController.Instance.balance < data && Aptitude.GameController.Instance.balance + inPlay >= data)
         {
             // During COUNTDOWN, with balance 30, inPlay 50 and an amount of 60: the clear returns
             // 50 (80 in total), then 60 is deducted, leaving 20.
             UIManager.Instance.ShowAlertDialog("Insufficient Balance..\nContact admin.");
             SendClearRequest();
             Aptitude.GameController.Instance.balance -= data;
+        }
+        else
+        {
+            return;
         }
         UpdateBalance(Aptitude.GameController.Instance.balance);
         Debug.Log(data);
@@ -1179,6 +1185,10 @@ public class GameDC : MonoBehaviour, GameCentre
         UpdateBalance(bal);
         UpdateNextSpinTxt(nextSpin);
         UIManager.Instance.UpdateHID(spinID);
+        if (countdownTimerCo != null)
+        {
+            StopCoroutine(countdownTimerCo);
+        }
         countdownTimerCo = StartCountdown();
         StartCoroutine(countdownTimerCo);
     }
@@ -1629,7 +1639,8 @@ public class GameDC : MonoBehaviour, GameCentre
         {
             try
             {
-                ValidateSingleBet(currentBet, seat);
+                // Only the difference is new: the limit check adds the old stake back to it.
+                ValidateSingleBet(currentBet - (seatBetDict.ContainsKey(seat) ? seatBetDict[seat] : 0), seat);
 
                 if (seatBetDict.ContainsKey(seat))
                 {
@@ -1668,6 +1679,12 @@ public class GameDC : MonoBehaviour, GameCentre
                 UpdateInPlayChips(inPlay);
 
                 int totalChipsOnSeat = 0; //current bet
+                if (seatBetDict.ContainsKey(seat))
+                {
+                    totalChipsOnSeat = seatBetDict[seat];
+                }
+                totalChipsOnSeat += singleChipBet;
+                seatBetDict[seat] = totalChipsOnSeat;
                 UpdateChipsOnSeat(GroupName, totalChipsOnSeat);
             }
             catch (Exception e)
@@ -2080,6 +2097,7 @@ public class GameDC : MonoBehaviour, GameCentre
                 List<string> outSeatList = new List<string>();
                 List<string> clearSeatList = new List<string>();
                 int tempChips = 0;
+                ValidateRebet();
                 // Keys are collected first because changing the dictionary while enumerating it
                 // can throw.
                 foreach (KeyValuePair<string, int> vPair in seatBetDict)
@@ -2385,7 +2403,8 @@ public class GameDC : MonoBehaviour, GameCentre
             previousBetChips = previousBetChips + studentBet.Value;
         }
 
-        if (previousBetChips > Aptitude.GameController.Instance.balance)
+        // The board's stakes are handed back before the repeat is charged, so they count too.
+        if (previousBetChips > Aptitude.GameController.Instance.balance + chipsRequired)
         {
             throw new NotEnoughCoinsException();
         }
@@ -2643,7 +2662,7 @@ public class GameDC : MonoBehaviour, GameCentre
 
         // FULL when every drawn seat fits, PARTIAL when some were sent, NONE when none were. The
         // balance is the one before SendRandomBetRequest charged the seats.
-        if (totalRandomBetChipsRequired <= (balance + prevRandomPoints))
+        if (randomBets.Count > 0 && totalRandomBetChipsRequired <= (balance + prevRandomPoints))
         {
             return RandomBet.FULL;
         }

@@ -602,6 +602,7 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 	public void ShowInstructionpanel()
 	{
 		instructionPanel.gameObject.SetActive(true);
+        CancelInvoke("hideInstruction");
         Invoke("hideInstruction", 3);
 	}
 
@@ -736,16 +737,21 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 	{
 		// When the balance alone cannot cover data but balance plus inPlay can, the clear request
 		// refunds the in-play chips first, and only then is data deducted. The refund happens only
-		// during COUNTDOWN. Example: balance 30, inPlay 50, data 60 refunds to 80 and ends at 20.
+		// during COUNTDOWN, so otherwise nothing is deducted. Example: balance 30, inPlay 50, data
+		// 60 refunds to 80 and ends at 20.
 		if(Aptitude.GameController.Instance.balance >= data)
 		{
 			Aptitude.GameController.Instance.balance -= data;
 		}
-		else if(Aptitude.GameController.Instance.balance < data && Aptitude.GameController.Instance.balance + inPlay >= data)
+		else if(gameState == GameState.COUNTDOWN && Aptitude.GameController.Instance.balance < data && Aptitude.GameController.Instance.balance + inPlay >= data)
 		{
 			UIManager.Instance.ShowAlertDialog("Insufficient Balance..\nContact admin.");
 			SendClearRequest ();
 			Aptitude.GameController.Instance.balance -= data;
+		}
+		else
+		{
+			return;
 		}
 		UpdateBalance(Aptitude.GameController.Instance.balance);
 		Debug.Log(data);
@@ -813,6 +819,9 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 		UpdateBalance(bal);
 		UpdateNextSpinTxt(nextSpin);
 		UIManager.Instance.UpdateHID (spinID);
+		if (countdownTimerCo != null) {
+			StopCoroutine (countdownTimerCo);
+		}
 		countdownTimerCo = StartCountdown ();
 		StartCoroutine (countdownTimerCo);
 	}
@@ -1172,7 +1181,8 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 	public void SendBetRequest(string seat,int currentBet,Action<Exception> onError){
 		if (gameState == GameState.COUNTDOWN) {
 			try {
-				ValidateSingleBet (currentBet, seat);
+				// Only the difference is new: the limit check adds the old stake back to it.
+				ValidateSingleBet (currentBet - (seatBetDict.ContainsKey(seat) ? seatBetDict[seat] : 0), seat);
 				if(seatBetDict.ContainsKey(seat))
 				{
 					inPlay -= seatBetDict[seat];
@@ -1191,7 +1201,7 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 		}
 	}
 	/// <summary>
-	/// The group's display is set to 0, and the stake is not recorded in seatBetDict.
+	/// The stake is added to the seat's in seatBetDict and the group shows the seat's total.
 	/// </summary>
 	public void SendGroupBetRequest(string seat,string GroupName,Action<Exception> onError){
 		AudioManager.Instance.PlayMusic(Music.BUTTON);
@@ -1205,6 +1215,11 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 				UpdateInPlayChips (inPlay);
 
 				int currentSeatvalue = 0;
+				if (seatBetDict.ContainsKey (seat)) {
+					currentSeatvalue = seatBetDict [seat];
+				}
+				currentSeatvalue += tempCurChip;
+				seatBetDict [seat] = currentSeatvalue;
 				UpdateChipsOnSeat (GroupName, currentSeatvalue);
 			} catch (Exception e) {
 				Debug.Log ("single Bet request"+e.ToString ());
@@ -1781,9 +1796,9 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 		{
 			chipsRequired_reBet += seatbet.Value;
 		}
-		// Only the repeated total is checked against balance. The current board is refunded before
-		// the charge.
-		if (chipsRequired_reBet > Aptitude.GameController.Instance.balance) {
+		// The current board is refunded before the charge, so the repeated total is checked
+		// against balance plus the board.
+		if (chipsRequired_reBet > Aptitude.GameController.Instance.balance + chipsRequired) {
 			throw new NotEnoughCoinsException ();
 		}
 	}
@@ -1994,7 +2009,7 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 
 		// FULL when every picked seat fit, PARTIAL when only some went into betArray, NONE
 		// otherwise. The caller treats both PARTIAL and NONE as not enough points.
-		if(reqC <= bal + balAfterDeductingRandomBetExistingChips )
+		if(((SFSArray)betArray).Count > 0 && reqC <= bal + balAfterDeductingRandomBetExistingChips )
 		{
 			return Aptitude.RandomBet.FULL;
 		}
