@@ -1723,7 +1723,7 @@ public class Game52C : MonoBehaviour, GameCentre
         {
             try
             {
-                this.ValidateSingleBet(currentBet, seat);
+                this.ValidateSingleBet(currentBet - (this.seatBetDict.ContainsKey(seat) ? this.seatBetDict[seat] : 0), seat);
 
                 if (this.seatBetDict.ContainsKey(seat))
                 {
@@ -2298,8 +2298,9 @@ public class Game52C : MonoBehaviour, GameCentre
     }
     /// <summary>
     /// Two checks in order: the chip alone must fit in the balance, then the chip plus the seat's
-    /// current stake in seatBetDict must not exceed singleBetLimit. With limit 100, a seat at 90
-    /// and a chip of 20, the proposed 110 throws MaxLimitReachedException.
+    /// current stake in seatBetDict (with groupB, the group's in groupBetDict) must not exceed
+    /// singleBetLimit. With limit 100, a seat at 90 and a chip of 20, the proposed 110 throws
+    /// MaxLimitReachedException.
     /// </summary>
     public void ValidateSingleBet(int bet, string seat, bool groupB = false)
     {
@@ -2310,9 +2311,10 @@ public class Game52C : MonoBehaviour, GameCentre
             throw new NotEnoughCoinsException();
         }
         // check aggregate is at allowed max
-        if (this.seatBetDict.ContainsKey(seat))
+        Dictionary<string, int> stakes = groupB ? this.groupBetDict : this.seatBetDict;
+        if (stakes.ContainsKey(seat))
         {
-            proposedBet_ += this.seatBetDict[seat];
+            proposedBet_ += stakes[seat];
         }
 
         if (proposedBet_ > Aptitude.GameController.Instance.singleBetLimit)

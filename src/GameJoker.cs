@@ -1492,7 +1492,7 @@ public class GameJoker : MonoBehaviour, GameCentre
         {
             try
             {
-                ValidateSingleBet(currentBet, seat);
+                ValidateSingleBet(currentBet - (seatBetDict.ContainsKey(seat) ? seatBetDict[seat] : 0), seat);
                 if (seatBetDict.ContainsKey(seat))
                 {
                     inPlay -= seatBetDict[seat];
@@ -2072,7 +2072,7 @@ public class GameJoker : MonoBehaviour, GameCentre
 
     /// <summary>
     /// The balance check uses only the new chip. The limit check uses the chip plus what the seat
-    /// already holds. For example, limit 500, stake 450 and chip 100 throw
+    /// (with groupB, the group) already holds. For example, limit 500, stake 450 and chip 100 throw
     /// MaxLimitReachedException.
     /// </summary>
     public void ValidateSingleBet(int bet, string seat, bool groupB = false)
@@ -2086,9 +2086,10 @@ public class GameJoker : MonoBehaviour, GameCentre
             throw new NotEnoughCoinsException();
         }
 
-        if (seatBetDict.ContainsKey(seat))
+        Dictionary<string, int> stakes = groupB ? groupBetDict : seatBetDict;
+        if (stakes.ContainsKey(seat))
         {
-            totalBetAmount += seatBetDict[seat];
+            totalBetAmount += stakes[seat];
         }
 
         if (totalBetAmount > GameController.Instance.singleBetLimit)

@@ -72,6 +72,17 @@ public class FiftyTwoCardsTests
             Assert.Contains("NOT ENOUGH POINTS", s.Run("show Canvas/alertDialog"));
             Assert.Contains(G + "Balance: 2500", Show(s, "Balance"));
             Assert.Contains(G + "txtInPlay: 7500", Show(s, "txtInPlay"));
+
+            // A typed stake replaces the seat's: 600 -> 900 fits the limit and costs 300.
+            s.Run("call " + G + "betButtonContainer/05 Button52C numberSelection");
+            s.Run("type " + G + "betButtonContainer/05/inputField 900");
+            Assert.Equal(900, Stake(cards, "05"));
+            Assert.Contains(G + "Balance: 2200", Show(s, "Balance"));
+
+            // A group stake is held to the limit on its own total: 500, 1000, then refused.
+            for (int i = 0; i < 3; i++) cards.SendGroupBetRequest("AK", "AK", cards.OnError);
+            Assert.Equal(1000, cards.groupBetDict["AK"]);
+            Assert.Contains("alertDialog/msgTxt: MAXIMUM LIMIT REACHED", s.Run("show Canvas/alertDialog"));
         }
     }
 

@@ -61,12 +61,19 @@ public class TwelveCardsTests
 
             Play(session, "click selectedChip[5]", "click 01");
             Assert.Equal(Constants.MAX_LIMIT_REACHED, Alert());
+            session.Run("call AD GroupButtonJJ GroupBet");
+            Assert.Equal(100, jj.groupBetDict["AD"]);
             Play(session, "click AQ", "click AJ");
             Assert.Equal("1400", jj.Balance.text);
             session.Run("click AH");
             Assert.StartsWith(Constants.NOT_ENOUGH_POINTS, Alert());
             Assert.Equal(200, jj.seatBetDict["01"]);
             Assert.Equal("1400", jj.Balance.text);
+
+            // A typed stake replaces the card's: 200 -> 900 fits the limit and costs 700.
+            Play(session, "call 01 ButtonJJ numberSelection", "type 01/inputField 900");
+            Assert.Equal(900, jj.seatBetDict["01"]);
+            Assert.Equal("700", jj.Balance.text);
         }
     }
 
