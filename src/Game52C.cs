@@ -955,8 +955,8 @@ public class Game52C : MonoBehaviour, GameCentre
     public void ShowInstructionpanel()
     {
         this.instructionPanel.gameObject.SetActive(true);
-        // Each message schedules its own hide by method name, so a second message within three
-        // seconds can be hidden early by the first message's timer.
+        // A new message drops the earlier message's pending hide, so it stays its three seconds.
+        CancelInvoke("hideInstruction");
         Invoke("hideInstruction", 3f);
     }
 

@@ -671,12 +671,13 @@ public class GameJoker : MonoBehaviour, GameCentre
     }
 
     /// <summary>
-    /// Pending tweens are cancelled so a new message restarts the pop-in from zero scale. The panel
-    /// hides 3 seconds after it is fully shown.
+    /// Pending tweens and hides are cancelled so a new message restarts the pop-in from zero scale.
+    /// The panel hides 3 seconds after it is fully shown.
     /// </summary>
     public void ShowInstructionpanel()
     {
         LeanTween.cancel(instructionPanel.gameObject);
+        CancelInvoke("hideInstruction");
         instructionPanel.transform.localScale = new Vector3(0, 0, 0);
         instructionPanel.gameObject.SetActive(true);
         LeanTween.scale(instructionPanel.gameObject, new Vector3(1, 1, 1), .5f).setOnComplete(() =>
