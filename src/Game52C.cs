@@ -1110,7 +1110,7 @@ public class Game52C : MonoBehaviour, GameCentre
     /// taken directly. If only balance plus inPlay covers it, an alert is shown, SendClearRequest
     /// refunds the table stakes (only during COUNTDOWN) and the deduction follows: balance 40,
     /// inPlay 30 and data 60 give 70 after the refund and 10 after. If even that falls short,
-    /// nothing is deducted, yet the deduction message still appears.
+    /// nothing is deducted and no deduction message appears.
     /// </summary>
     public void UpdateAdjustPointResponse(int data)
     {
@@ -1124,6 +1124,10 @@ public class Game52C : MonoBehaviour, GameCentre
             UIManager.Instance.ShowAlertDialog("Insufficient Balance..\nContact admin.");
             this.SendClearRequest();
             Aptitude.GameController.Instance.balance -= data;
+        }
+        else
+        {
+            return;
         }
         this.UpdateBalance(Aptitude.GameController.Instance.balance);
         Debug.Log(data);

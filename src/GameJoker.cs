@@ -863,7 +863,7 @@ public class GameJoker : MonoBehaviour, GameCentre
     /// <summary>
     /// If the balance alone covers the amount, it is deducted. If only balance plus in-play chips
     /// cover it, the bets are cleared first so inPlay returns to the balance, and then it is
-    /// deducted. Otherwise the balance is left unchanged.
+    /// deducted. Otherwise the balance is left unchanged and no deduction is reported.
     /// </summary>
     public void UpdateAdjustPointResponse(int data)
     {
@@ -876,6 +876,10 @@ public class GameJoker : MonoBehaviour, GameCentre
             UIManager.Instance.ShowAlertDialog("Insufficient Balance..\nContact admin.");
             SendClearRequest();
             GameController.Instance.balance -= data;
+        }
+        else
+        {
+            return;
         }
         UpdateBalance(GameController.Instance.balance);
         Debug.Log(data);
