@@ -2690,8 +2690,8 @@ public class Game52C : MonoBehaviour, GameCentre
 
     /// <summary>
     /// Polls every frame until StartCountdown has brought gameTime to 0, then shows the win amount
-    /// or blanks it, takes the server balance and starts the wheel. Only the balance field is set
-    /// here; the label keeps its old value until the next UpdateBalance.
+    /// or blanks it, takes the server balance into the balance field and its label, and starts the
+    /// wheel.
     /// </summary>
     IEnumerator WaitForGameOver(string lucky, int winAmount, int singleWin, int doubleWin, int tripleWin, bool hasWin, int bal)
     {
@@ -2709,6 +2709,7 @@ public class Game52C : MonoBehaviour, GameCentre
             this.winTxt.text = string.Empty;
         }
         Aptitude.GameController.Instance.balance = bal;
+        this.UpdateBalance(bal);
         Debug.Log(Aptitude.GameController.Instance.balance + " balance");
         HighlightReset();
         StartWheelRotation(lucky, winAmount, singleWin, doubleWin, tripleWin);

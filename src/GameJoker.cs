@@ -2520,6 +2520,7 @@ public class GameJoker : MonoBehaviour, GameCentre
         // The server balance is taken only after the countdown ends, so the label is not updated
         // during the last seconds of betting.
         GameController.Instance.balance = bal;
+        UpdateBalance(bal);
         Debug.Log(GameController.Instance.balance + " balance");
         HighlightReset();
         StartWheelRotation(lucky, winAmount, singleWin, doubleWin, tripleWin);
