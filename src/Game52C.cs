@@ -843,8 +843,8 @@ public class Game52C : MonoBehaviour, GameCentre
     /// <summary>
     /// Fills history slot index from a result string in the same suit-then-value format as
     /// UpdateResult. A bonus above 1 shows the multiplier badge, with bonus 3 using
-    /// powerValSprite[2]; 0 and 1 hide the badge. Empty or null data leaves the slot unchanged, and
-    /// index must lie inside gamePlayHis.
+    /// powerValSprite[2]; 0 and 1 hide the badge. Empty or null data blanks the slot, and index
+    /// must lie inside gamePlayHis.
     /// </summary>
     public void UpdateGamePlayHistory(int index, string data, int bonus, string time)
     {
@@ -872,6 +872,12 @@ public class Game52C : MonoBehaviour, GameCentre
                     this.gamePlayHis[index].transform.GetChild(1).gameObject.SetActive(false);
                 }
             }
+        }
+        else if (this.gamePlayHis.Length > 0)
+        {
+            this.gamePlayHis[index].GetChild(0).GetChild(0).GetComponent<Text>().text = string.Empty;
+            this.gamePlayHis[index].GetChild(0).GetChild(1).GetComponent<Image>().sprite = null;
+            this.gamePlayHis[index].transform.GetChild(1).gameObject.SetActive(false);
         }
     }
 

@@ -584,8 +584,8 @@ public class GameJoker : MonoBehaviour, GameCentre
     }
     /// <summary>
     /// Only two-character results are drawn, with the first digit picking the card value and the
-    /// second the suit; anything else leaves the slot unchanged. index must be below
-    /// gamePlayHis.Length.
+    /// second the suit; empty data blanks the slot and anything else leaves it unchanged. index
+    /// must be below gamePlayHis.Length.
     /// </summary>
     public void UpdateGamePlayHistory(int index, string data, int bonus, string time = "")
     {
@@ -609,6 +609,13 @@ public class GameJoker : MonoBehaviour, GameCentre
                     gamePlayHis[index].transform.GetChild(2).gameObject.SetActive(false);
                 }
             }
+        }
+        else if (data.Length == 0 && gamePlayHis.Length > 0)
+        {
+            gamePlayHis[index].GetChild(0).GetComponent<Image>().sprite = null;
+            gamePlayHis[index].GetChild(1).GetComponent<Image>().sprite = null;
+            gamePlayHis[index].GetChild(3).GetComponent<Text>().text = time;
+            gamePlayHis[index].transform.GetChild(2).gameObject.SetActive(false);
         }
     }
     public void UpdatePlayForChips(string chips)
