@@ -843,8 +843,8 @@ public class Game52C : MonoBehaviour, GameCentre
     /// <summary>
     /// Fills history slot index from a result string in the same suit-then-value format as
     /// UpdateResult. A bonus above 1 shows the multiplier badge, with bonus 3 using
-    /// powerValSprite[2]; 0 and 1 hide the badge. Empty or null data leaves the slot unchanged, and
-    /// index must lie inside gamePlayHis.
+    /// powerValSprite[2]; 0 and 1 hide the badge. Empty or null data blanks the slot, and index
+    /// must lie inside gamePlayHis.
     /// </summary>
     public void UpdateGamePlayHistory(int index, string data, int bonus, string time)
     {
@@ -872,6 +872,12 @@ public class Game52C : MonoBehaviour, GameCentre
                     this.gamePlayHis[index].transform.GetChild(1).gameObject.SetActive(false);
                 }
             }
+        }
+        else if (this.gamePlayHis.Length > 0)
+        {
+            this.gamePlayHis[index].GetChild(0).GetChild(0).GetComponent<Text>().text = string.Empty;
+            this.gamePlayHis[index].GetChild(0).GetChild(1).GetComponent<Image>().sprite = null;
+            this.gamePlayHis[index].transform.GetChild(1).gameObject.SetActive(false);
         }
     }
 
@@ -955,8 +961,8 @@ public class Game52C : MonoBehaviour, GameCentre
     public void ShowInstructionpanel()
     {
         this.instructionPanel.gameObject.SetActive(true);
-        // Each message schedules its own hide by method name, so a second message within three
-        // seconds can be hidden early by the first message's timer.
+        // A new message drops the earlier message's pending hide, so it stays its three seconds.
+        CancelInvoke("hideInstruction");
         Invoke("hideInstruction", 3f);
     }
 
@@ -1110,7 +1116,7 @@ public class Game52C : MonoBehaviour, GameCentre
     /// taken directly. If only balance plus inPlay covers it, an alert is shown, SendClearRequest
     /// refunds the table stakes (only during COUNTDOWN) and the deduction follows: balance 40,
     /// inPlay 30 and data 60 give 70 after the refund and 10 after. If even that falls short,
-    /// nothing is deducted, yet the deduction message still appears.
+    /// nothing is deducted and no deduction message appears.
     /// </summary>
     public void UpdateAdjustPointResponse(int data)
     {
@@ -1124,6 +1130,10 @@ public class Game52C : MonoBehaviour, GameCentre
             UIManager.Instance.ShowAlertDialog("Insufficient Balance..\nContact admin.");
             this.SendClearRequest();
             Aptitude.GameController.Instance.balance -= data;
+        }
+        else
+        {
+            return;
         }
         this.UpdateBalance(Aptitude.GameController.Instance.balance);
         Debug.Log(data);
@@ -1723,7 +1733,7 @@ public class Game52C : MonoBehaviour, GameCentre
         {
             try
             {
-                this.ValidateSingleBet(currentBet, seat);
+                this.ValidateSingleBet(currentBet - (this.seatBetDict.ContainsKey(seat) ? this.seatBetDict[seat] : 0), seat);
 
                 if (this.seatBetDict.ContainsKey(seat))
                 {
@@ -2298,8 +2308,9 @@ public class Game52C : MonoBehaviour, GameCentre
     }
     /// <summary>
     /// Two checks in order: the chip alone must fit in the balance, then the chip plus the seat's
-    /// current stake in seatBetDict must not exceed singleBetLimit. With limit 100, a seat at 90
-    /// and a chip of 20, the proposed 110 throws MaxLimitReachedException.
+    /// current stake in seatBetDict (with groupB, the group's in groupBetDict) must not exceed
+    /// singleBetLimit. With limit 100, a seat at 90 and a chip of 20, the proposed 110 throws
+    /// MaxLimitReachedException.
     /// </summary>
     public void ValidateSingleBet(int bet, string seat, bool groupB = false)
     {
@@ -2310,9 +2321,10 @@ public class Game52C : MonoBehaviour, GameCentre
             throw new NotEnoughCoinsException();
         }
         // check aggregate is at allowed max
-        if (this.seatBetDict.ContainsKey(seat))
+        Dictionary<string, int> stakes = groupB ? this.groupBetDict : this.seatBetDict;
+        if (stakes.ContainsKey(seat))
         {
-            proposedBet_ += this.seatBetDict[seat];
+            proposedBet_ += stakes[seat];
         }
 
         if (proposedBet_ > Aptitude.GameController.Instance.singleBetLimit)
@@ -2684,8 +2696,8 @@ public class Game52C : MonoBehaviour, GameCentre
 
     /// <summary>
     /// Polls every frame until StartCountdown has brought gameTime to 0, then shows the win amount
-    /// or blanks it, takes the server balance and starts the wheel. Only the balance field is set
-    /// here; the label keeps its old value until the next UpdateBalance.
+    /// or blanks it, takes the server balance into the balance field and its label, and starts the
+    /// wheel.
     /// </summary>
     IEnumerator WaitForGameOver(string lucky, int winAmount, int singleWin, int doubleWin, int tripleWin, bool hasWin, int bal)
     {
@@ -2703,6 +2715,7 @@ public class Game52C : MonoBehaviour, GameCentre
             this.winTxt.text = string.Empty;
         }
         Aptitude.GameController.Instance.balance = bal;
+        this.UpdateBalance(bal);
         Debug.Log(Aptitude.GameController.Instance.balance + " balance");
         HighlightReset();
         StartWheelRotation(lucky, winAmount, singleWin, doubleWin, tripleWin);

@@ -584,8 +584,8 @@ public class GameJoker : MonoBehaviour, GameCentre
     }
     /// <summary>
     /// Only two-character results are drawn, with the first digit picking the card value and the
-    /// second the suit; anything else leaves the slot unchanged. index must be below
-    /// gamePlayHis.Length.
+    /// second the suit; empty data blanks the slot and anything else leaves it unchanged. index
+    /// must be below gamePlayHis.Length.
     /// </summary>
     public void UpdateGamePlayHistory(int index, string data, int bonus, string time = "")
     {
@@ -609,6 +609,13 @@ public class GameJoker : MonoBehaviour, GameCentre
                     gamePlayHis[index].transform.GetChild(2).gameObject.SetActive(false);
                 }
             }
+        }
+        else if (data.Length == 0 && gamePlayHis.Length > 0)
+        {
+            gamePlayHis[index].GetChild(0).GetComponent<Image>().sprite = null;
+            gamePlayHis[index].GetChild(1).GetComponent<Image>().sprite = null;
+            gamePlayHis[index].GetChild(3).GetComponent<Text>().text = time;
+            gamePlayHis[index].transform.GetChild(2).gameObject.SetActive(false);
         }
     }
     public void UpdatePlayForChips(string chips)
@@ -671,12 +678,13 @@ public class GameJoker : MonoBehaviour, GameCentre
     }
 
     /// <summary>
-    /// Pending tweens are cancelled so a new message restarts the pop-in from zero scale. The panel
-    /// hides 3 seconds after it is fully shown.
+    /// Pending tweens and hides are cancelled so a new message restarts the pop-in from zero scale.
+    /// The panel hides 3 seconds after it is fully shown.
     /// </summary>
     public void ShowInstructionpanel()
     {
         LeanTween.cancel(instructionPanel.gameObject);
+        CancelInvoke("hideInstruction");
         instructionPanel.transform.localScale = new Vector3(0, 0, 0);
         instructionPanel.gameObject.SetActive(true);
         LeanTween.scale(instructionPanel.gameObject, new Vector3(1, 1, 1), .5f).setOnComplete(() =>
@@ -862,7 +870,7 @@ public class GameJoker : MonoBehaviour, GameCentre
     /// <summary>
     /// If the balance alone covers the amount, it is deducted. If only balance plus in-play chips
     /// cover it, the bets are cleared first so inPlay returns to the balance, and then it is
-    /// deducted. Otherwise the balance is left unchanged.
+    /// deducted. Otherwise the balance is left unchanged and no deduction is reported.
     /// </summary>
     public void UpdateAdjustPointResponse(int data)
     {
@@ -875,6 +883,10 @@ public class GameJoker : MonoBehaviour, GameCentre
             UIManager.Instance.ShowAlertDialog("Insufficient Balance..\nContact admin.");
             SendClearRequest();
             GameController.Instance.balance -= data;
+        }
+        else
+        {
+            return;
         }
         UpdateBalance(GameController.Instance.balance);
         Debug.Log(data);
@@ -1492,7 +1504,7 @@ public class GameJoker : MonoBehaviour, GameCentre
         {
             try
             {
-                ValidateSingleBet(currentBet, seat);
+                ValidateSingleBet(currentBet - (seatBetDict.ContainsKey(seat) ? seatBetDict[seat] : 0), seat);
                 if (seatBetDict.ContainsKey(seat))
                 {
                     inPlay -= seatBetDict[seat];
@@ -2072,7 +2084,7 @@ public class GameJoker : MonoBehaviour, GameCentre
 
     /// <summary>
     /// The balance check uses only the new chip. The limit check uses the chip plus what the seat
-    /// already holds. For example, limit 500, stake 450 and chip 100 throw
+    /// (with groupB, the group) already holds. For example, limit 500, stake 450 and chip 100 throw
     /// MaxLimitReachedException.
     /// </summary>
     public void ValidateSingleBet(int bet, string seat, bool groupB = false)
@@ -2086,9 +2098,10 @@ public class GameJoker : MonoBehaviour, GameCentre
             throw new NotEnoughCoinsException();
         }
 
-        if (seatBetDict.ContainsKey(seat))
+        Dictionary<string, int> stakes = groupB ? groupBetDict : seatBetDict;
+        if (stakes.ContainsKey(seat))
         {
-            totalBetAmount += seatBetDict[seat];
+            totalBetAmount += stakes[seat];
         }
 
         if (totalBetAmount > GameController.Instance.singleBetLimit)
@@ -2514,6 +2527,7 @@ public class GameJoker : MonoBehaviour, GameCentre
         // The server balance is taken only after the countdown ends, so the label is not updated
         // during the last seconds of betting.
         GameController.Instance.balance = bal;
+        UpdateBalance(bal);
         Debug.Log(GameController.Instance.balance + " balance");
         HighlightReset();
         StartWheelRotation(lucky, winAmount, singleWin, doubleWin, tripleWin);
