@@ -107,7 +107,10 @@ public class Loader : MonoBehaviour
 			alertDialog.gameObject.SetActive(true);
 			alertDialog.SetText("Error Connecting to server");
 			Debug.Log("Error Connecting to server");
+			http.Dispose();
+			yield break;
 		}
+		http.Dispose();
 
 		var versionData = JsonMapper.ToObject<VersionObject>(resultData);
 

@@ -33,9 +33,13 @@ public class StartTests
     {
         using (var session = new PlayerSession(startServer: false))
         {
+            var log = new System.Text.StringBuilder();
+            EngineHost.Log = s => log.AppendLine(s);
             Assert.True(session.WaitForShown("Loader/alertDialog/msgTxt: Error Connecting to server", 20));
             Assert.Equal("pressed Return", session.Run("key Return"));
             Assert.NotNull(session.Find("Loader"));
+            // The loader stops at the alert: nothing is parsed from the failed request.
+            Assert.DoesNotContain("Exception", log.ToString());
         }
     }
 }
