@@ -121,7 +121,7 @@ public class HoverButton : HandCursorButton, IPointerEnterHandler, IPointerExitH
 					// Cancelling the tween and resetting rotation stops the spinning child on the
 					// previously selected chip before a new one starts.
 					LeanTween.cancel(this.transform.parent.GetChild(i).GetChild(0).gameObject);
-					this.transform.parent.GetChild(i).GetChild(0).transform.localRotation = new Quaternion(0f, 0f, 0f, 0f);
+					this.transform.parent.GetChild(i).GetChild(0).transform.localRotation = Quaternion.identity;
 
 				}
 				
@@ -149,7 +149,7 @@ public class HoverButton : HandCursorButton, IPointerEnterHandler, IPointerExitH
 						this.transform.parent.GetChild(i).GetComponent<HoverButton>().selected = false;
 
 						LeanTween.cancel(this.transform.parent.GetChild(i).GetChild(0).gameObject);
-						this.transform.parent.GetChild(i).GetChild(0).transform.localRotation = new Quaternion(0f, 0f, 0f, 0f);
+						this.transform.parent.GetChild(i).GetChild(0).transform.localRotation = Quaternion.identity;
 					}
 				}
 				
@@ -190,7 +190,7 @@ public class HoverButton : HandCursorButton, IPointerEnterHandler, IPointerExitH
 						this.transform.parent.GetChild(i).GetComponent<HoverButton>().selected = false;
 
 						LeanTween.cancel(this.transform.parent.GetChild(i).GetChild(0).gameObject);
-						this.transform.parent.GetChild(i).GetChild(0).transform.localRotation = new Quaternion(0f, 0f, 0f, 0f);
+						this.transform.parent.GetChild(i).GetChild(0).transform.localRotation = Quaternion.identity;
 					}
 				}
 				
@@ -219,7 +219,7 @@ public class HoverButton : HandCursorButton, IPointerEnterHandler, IPointerExitH
 						this.transform.parent.GetChild(i).GetComponent<HoverButton>().selected = false;
 
 						LeanTween.cancel(this.transform.parent.GetChild(i).GetChild(0).gameObject);
-						this.transform.parent.GetChild(i).GetChild(0).transform.localRotation = new Quaternion(0f, 0f, 0f, 0f);
+						this.transform.parent.GetChild(i).GetChild(0).transform.localRotation = Quaternion.identity;
 					}
 				}
 				
@@ -241,9 +241,14 @@ public class HoverButton : HandCursorButton, IPointerEnterHandler, IPointerExitH
                     if (this.transform.parent.GetChild(i).GetComponent<HoverButton>())
                     {
                         this.transform.parent.GetChild(i).GetComponent<HoverButton>().selected = false;
+                        foreach (var item in this.transform.parent.GetChild(i).GetComponents<Outline>())
+                        {
+                            item.enabled = false;
+                        }
+                        this.transform.parent.GetChild(i).GetComponent<Image>().enabled = false;
 
                         LeanTween.cancel(this.transform.parent.GetChild(i).GetChild(0).gameObject);
-                        this.transform.parent.GetChild(i).GetChild(0).transform.localRotation = new Quaternion(0f, 0f, 0f, 0f);
+                        this.transform.parent.GetChild(i).GetChild(0).transform.localRotation = Quaternion.identity;
                     }
                 }
 

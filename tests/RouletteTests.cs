@@ -69,6 +69,9 @@ public class RouletteTests
             Assert.Contains("txtMsg: NOT ENOUGH POINTS", shown);
             Assert.DoesNotContain("buttonContainer/5/valueTxt", shown);
             Assert.Contains("txtInPlay: 1400", shown);
+            // The chip picked before has its outline and image off again.
+            Assert.False(game.selectedChip[2].GetComponent<Outline>().enabled);
+            Assert.False(game.selectedChip[2].GetComponent<Image>().enabled);
         }
     }
 
