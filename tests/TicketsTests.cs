@@ -83,6 +83,12 @@ public class TicketsTests
             Assert.Contains("historyContent/" + ids[1] + "/child0: " + ids[1], shown);
             Assert.Contains("\\n3 : " + UIManager.Instance.curChip + "\\n47 : " + UIManager.Instance.curChip, shown);
             Assert.Equal(2 * UIManager.Instance.curChip, ticket.playedChips);
+
+            // A ticket of the next draw leaves the first draw's tickets their own draw time.
+            WaitForDraw(s, ids[0]);
+            ShowTicket(s, TC, PlaceTickets(s, TC, "7")[0]);
+            Assert.Equal(s.Server.Data.tickets.First(t => t.id.ToString() == ids[0]).draw_time,
+                GameController.Instance.gameHistory.First(t => t.ticketId.ToString() == ids[0]).drawTime);
         }
     }
 

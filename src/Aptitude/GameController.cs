@@ -80,6 +80,8 @@ namespace Aptitude
         public string nextSpin;
         [HideInInspector]
         public string nextSpinHis;
+        // Each saved ticket's draw time by ticket id, as its "bet_saved" reply gives it.
+        private Dictionary<int, string> ticketDrawTimes = new Dictionary<int, string>();
 
         [HideInInspector]
         public string ticketID;
@@ -659,6 +661,7 @@ namespace Aptitude
                         }
                         long tickedid = betData.GetLong("ticket_id");
                         string drawTime1 = betData.GetText("next_spin");
+                        ticketDrawTimes[(int)tickedid] = drawTime1;
                         string ticketTime = betData.GetText("ticket_time");
                         int playedChips = 0;
                         ISFSArray seats2 = (SFSArray)betData.GetSFSArray("seats");
@@ -909,6 +912,10 @@ namespace Aptitude
                     url = baseURL + "printerGameResult.php?username=" + userName + "&game=RT1&fromDate=" + timeStamp
                + "&toDate=" + timeStamp + "&time=" + date;
                     break;
+                case UIManager.GameType.AB1:
+                    url = baseURL + "printerGameResult.php?username=" + userName + "&game=AB1&fromDate=" + timeStamp
+               + "&toDate=" + timeStamp + "&time=" + date;
+                    break;
             }
 
             WWW w = new WWW(url);
@@ -937,6 +944,7 @@ namespace Aptitude
             }
 
             string data = jsonData(url);
+            url.Dispose();
 
             // If the request is not finished, jsonData returns "not loaded", which is not valid
             // JSON. The loop above waits until it is done, so that only happens if this order
@@ -976,9 +984,10 @@ namespace Aptitude
                 double comm = (double)jdata[i]["stokezPoints"];
                 string LN = (string)jdata[i]["luckyNo"];
                 int PSV = (int)jdata[i]["bonusSpinVal"];
-                // Every ticket here takes its draw time from the last "bet_saved" reply instead of
-                // from the web response.
-                string drawTime = nextSpinHis;
+                // The web response carries no draw time: each ticket takes the one its own
+                // "bet_saved" reply gave, and a ticket not saved in this run shows none.
+                string drawTime;
+                ticketDrawTimes.TryGetValue(tId, out drawTime);
                 string ticketTime = (string)jdata[i]["ticketTime"];
                 bool canceled = (bool)jdata[i]["cancelled"];
                 bool hasBonus = (bool)jdata[i]["bonusSpin"];
