@@ -2255,19 +2255,21 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 
 	/// <summary>
 	/// The new chips are checked against the balance first. Then the seat's existing stake plus the
-	/// new chips is checked against the single-bet limit. For example, with a limit of 100, a seat
-	/// holding 90 and a bet of 20 gives 110 and throws.
+	/// new chips is checked against the single-bet limit; with groupB the stake is the group's, in
+	/// groupBetDict. For example, with a limit of 100, a seat holding 90 and a bet of 20 gives 110
+	/// and throws.
 	/// </summary>
 	public void ValidateSingleBet(int bet, string seat, bool groupB = false)
 	{
 		int totalBet = bet;
+		Dictionary<string, int> stakes = groupB ? groupBetDict : seatBetDict;
 		if (totalBet > GameController.Instance.balance)
 		{
 			throw new NotEnoughCoinsException();
 		}
-		if (seatBetDict.ContainsKey(seat))
+		if (stakes.ContainsKey(seat))
 		{
-			totalBet = totalBet + seatBetDict[seat];
+			totalBet = totalBet + stakes[seat];
 		}
 		if (totalBet > GameController.Instance.singleBetLimit)
 		{

@@ -183,6 +183,11 @@ public class SixteenCardsTests
             Assert.Equal("8980", Balance(s));
             Assert.Equal("1020", Text(s, Screen + "txtInPlay"));
             Assert.Equal("MAXIMUM LIMIT REACHED", Text(s, Screen + "txtMsg"));
+            // A group's own stake keeps to the same limit: a third 500 on AS is refused.
+            Do(s, "call AS GroupButtonSC GroupBet", "call AS GroupButtonSC GroupBet", "call AS GroupButtonSC GroupBet");
+            Assert.Equal("1000", Badge(s, "AS"));
+            Assert.Equal("MAXIMUM LIMIT REACHED", Text(s, "Canvas/alertDialog/msgTxt"));
+            Assert.Equal("7980", Balance(s));
         }
     }
 
