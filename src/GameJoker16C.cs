@@ -1661,7 +1661,8 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 	/// <summary>
 	/// Sets an absolute stake instead of adding to it. The seat's old stake is refunded first. For
 	/// example, an old stake of 20, a new stake of 50 and a balance of 100 give 120 after the
-	/// refund, then 70, with inPlay rising by 30.
+	/// refund, then 70, with inPlay rising by 30. So the balance must cover the rise alone, and the
+	/// new stake alone must keep to the single-bet limit.
 	/// </summary>
 	public void SendBetRequest(string seat, int currentBet, Action<Exception> onError)
 	{
@@ -1670,7 +1671,7 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 
 			try
 			{
-				ValidateSingleBet(currentBet, seat);
+				ValidateSingleBet(currentBet - (seatBetDict.ContainsKey(seat) ? seatBetDict[seat] : 0), seat);
 				if (seatBetDict.ContainsKey(seat))
 				{
 					inPlay = inPlay - seatBetDict[seat];
