@@ -775,12 +775,17 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 	}
 
 	/// <summary>
-	/// Does nothing unless data has exactly two characters, or when gamePlayHis is empty. A bonus
+	/// Does nothing when gamePlayHis is empty. Data other than two characters, such as
+	/// ClearHistory's empty string, hides the slot until a card fills it again. A bonus
 	/// of 0 or 1 hides the badge; any other bonus uses powerValSprite[bonus - 1], so bonus 2 shows
 	/// sprite 1. index must be a valid slot.
 	/// </summary>
 	public void UpdateGamePlayHistory(int index, string data, int bonus, string time = "")
 	{
+		if (gamePlayHis.Length > 0)
+		{
+			gamePlayHis[index].gameObject.SetActive(data.Length == 2);
+		}
 		if (data.Length == 2)
 		{
 			int value = int.Parse(data.Substring(0, 1));
