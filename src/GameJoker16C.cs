@@ -1072,9 +1072,10 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 	#region RESPONESE
 	/// <summary>
 	/// When the balance alone covers the amount, it is simply deducted. Otherwise, if the balance
-	/// plus unsubmitted stakes cover it, the player is alerted, the stakes are cleared, which
-	/// refunds inPlay during COUNTDOWN, and then the amount is deducted. For example, balance 100,
-	/// inPlay 50 and data 120 give 150 after the refund and 30 after the deduction.
+	/// plus unsubmitted stakes cover it during COUNTDOWN, the player is alerted, the stakes are
+	/// cleared, which refunds inPlay, and then the amount is deducted. For example, balance 100,
+	/// inPlay 50 and data 120 give 150 after the refund and 30 after the deduction. Else nothing is
+	/// deducted and the player is alerted.
 	/// </summary>
 	public void UpdateAdjustPointResponse(int data)
 	{
@@ -1082,11 +1083,16 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 		{
 			GameController.Instance.balance = GameController.Instance.balance - data;
 		}
-		else if (GameController.Instance.balance < data && (GameController.Instance.balance + inPlay) >= data)
+		else if (GameController.Instance.balance < data && gameState == GameState.COUNTDOWN && (GameController.Instance.balance + inPlay) >= data)
 		{
 			UIManager.Instance.ShowAlertDialog("Insufficient Balance..\nContact admin.");
 			SendClearRequest();
 			GameController.Instance.balance = GameController.Instance.balance - data;
+		}
+		else
+		{
+			UIManager.Instance.ShowAlertDialog("Insufficient Balance..\nContact admin.");
+			return;
 		}
 		UpdateBalance(GameController.Instance.balance);
 		Debug.Log(data);
