@@ -892,7 +892,7 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 
 	/// <summary>
 	/// Each message also opens the instruction panel, and hideInstruction closes it 3 seconds later
-	/// through Invoke by name.
+	/// through Invoke by name; a newer message puts off an older one's hide.
 	/// </summary>
 	public void UpdateStatusMsg(string msg)
 	{
@@ -903,6 +903,7 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 	public void ShowInstructionpanel()
 	{
 		instructionPanel.gameObject.SetActive(true);
+		CancelInvoke("hideInstruction");
 		Invoke("hideInstruction",3f);
 	}
 	void hideInstruction()
