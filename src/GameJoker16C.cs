@@ -775,12 +775,17 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 	}
 
 	/// <summary>
-	/// Does nothing unless data has exactly two characters, or when gamePlayHis is empty. A bonus
+	/// Does nothing when gamePlayHis is empty. Data other than two characters, such as
+	/// ClearHistory's empty string, hides the slot until a card fills it again. A bonus
 	/// of 0 or 1 hides the badge; any other bonus uses powerValSprite[bonus - 1], so bonus 2 shows
 	/// sprite 1. index must be a valid slot.
 	/// </summary>
 	public void UpdateGamePlayHistory(int index, string data, int bonus, string time = "")
 	{
+		if (gamePlayHis.Length > 0)
+		{
+			gamePlayHis[index].gameObject.SetActive(data.Length == 2);
+		}
 		if (data.Length == 2)
 		{
 			int value = int.Parse(data.Substring(0, 1));
@@ -887,7 +892,7 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 
 	/// <summary>
 	/// Each message also opens the instruction panel, and hideInstruction closes it 3 seconds later
-	/// through Invoke by name.
+	/// through Invoke by name; a newer message puts off an older one's hide.
 	/// </summary>
 	public void UpdateStatusMsg(string msg)
 	{
@@ -898,6 +903,7 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 	public void ShowInstructionpanel()
 	{
 		instructionPanel.gameObject.SetActive(true);
+		CancelInvoke("hideInstruction");
 		Invoke("hideInstruction",3f);
 	}
 	void hideInstruction()
@@ -1067,9 +1073,10 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 	#region RESPONESE
 	/// <summary>
 	/// When the balance alone covers the amount, it is simply deducted. Otherwise, if the balance
-	/// plus unsubmitted stakes cover it, the player is alerted, the stakes are cleared, which
-	/// refunds inPlay during COUNTDOWN, and then the amount is deducted. For example, balance 100,
-	/// inPlay 50 and data 120 give 150 after the refund and 30 after the deduction.
+	/// plus unsubmitted stakes cover it during COUNTDOWN, the player is alerted, the stakes are
+	/// cleared, which refunds inPlay, and then the amount is deducted. For example, balance 100,
+	/// inPlay 50 and data 120 give 150 after the refund and 30 after the deduction. Else nothing is
+	/// deducted and the player is alerted.
 	/// </summary>
 	public void UpdateAdjustPointResponse(int data)
 	{
@@ -1077,11 +1084,16 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 		{
 			GameController.Instance.balance = GameController.Instance.balance - data;
 		}
-		else if (GameController.Instance.balance < data && (GameController.Instance.balance + inPlay) >= data)
+		else if (GameController.Instance.balance < data && gameState == GameState.COUNTDOWN && (GameController.Instance.balance + inPlay) >= data)
 		{
 			UIManager.Instance.ShowAlertDialog("Insufficient Balance..\nContact admin.");
 			SendClearRequest();
 			GameController.Instance.balance = GameController.Instance.balance - data;
+		}
+		else
+		{
+			UIManager.Instance.ShowAlertDialog("Insufficient Balance..\nContact admin.");
+			return;
 		}
 		UpdateBalance(GameController.Instance.balance);
 		Debug.Log(data);
@@ -1661,7 +1673,8 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 	/// <summary>
 	/// Sets an absolute stake instead of adding to it. The seat's old stake is refunded first. For
 	/// example, an old stake of 20, a new stake of 50 and a balance of 100 give 120 after the
-	/// refund, then 70, with inPlay rising by 30.
+	/// refund, then 70, with inPlay rising by 30. So the balance must cover the rise alone, and the
+	/// new stake alone must keep to the single-bet limit.
 	/// </summary>
 	public void SendBetRequest(string seat, int currentBet, Action<Exception> onError)
 	{
@@ -1670,7 +1683,7 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 
 			try
 			{
-				ValidateSingleBet(currentBet, seat);
+				ValidateSingleBet(currentBet - (seatBetDict.ContainsKey(seat) ? seatBetDict[seat] : 0), seat);
 				if (seatBetDict.ContainsKey(seat))
 				{
 					inPlay = inPlay - seatBetDict[seat];
@@ -2255,19 +2268,21 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 
 	/// <summary>
 	/// The new chips are checked against the balance first. Then the seat's existing stake plus the
-	/// new chips is checked against the single-bet limit. For example, with a limit of 100, a seat
-	/// holding 90 and a bet of 20 gives 110 and throws.
+	/// new chips is checked against the single-bet limit; with groupB the stake is the group's, in
+	/// groupBetDict. For example, with a limit of 100, a seat holding 90 and a bet of 20 gives 110
+	/// and throws.
 	/// </summary>
 	public void ValidateSingleBet(int bet, string seat, bool groupB = false)
 	{
 		int totalBet = bet;
+		Dictionary<string, int> stakes = groupB ? groupBetDict : seatBetDict;
 		if (totalBet > GameController.Instance.balance)
 		{
 			throw new NotEnoughCoinsException();
 		}
-		if (seatBetDict.ContainsKey(seat))
+		if (stakes.ContainsKey(seat))
 		{
-			totalBet = totalBet + seatBetDict[seat];
+			totalBet = totalBet + stakes[seat];
 		}
 		if (totalBet > GameController.Instance.singleBetLimit)
 		{
