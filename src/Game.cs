@@ -1134,8 +1134,7 @@ public class Game : MonoBehaviour, GameCentre
     /// <summary>
     /// Deducts server-adjusted points. If the balance covers them, they are taken directly. If only
     /// balance plus stakes in play cover them while betting, the board is cleared first, which
-    /// returns the stakes, and then the points are taken. Else nothing is deducted and the player
-    /// is alerted.
+    /// returns the stakes, and then the points are taken. Else nothing is deducted.
     /// </summary>
     public void UpdateAdjustPointResponse (int data) {
 
@@ -1148,7 +1147,6 @@ public class Game : MonoBehaviour, GameCentre
             SendClearRequest();
             GameController.Instance.balance -= data;                
         }else {
-            UIManager.Instance.ShowAlertDialog ("Insufficient Balance..\nContact admin.");
             return;
         }
 

@@ -1231,6 +1231,10 @@ public class Game52C : MonoBehaviour, GameCentre
         this.UpdateBalance(bal);
         UpdateNextSpinTxt(nextSpin);
         UIManager.Instance.UpdateHID(spinID);
+        if (countdownTimerCo != null)
+        {
+            StopCoroutine(countdownTimerCo);
+        }
         countdownTimerCo = StartCountdown();
         StartCoroutine(countdownTimerCo);
     }
@@ -2577,7 +2581,7 @@ public class Game52C : MonoBehaviour, GameCentre
         {
             prevGameBet_ += kvp.Value;
         }
-        if (prevGameBet_ > Aptitude.GameController.Instance.balance)
+        if (prevGameBet_ > Aptitude.GameController.Instance.balance + proposedBet_)
         {
             throw new NotEnoughCoinsException();
         }

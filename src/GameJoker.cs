@@ -976,6 +976,10 @@ public class GameJoker : MonoBehaviour, GameCentre
 
         UIManager.Instance.UpdateHID(spinID);
 
+        if (countdownTimerCo != null)
+        {
+            StopCoroutine(countdownTimerCo);
+        }
         countdownTimerCo = StartCountdown();
         StartCoroutine(countdownTimerCo);
     }
@@ -2376,9 +2380,9 @@ public class GameJoker : MonoBehaviour, GameCentre
             prevBetTotal += k.Value;
         }
 
-        // Only the previous total is compared with the balance. The current stakes that are about
-        // to be refunded are not added to what is available.
-        if (prevBetTotal > GameController.Instance.balance)
+        // The previous total is compared with the balance plus the current stakes, which are
+        // refunded before it is charged.
+        if (prevBetTotal > GameController.Instance.balance + currBetTotalAmt)
         {
             throw new NotEnoughCoinsException();
         }

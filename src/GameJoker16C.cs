@@ -1076,7 +1076,7 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 	/// plus unsubmitted stakes cover it during COUNTDOWN, the player is alerted, the stakes are
 	/// cleared, which refunds inPlay, and then the amount is deducted. For example, balance 100,
 	/// inPlay 50 and data 120 give 150 after the refund and 30 after the deduction. Else nothing is
-	/// deducted and the player is alerted.
+	/// deducted.
 	/// </summary>
 	public void UpdateAdjustPointResponse(int data)
 	{
@@ -1092,7 +1092,6 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 		}
 		else
 		{
-			UIManager.Instance.ShowAlertDialog("Insufficient Balance..\nContact admin.");
 			return;
 		}
 		UpdateBalance(GameController.Instance.balance);
@@ -1174,6 +1173,10 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 		UIManager.Instance.UpdateHID(spinID);
 		// The countdown starts only after gameTime and gameState are set. Its loop exits at once
 		// unless time is left and the state is COUNTDOWN or STOP_BETTING.
+		if (countdownTimerCo != null)
+		{
+			StopCoroutine(countdownTimerCo);
+		}
 		countdownTimerCo = StartCountdown();
 		StartCoroutine(countdownTimerCo);
 	}
@@ -2501,7 +2504,7 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 		{
 			totalPrevB += itemSeat.Value;
 		}
-		if (totalPrevB > GameController.Instance.balance)
+		if (totalPrevB > GameController.Instance.balance + totalPreb)
 		{
 			throw new NotEnoughCoinsException();
 		}

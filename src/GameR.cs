@@ -691,7 +691,7 @@ public class GameR : MonoBehaviour, GameCentre
     {
         // The charge is taken directly when the balance covers it. If only the balance plus
         // in-play covers it while betting, the board is cleared first so in-play returns to the
-        // balance. When neither holds, the balance stays as it was and the player is alerted.
+        // balance. When neither holds, the balance stays as it was.
         if (Aptitude.GameController.Instance.balance >= data)
         {
             Aptitude.GameController.Instance.balance -= data;
@@ -705,7 +705,6 @@ public class GameR : MonoBehaviour, GameCentre
         }
         else
         {
-            UIManager.Instance.ShowAlertDialog("Insufficient Balance..\nContact admin.");
             return;
         }
 

@@ -39,6 +39,14 @@ public class FiftyTwoCardsTests
             Assert.Matches(G + @"txtTimer: 00:\d\d", shown);
             string last = s.Server.FindRoom("FC1").Results[0].Lucky;
             Assert.Contains(G + "gamePlayHis[0]/child0/child0: " + cards.CardValueI[int.Parse(last.Substring(1))], shown);
+
+            // An init that comes again leaves one countdown running.
+            Assert.True(s.WaitFor(() => cards.gameTimeR > 7, 25));
+            s.Run("call \"Main Camera\" GameController SendSpawnRequest");
+            s.Run("wait 1");
+            int left = cards.gameTimeR;
+            s.Run("wait 4");
+            Assert.InRange(left - cards.gameTimeR, 3, 5);
         }
     }
 

@@ -167,6 +167,14 @@ public class SixteenCardsTests
             s.Run("call Canvas/lobby LobbyCS gamePlayBtnPressed SC1");
             Assert.True(s.WaitForShown(Screen + "Balance: 10000"));
             Assert.Equal(16, GameJoker16C.betButtons.Count);
+
+            // An init that comes again leaves one countdown running.
+            GameJoker16C game = GameObject.FindObjectOfType<GameJoker16C>();
+            Assert.True(s.WaitFor(() => game.gameTimeR > 7, 25));
+            Do(s, "call \"Main Camera\" GameController SendSpawnRequest", "wait 1");
+            int left = game.gameTimeR;
+            s.Run("wait 4");
+            Assert.InRange(left - game.gameTimeR, 3, 5);
         }
     }
 

@@ -42,6 +42,13 @@ public class TwelveCardsTests
             Assert.Equal("CardSuiteI[" + lucky[1] + "]", Sprite(jj.gamePlayHis[0], 1));
             string timer = jj.txtTimer.text;
             Assert.True(session.WaitFor(() => jj.txtTimer.text != timer, 3));
+
+            // An init that comes again leaves one countdown running.
+            Assert.True(session.WaitFor(() => jj.gameTimeR > 7, 20));
+            Play(session, "call \"Main Camera\" GameController SendSpawnRequest", "wait 1");
+            int left = jj.gameTimeR;
+            session.Run("wait 4");
+            Assert.InRange(left - jj.gameTimeR, 3, 5);
         }
     }
 
