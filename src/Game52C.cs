@@ -2071,8 +2071,7 @@ public class Game52C : MonoBehaviour, GameCentre
     /// <summary>
     /// Undoes a set of chips: each element names a seat and an amount to subtract from seatBetDict,
     /// where the seat must already be a key; the summed amount returns to the balance. Seats
-    /// reduced to 0 remain keys, so the play buttons switch off only when the dictionary has no
-    /// keys at all.
+    /// reduced to 0 leave it, so the play buttons switch off once no seat holds a stake.
     /// </summary>
     public void SendUndoGroupBetRequest(ISFSArray betArray)
     {
@@ -2092,6 +2091,7 @@ public class Game52C : MonoBehaviour, GameCentre
                 currNetChips = this.seatBetDict[seatNo];
                 currNetChips -= amtStake;
                 this.seatBetDict[seatNo] = currNetChips;
+                if (currNetChips <= 0) this.seatBetDict.Remove(seatNo);
                 this.OnUndo(seatNo, currNetChips);
             }
         }

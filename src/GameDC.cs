@@ -1966,12 +1966,13 @@ public class GameDC : MonoBehaviour, GameCentre
 
                 totalchipsreduced += chipsBet;
 
-                // Every seat in betArray must already be in seatBetDict. Stakes are reduced, not
-                // removed.
+                // Every seat in betArray must already be in seatBetDict. Stakes are reduced, and an
+                // emptied seat is removed.
                 lastBet = seatBetDict[seatNo];
                 lastBet -= chipsBet;
 
                 seatBetDict[seatNo] = lastBet;
+                if (lastBet <= 0) seatBetDict.Remove(seatNo);
                 OnUndo(seatNo, lastBet);
             }
 

@@ -1882,6 +1882,7 @@ public class GameJoker : MonoBehaviour, GameCentre
                 totalBetchipLastGroup = seatBetDict[seat];
                 totalBetchipLastGroup -= chip;
                 seatBetDict[seat] = totalBetchipLastGroup;
+                if (totalBetchipLastGroup <= 0) seatBetDict.Remove(seat);
                 OnUndo(seat, totalBetchipLastGroup);
             }
         }

@@ -2077,6 +2077,7 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 				chips = seatBetDict[seat];
 				chips = chips - chip;
 				seatBetDict[seat] = chips;
+				if (chips <= 0) seatBetDict.Remove(seat);
 				OnUndo(seat, chips);
 			}
 		}

@@ -1432,6 +1432,7 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 				bet = seatBetDict [seatNo];
 				bet -= bets;
 				seatBetDict [seatNo] = bet;
+				if (bet <= 0) seatBetDict.Remove (seatNo);
 				OnUndo (seatNo, bet);
 			}
 		}
