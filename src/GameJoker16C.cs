@@ -2650,8 +2650,8 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 
 	/// <summary>
 	/// Checks once per frame until the countdown reaches zero, so the spin never starts while
-	/// betting time remains. It then sets the win text and the server's balance, on its label too, before
-	/// starting the wheels.
+	/// betting time remains. It then sets the win text and the server's balance, on its label too,
+	/// before starting the wheels.
 	/// </summary>
 	private IEnumerator WaitForGameOver(string lucky, int winAmount, int singleWin, int doubleWin, int tripleWin, bool hasWin, int bal)
 	{

@@ -2010,7 +2010,7 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 
 		// FULL when every picked seat fit, PARTIAL when only some went into betArray, NONE
 		// otherwise. The caller treats both PARTIAL and NONE as not enough points.
-		if(((SFSArray)betArray).Count > 0 && reqC <= bal + balAfterDeductingRandomBetExistingChips )
+		if(betArray.Count > 0 && reqC <= bal + balAfterDeductingRandomBetExistingChips )
 		{
 			return Aptitude.RandomBet.FULL;
 		}
