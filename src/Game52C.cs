@@ -1113,10 +1113,10 @@ public class Game52C : MonoBehaviour, GameCentre
 
     /// <summary>
     /// Applies a deduction of data chips to the local balance. If the balance covers it, it is
-    /// taken directly. If only balance plus inPlay covers it, an alert is shown, SendClearRequest
-    /// refunds the table stakes (only during COUNTDOWN) and the deduction follows: balance 40,
-    /// inPlay 30 and data 60 give 70 after the refund and 10 after. If even that falls short,
-    /// nothing is deducted and no deduction message appears.
+    /// taken directly. If only balance plus inPlay covers it during COUNTDOWN, an alert is shown,
+    /// SendClearRequest refunds the table stakes and the deduction follows: balance 40, inPlay 30
+    /// and data 60 give 70 after the refund and 10 after. If even that falls short, or betting is
+    /// closed, nothing is deducted and no deduction message appears.
     /// </summary>
     public void UpdateAdjustPointResponse(int data)
     {
@@ -1124,7 +1124,7 @@ public class Game52C : MonoBehaviour, GameCentre
         {
             Aptitude.GameController.Instance.balance -= data;
         }
-        else if (Aptitude.GameController.Instance.balance < data
+        else if (Aptitude.GameController.Instance.balance < data && this.gameState == GameState.COUNTDOWN
             && Aptitude.GameController.Instance.balance + this.inPlay >= data)
         {
             UIManager.Instance.ShowAlertDialog("Insufficient Balance..\nContact admin.");

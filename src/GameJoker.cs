@@ -869,8 +869,8 @@ public class GameJoker : MonoBehaviour, GameCentre
 
     /// <summary>
     /// If the balance alone covers the amount, it is deducted. If only balance plus in-play chips
-    /// cover it, the bets are cleared first so inPlay returns to the balance, and then it is
-    /// deducted. Otherwise the balance is left unchanged and no deduction is reported.
+    /// cover it during COUNTDOWN, the bets are cleared first so inPlay returns to the balance, and
+    /// then it is deducted. Otherwise the balance is left unchanged and no deduction is reported.
     /// </summary>
     public void UpdateAdjustPointResponse(int data)
     {
@@ -878,7 +878,7 @@ public class GameJoker : MonoBehaviour, GameCentre
         {
             GameController.Instance.balance -= data;
         }
-        else if (GameController.Instance.balance < data && (GameController.Instance.balance + inPlay) >= data)
+        else if (GameController.Instance.balance < data && gameState == GameState.COUNTDOWN && (GameController.Instance.balance + inPlay) >= data)
         {
             UIManager.Instance.ShowAlertDialog("Insufficient Balance..\nContact admin.");
             SendClearRequest();
