@@ -33,7 +33,7 @@ public interface GameCentre
     void UpdateStatusMsg(string msg);
     void UpdateGameTimer(int seconds, bool hide);
     void EnablePlayButton(ButtonType buttonType, bool enable);
-    void GameHistoryItemClicked(string response);
+    void GameHistoryItemClicked(string ticketId);
     void OnHistoryPressed(bool useDate = false);
     void CloseWinDialog();
     void StopGame();
