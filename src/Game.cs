@@ -442,25 +442,25 @@ public class Game : MonoBehaviour, GameCentre
     public void RandBet(int section, int randomChip, Button button) {
 
         AudioManager.Instance.PlayMusic(Music.BUTTON);
-        Aptitude.RandomBet isRandFull = GenRandomBet(section, randomChip, OnError);
+        Aptitude.RandomBet randomBetResult = GenRandomBet(section, randomChip, OnError);
 
-        bool disableRandButtonSprite = false;
-        bool switchRandButtonSprite = false;
+        bool isBet = false;
+        bool isPartialBet = false;
 
-        switch (isRandFull) {
+        switch (randomBetResult) {
             case RandomBet.FULL:
-                disableRandButtonSprite = true;
+                isBet = true;
                 break;
             case RandomBet.PARTIAL:
-                disableRandButtonSprite = true;
-                switchRandButtonSprite = true;
+                isBet = true;
+                isPartialBet = true;
                 break;
             case RandomBet.NONE:
-                disableRandButtonSprite = false;
+                isBet = false;
                 break;
         }
 
-        if (disableRandButtonSprite) {
+        if (isBet) {
             if (section == 2) {
                 // DISABLE RAND BUTTON - SWITCH RESPECTIVE SPRITE OFF
                 OnClearLeftRandom();
@@ -499,7 +499,7 @@ public class Game : MonoBehaviour, GameCentre
             }
         }
 
-        if (!disableRandButtonSprite || switchRandButtonSprite) {
+        if (!isBet || isPartialBet) {
             Debug.Log("show warning");
             GameObject game = UIManager.Instance.game;
             if (game != null) {
@@ -628,8 +628,8 @@ public class Game : MonoBehaviour, GameCentre
     /// </summary>
     public void InitTripleBetContainer() {
         for (int j = 0; j < 10; j++) {
-            string tabIndex = j == 0 ? "000" : (j * 100).ToString();
-            GameObject triPanelObj = tripleBetContainer.transform.Find(tabIndex + "Pan/InnerFrame").gameObject;
+            string tabPrefix = j == 0 ? "000" : (j * 100).ToString();
+            GameObject triPanelObj = tripleBetContainer.transform.Find(tabPrefix + "Pan/InnerFrame").gameObject;
             //destroy previous slots
             String color = string.Empty;
             foreach (Transform child in triPanelObj.transform) {
@@ -691,7 +691,7 @@ public class Game : MonoBehaviour, GameCentre
         return GameObject.Find(seatNo);
     }
        
-    public void HighlightWonNumber(string number, int total, int s, int d, int t) {
+    public void HighlightWonNumber(string number, int totalWin, int singleWin, int doubleWin, int tripleWin) {
         singleBetWinChips = 0;
         doubleBetWinChips = 0;
         tripleBetWinChips = 0;
@@ -793,7 +793,7 @@ public class Game : MonoBehaviour, GameCentre
         GameObject tripleBetTab = panelSwitch.GetTabById(index);
         // The triple slot is marked in a coroutine half a second later. This gives the panel
         // switch above time to show the right tab before its slot is looked up.
-        StartCoroutine(test(tripleBetTab, number, myNumberInTripleBet, myNumberInTripleBet ? seatBetDict[winningSeat] : 0));
+        StartCoroutine(HighlightWonTripleSeat(tripleBetTab, number, myNumberInTripleBet, myNumberInTripleBet ? seatBetDict[winningSeat] : 0));
 
         if (myNumberInTripleBet) {
             int chips = seatBetDict[winningSeat];
@@ -807,10 +807,10 @@ public class Game : MonoBehaviour, GameCentre
         // The totals worked out above are replaced here by the server's figures, so the status
         // message, the win dialog and the coin throw all use the server's values. The local sums
         // only matter for the win boxes shown on the slots.
-        totalBetWinChips = total;
-        singleBetWinChips = s;
-        doubleBetWinChips = d;
-        tripleBetWinChips = t;
+        totalBetWinChips = totalWin;
+        singleBetWinChips = singleWin;
+        doubleBetWinChips = doubleWin;
+        tripleBetWinChips = tripleWin;
 
         Debug.Log("total won bet : " + totalBetWinChips);
 
@@ -839,7 +839,7 @@ public class Game : MonoBehaviour, GameCentre
     /// Paints the winning triple slot on the given tab. chips is the seat's stake, taken before
     /// HighlightWonNumber clears seatBetDict.
     /// </summary>
-    private IEnumerator test(GameObject panelTab, string number, bool tripleBetWon, int chips) {
+    private IEnumerator HighlightWonTripleSeat(GameObject panelTab, string number, bool tripleBetWon, int chips) {
         yield return new WaitForSeconds(.5f);
         GameObject seatObj = panelTab.transform.Find("InnerFrame").Find(number).gameObject;
         GameController gameController = GameController.Instance;
@@ -994,8 +994,8 @@ public class Game : MonoBehaviour, GameCentre
         blinkAnimator.Play("blinkanim");
     }
 
-    public void SwitchDoubleBtn(bool switchs) {
-        if (switchs) {
+    public void SwitchDoubleBtn(bool showDouble) {
+        if (showDouble) {
             doubleUpBtn.gameObject.SetActive(true);
             rebetBtn.gameObject.SetActive(false);
         }
@@ -1024,8 +1024,8 @@ public class Game : MonoBehaviour, GameCentre
         Result.text = data;
 	}
 
-    public void GameHistoryItemClicked(String response){
-        infoPanel.GetComponent<InfoPanel>().GHClicked(response);
+    public void GameHistoryItemClicked(String ticketId){
+        infoPanel.GetComponent<InfoPanel>().GHClicked(ticketId);
     }
 
     public void ResetHighlight() {
@@ -1041,11 +1041,11 @@ public class Game : MonoBehaviour, GameCentre
     public void UpdateRoomID(string roomid) {
 
         if (roomid.Length >= 2) {
-            int len = roomid.Length / 2;
+            int mid = roomid.Length / 2;
 
-            string firstchar = roomid.Substring(0, len);
-            string lastchar = roomid.Substring(len, roomid.Length - len);
-            roomid = firstchar + "TC" + lastchar;
+            string firstHalf = roomid.Substring(0, mid);
+            string secondHalf = roomid.Substring(mid, roomid.Length - mid);
+            roomid = firstHalf + "TC" + secondHalf;
         }
         else {
             roomid = roomid + "TC";
@@ -1066,8 +1066,8 @@ public class Game : MonoBehaviour, GameCentre
     /// seconds gives an empty ring.
     /// </summary>
     public void updateTimerImage(int timer, int totalTime) {
-        float t = totalTime - timer;
-        timerImg.fillAmount = (1.0f) - (t / (totalTime));
+        float elapsed = totalTime - timer;
+        timerImg.fillAmount = 1.0f - elapsed / totalTime;
     }
 
     public void UpdateInPlayChips(int inp) {
@@ -1186,12 +1186,12 @@ public class Game : MonoBehaviour, GameCentre
                 if (i == 0) {
                     // Each wheel gets one digit of the last lucky number: outer takes the first
                     // digit, mid the second, inner the third. For example, "583" gives 5, 8 and 3.
-                    int part1 = Convert.ToInt32(luckyNumber.Substring(0, 1));
-                    int part2 = Convert.ToInt32(luckyNumber.Substring(1, 1));
-                    int part3 = Convert.ToInt32(luckyNumber.Substring(2, 1));
-                    spinScriptCS.temp = part1;
-                    spinScriptCS2.temp = part2;
-                    spinScriptCS3.temp = part3;
+                    int outerNo = Convert.ToInt32(luckyNumber.Substring(0, 1));
+                    int midNo = Convert.ToInt32(luckyNumber.Substring(1, 1));
+                    int innerNo = Convert.ToInt32(luckyNumber.Substring(2, 1));
+                    spinScriptCS.temp = outerNo;
+                    spinScriptCS2.temp = midNo;
+                    spinScriptCS3.temp = innerNo;
                     spinScriptCS.startRotationImmediate(luckyNumber.Substring(0, 1), 1);
                     spinScriptCS2.startRotationImmediate(luckyNumber.Substring(1, 1), 2);
                     spinScriptCS3.startRotationImmediate(luckyNumber.Substring(2, 1), 3);
@@ -1717,8 +1717,8 @@ public class Game : MonoBehaviour, GameCentre
                             seat = (i + Convert.ToInt32(name) * 10).ToString("D2");
                         }
                         else if (section == 3) {
-                            int tabIndex = tab == 0 ? 0 : tab*100;
-                            seat = (tabIndex + (i + Convert.ToInt32(name) * 10)).ToString("D3");
+                            int tabOffset = tab == 0 ? 0 : tab*100;
+                            seat = (tabOffset + (i + Convert.ToInt32(name) * 10)).ToString("D3");
                         }
                     }
                     else {
@@ -1726,8 +1726,8 @@ public class Game : MonoBehaviour, GameCentre
                             seat = (i * 10 + Convert.ToInt32(name)).ToString("D2");
                         }
                         else if (section == 3) {
-                            int tabIndex = tab == 0 ? 0 : tab*100;
-                            seat = (tabIndex + (i * 10 + Convert.ToInt32(name))).ToString("D3");
+                            int tabOffset = tab == 0 ? 0 : tab*100;
+                            seat = (tabOffset + (i * 10 + Convert.ToInt32(name))).ToString("D3");
                         }
                     }
                     
@@ -2105,8 +2105,8 @@ public class Game : MonoBehaviour, GameCentre
     }
 
     private void ValidateOEBet(int section, bool row, int tab, string name) {
-        int existBal = this.curChip * 5;
-        if (existBal > GameController.Instance.balance) {
+        int totalOddEvenChipsRequired = this.curChip * 5;
+        if (totalOddEvenChipsRequired > GameController.Instance.balance) {
             throw new NotEnoughCoinsException();
         }
 
@@ -2157,15 +2157,15 @@ public class Game : MonoBehaviour, GameCentre
                 if (section == 2) {
                     seat = (i + Convert.ToInt32(name) * 10).ToString("D2");
                 } else if (section == 3) {
-                    int tabIndex = tab == 0 ? 0 : tab*100;
-                    seat = (tabIndex + (i + Convert.ToInt32(name) * 10)).ToString("D3");
+                    int tabOffset = tab == 0 ? 0 : tab*100;
+                    seat = (tabOffset + (i + Convert.ToInt32(name) * 10)).ToString("D3");
                 }
             } else {
                 if (section == 2) {
                     seat = (i * 10 + Convert.ToInt32(name)).ToString("D2");
                 } else if (section == 3) {
-                    int tabIndex = tab == 0 ? 0 : tab*100;
-                    seat = (tabIndex + (i * 10 + Convert.ToInt32(name))).ToString("D3");
+                    int tabOffset = tab == 0 ? 0 : tab*100;
+                    seat = (tabOffset + (i * 10 + Convert.ToInt32(name))).ToString("D3");
                 }
             }
 
@@ -2201,11 +2201,11 @@ public class Game : MonoBehaviour, GameCentre
             randomSlots = new List<string>(Aptitude.GameController.Instance.section2Slots);
         }
 		else if (section == 3) {
-            int triChanceTabIndex = Aptitude.GameController.Instance.tripleBetTabIndex;
+            int tripleBetTabIndex = Aptitude.GameController.Instance.tripleBetTabIndex;
             // Section 3 only uses the hundred slots of the open triple tab. For example, tab 4
             // covers indices 400–499 of section3Slots.
-            startIndex = triChanceTabIndex * 100;
-            endIndex = (triChanceTabIndex + 1) * 100;
+            startIndex = tripleBetTabIndex * 100;
+            endIndex = (tripleBetTabIndex + 1) * 100;
             randomSlots = new List<string>();
             for (int i = startIndex; i < endIndex; i++) {
                 randomSlots.Add(Aptitude.GameController.Instance.section3Slots[i]);
@@ -2245,16 +2245,16 @@ public class Game : MonoBehaviour, GameCentre
 
 
 		int reqChips = 0;
-		int chkCnt = 0;
+		int okSeats = 0;
 		ISFSArray betArray = new SFSArray ();
 		foreach (string seat in toBeBetSlots) {
 			reqChips = reqChips + this.curChip;
 			if (reqChips <= GameController.Instance.balance + prevRandBets) {
-				chkCnt++;
+				okSeats++;
 			}
 		}
 
-		if (chkCnt <= 0) {
+		if (okSeats <= 0) {
 			throw new NotEnoughCoinsException();
 		}
 	}
@@ -2284,15 +2284,15 @@ public class Game : MonoBehaviour, GameCentre
     /// refunds before placing it.
     /// </summary>
     public void ValidateRebet () {
-        int previousBetAmount = 0;
+        int currentBetChips = 0;
         foreach (KeyValuePair<string, int> betPair in seatBetDict) {
-            previousBetAmount += betPair.Value;
+            currentBetChips += betPair.Value;
         }
-        int totalBetAmount = 0;
+        int previousBetChips = 0;
         foreach (KeyValuePair<string, int> betPair in previousBet) {
-            totalBetAmount += betPair.Value;
+            previousBetChips += betPair.Value;
         }
-        if (totalBetAmount > GameController.Instance.balance + previousBetAmount) {
+        if (previousBetChips > GameController.Instance.balance + currentBetChips) {
             throw new NotEnoughCoinsException ();
         }
     }
@@ -2316,13 +2316,13 @@ public class Game : MonoBehaviour, GameCentre
             int index = Convert.ToInt32(seatNo.Substring(0, 1));
             tripleNumberPanelSwitch panelSwitch = GameObject.Find("TripleBetPanel").GetComponent<tripleNumberPanelSwitch>();
             GameObject tripleBetTab = panelSwitch.GetTabById(index);
-            UISetup uss = tripleBetTab.transform.Find("InnerFrame/" + seatNo).GetComponent<UISetup>();
-			uss.valueUpdates(chip, false);
+            UISetup button = tripleBetTab.transform.Find("InnerFrame/" + seatNo).GetComponent<UISetup>();
+			button.valueUpdates(chip, false);
         }
         else {
             if ((bool)GameObject.Find(seatNo).GetComponent<UISetup>()) {
-				UISetup uss = GameObject.Find(seatNo).GetComponent<UISetup>();
-				uss.valueUpdates(chip, false);
+				UISetup button = GameObject.Find(seatNo).GetComponent<UISetup>();
+				button.valueUpdates(chip, false);
             }
         }
     }
@@ -2491,10 +2491,10 @@ public class Game : MonoBehaviour, GameCentre
             foreach (string seat in toBeBetSlots) {
                 total = total + this.curChip;
                 if (total <= GameController.Instance.balance+prevBetTotal) {
-                    ISFSObject kk = new SFSObject ();
-                    kk.PutText ("seat", seat);
-                    kk.PutInt ("bet", this.curChip);
-                    betArray.AddSFSObject (kk);
+                    ISFSObject betObj = new SFSObject ();
+                    betObj.PutText ("seat", seat);
+                    betObj.PutInt ("bet", this.curChip);
+                    betArray.AddSFSObject (betObj);
                 }
             }
 
@@ -2521,8 +2521,8 @@ public class Game : MonoBehaviour, GameCentre
     /// </summary>
     private void revertUISelectionSystem(string seatNo) {
         if ((bool)GameObject.Find(seatNo).GetComponent<UISetup>()) {
-            UISetup uss = GameObject.Find(seatNo).GetComponent<UISetup>();
-            uss.clear();
+            UISetup button = GameObject.Find(seatNo).GetComponent<UISetup>();
+            button.clear();
         }
         else {
             int index = 0;
@@ -2547,8 +2547,8 @@ public class Game : MonoBehaviour, GameCentre
             } else if (seatNo == "900") { 
 							index = 9;
             }
-            UISetup uss = Aptitude.GameController.Instance.notResBtns[index].GetComponent<UISetup>();
-            uss.clear();
+            UISetup button = Aptitude.GameController.Instance.notResBtns[index].GetComponent<UISetup>();
+            button.clear();
         }
     }
 
@@ -2659,7 +2659,7 @@ public class Game : MonoBehaviour, GameCentre
         Result.gameObject.SetActive(false);
         Result.text = number;
         EnableWinLabel(false);
-        StartCoroutine(res(number, totalWon));
+        StartCoroutine(RevealResult(number, totalWon));
     }
 
     /// <summary>
@@ -2667,7 +2667,7 @@ public class Game : MonoBehaviour, GameCentre
     /// last digit is revealed, it clears the board and pops the result number from zero scale to
     /// full size over 0.3 s.
     /// </summary>
-    private IEnumerator res(string number, int totalWon) {
+    private IEnumerator RevealResult(string number, int totalWon) {
         yield return new WaitForSecondsRealtime(8f);
         // This clears through SendClearRequest. It only acts while the state is still COUNTDOWN.
         ClearBtnPressed();
