@@ -627,7 +627,7 @@ public class Game : MonoBehaviour, GameCentre
     /// under the panel "000Pan" or "j00Pan".
     /// </summary>
     public void InitTripleBetContainer() {
-        for (int j = 0; j < 10; j++) {
+        for (int j = 0; j < tripleNumberPanelSwitch.TabCount; j++) {
             string tabPrefix = j == 0 ? "000" : (j * 100).ToString();
             GameObject triPanelObj = tripleBetContainer.transform.Find(tabPrefix + "Pan/InnerFrame").gameObject;
             //destroy previous slots
