@@ -912,7 +912,6 @@ public class Game : MonoBehaviour, GameCentre
             string DouDigit = number.Substring(1, 2);
             string SinDigit = number.Substring(2, 1);
             string time = spinHis[i].drawTime;
-            int bonus = spinHis[i].bonusSpin;
             gamePlayHis[i].GetChild(0).GetComponent<Text>().text = time;
             gamePlayHis[i].GetChild(1).GetComponent<Text>().text = number;
             gamePlayHis[i].GetChild(2).GetComponent<Text>().text = DouDigit;
@@ -952,10 +951,6 @@ public class Game : MonoBehaviour, GameCentre
     /// </summary>
     public void BetBtnPressed() {
         GameController gameController = GameObject.Find("Main Camera").GetComponent<GameController>();
-        int chipsReq = 0;
-        foreach (int val in seatBetDict.Values) {
-            chipsReq += val;
-        }
 
         SendAllBetRequest();
         this.SendClearRequest(true);
@@ -1179,7 +1174,6 @@ public class Game : MonoBehaviour, GameCentre
         
         this.gameTime = gameTime;
         spinHistoryDict.Clear();
-        i = 0;
         foreach (SpinHistory dt in spinHistory) {
             luckyNumber = dt.luckyNo;
                 spinHistoryDict.Add(i, dt);
@@ -1371,7 +1365,6 @@ public class Game : MonoBehaviour, GameCentre
             }
         }
         this.Blink();
-        string datNow = DateTime.Now.ToString("MM-dd-yyyy hh:mm tt");
 		UpdateBalance(balance);
     }
 
@@ -1686,8 +1679,7 @@ public class Game : MonoBehaviour, GameCentre
                 GameController.Instance.balance -= curchip;
                 UpdateBalance(GameController.Instance.balance);
                 UpdateInPlayChips(inPlay);
-                int existingChip = 0;
-                UpdateChipsOnSeat(GroupName, existingChip);
+                UpdateChipsOnSeat(GroupName, 0);
             } catch (Exception e) {
                 Debug.Log("single Bet request" + e.ToString());
                 onError.Invoke(e);   
@@ -1704,8 +1696,6 @@ public class Game : MonoBehaviour, GameCentre
         if (gameState == GameState.COUNTDOWN) {
             try {
                 int total = 0, chipAmt = 0;
-                ISFSArray betArray = new SFSArray();
-                int curchip = this.curChip;
                 string seat = null;
                 // Validation runs over all ten seats before any is touched. One seat over its
                 // limit rejects the whole row and nothing is charged.
@@ -1977,7 +1967,7 @@ public class Game : MonoBehaviour, GameCentre
 					}
 					// A seat whose doubled stake passes its limit keeps its old stake. Its extra
 					// is neither charged nor counted.
-					int doubledChips = (int)existingChip * 2;
+					int doubledChips = existingChip * 2;
 					Debug.Log("doubledChips: "+doubledChips+",tripleBetLimit: "+GameController.Instance.tripleBetLimit);
 					switch (seat.Length) {
 					case 1:
@@ -2032,7 +2022,6 @@ public class Game : MonoBehaviour, GameCentre
             try {
                 int chips = 0;
                 List<string> seatnos = new List<string>();
-                List<string> seatnosRe = new List<string>();
                 int inPlayReplaceValue = 0;
 
                 ValidateRebet();
@@ -2111,7 +2100,6 @@ public class Game : MonoBehaviour, GameCentre
         }
 
         List<string> slots = new List<string>(); 
-        slots.Clear();
 
         for (int i = 0; i < 10; i++) {
             string seat = null;
@@ -2126,9 +2114,8 @@ public class Game : MonoBehaviour, GameCentre
         }
 
         foreach (var seat in slots) {
-            int curchip = this.curChip;
             try {
-                this.ValidateSingleBet(curchip, seat, false);
+                this.ValidateSingleBet(this.curChip, seat, false);
             }
             catch (Exception e) {
                 Debug.Log(e.ToString());
@@ -2151,7 +2138,6 @@ public class Game : MonoBehaviour, GameCentre
         }
 
         for (int i = 0; i < 10; i++) {
-            int curchip = this.curChip;
             seat = null;
             if (row) {
                 if (section == 2) {
@@ -2170,7 +2156,7 @@ public class Game : MonoBehaviour, GameCentre
             }
 
             try {
-                this.ValidateSingleBet(curchip, seat, false);
+                this.ValidateSingleBet(this.curChip, seat, false);
             }
             catch (Exception e) {
                 Debug.Log(e.ToString());
@@ -2246,7 +2232,6 @@ public class Game : MonoBehaviour, GameCentre
 
 		int reqChips = 0;
 		int okSeats = 0;
-		ISFSArray betArray = new SFSArray ();
 		foreach (string seat in toBeBetSlots) {
 			reqChips = reqChips + this.curChip;
 			if (reqChips <= GameController.Instance.balance + prevRandBets) {
@@ -2309,9 +2294,7 @@ public class Game : MonoBehaviour, GameCentre
 
         seatBetDict[seatNo] = chip;
 
-        int length = seatNo.Length;
-
-        if (length == 3) {
+        if (seatNo.Length == 3) {
             string key = Convert.ToString(Math.Floor((Convert.ToInt32(seatNo)) / 100f) * 100);
             int index = Convert.ToInt32(seatNo.Substring(0, 1));
             tripleNumberPanelSwitch panelSwitch = GameObject.Find("TripleBetPanel").GetComponent<tripleNumberPanelSwitch>();
@@ -2320,7 +2303,7 @@ public class Game : MonoBehaviour, GameCentre
 			button.valueUpdates(chip, false);
         }
         else {
-            if ((bool)GameObject.Find(seatNo).GetComponent<UISetup>()) {
+            if (GameObject.Find(seatNo).GetComponent<UISetup>()) {
 				UISetup button = GameObject.Find(seatNo).GetComponent<UISetup>();
 				button.valueUpdates(chip, false);
             }
@@ -2367,9 +2350,7 @@ public class Game : MonoBehaviour, GameCentre
     }
 
     private string gameTypeID() {
-        string returnGameType = string.Empty;
-        returnGameType = "TC";
-        return returnGameType;
+        return "TC";
     }
 
     public void ShowSpinHistory() {
@@ -2520,7 +2501,7 @@ public class Game : MonoBehaviour, GameCentre
     /// position in notResBtns, and any name not listed uses position 0.
     /// </summary>
     private void revertUISelectionSystem(string seatNo) {
-        if ((bool)GameObject.Find(seatNo).GetComponent<UISetup>()) {
+        if (GameObject.Find(seatNo).GetComponent<UISetup>()) {
             UISetup button = GameObject.Find(seatNo).GetComponent<UISetup>();
             button.clear();
         }
@@ -2559,7 +2540,7 @@ public class Game : MonoBehaviour, GameCentre
             GameObject tab = panelSwitch.GetTabById(tabId);
             tab.transform.Find("InnerFrame/" + seatNo).GetComponent<UISetup>().OnUndo(chip);
         }
-        else if ((bool)GameObject.Find(seatNo).GetComponent<UISetup>()) {
+        else if (GameObject.Find(seatNo).GetComponent<UISetup>()) {
             GameObject.Find(seatNo).GetComponent<UISetup>().OnUndo(chip);
         }
     }
@@ -2576,7 +2557,7 @@ public class Game : MonoBehaviour, GameCentre
             GameObject tab = panelSwitch.GetTabById(tabId);
             tab.transform.Find("InnerFrame/" + seatNo).GetComponent<UISetup>().valueUpdates(chip, false);
         }
-        else if ((bool)GameObject.Find(seatNo).GetComponent<UISetup>()) {
+        else if (GameObject.Find(seatNo).GetComponent<UISetup>()) {
             GameObject.Find(seatNo).GetComponent<UISetup>().valueUpdates(chip, false);
         }
     }
