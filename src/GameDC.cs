@@ -263,7 +263,7 @@ public class GameDC : MonoBehaviour, GameCentre
     /// Creates the dictionaries before anything reads them. Each call adds another set of
     /// listeners, so a second Init would run every handler twice.
     /// </summary>
-    public void Init(string hide)
+    public void Init(string gID)
     {
         seatBetDict = new Dictionary<string, int>();
         previousBet = new Dictionary<string, int>();
@@ -389,12 +389,12 @@ public class GameDC : MonoBehaviour, GameCentre
     public void RandBet(int section, int randomChip, Button button)
     {
         AudioManager.Instance.PlayMusic(Music.BUTTON);
-        Aptitude.RandomBet res = GenRandomBet(section, randomChip, OnError);
+        Aptitude.RandomBet randomBetResult = GenRandomBet(section, randomChip, OnError);
 
 
         bool isBet = false;
         bool isPartialBet = false;
-        switch (res)
+        switch (randomBetResult)
         {
             case Aptitude.RandomBet.FULL:
                 isBet = true;
@@ -533,20 +533,20 @@ public class GameDC : MonoBehaviour, GameCentre
         {
             Destroy(child.gameObject);
         }
-        string res = string.Empty;
+        string color = string.Empty;
         for (int i = 0; i < 100; i++)
         {
-            // res toggles every ten slots. Rows starting at 00, 20, 40… have red odd numbers, and
+            // color toggles every ten slots. Rows starting at 00, 20, 40… have red odd numbers, and
             // the other rows have red even numbers, which makes a checkerboard: 00 green, 01 red,
             // 10 red, 11 green.
             if (i % 10 == 0)
             {
-                res = res == string.Empty ? "red" : string.Empty;
+                color = color == string.Empty ? "red" : string.Empty;
             }
             var doubleSlot = Instantiate(doubleBetSlotPrefab);
             doubleSlot.transform.SetParent(doubleBetContainer.transform);
             doubleSlot.GetComponent<RectTransform>().localScale = new Vector3(1f, 1f, 1f);
-            if (res == string.Empty)
+            if (color == string.Empty)
             {
                 if (i % 2 == 0)
                 {
@@ -585,7 +585,7 @@ public class GameDC : MonoBehaviour, GameCentre
     }
 
     // win msg
-    public void HighlightWonNumber(string number, int total)
+    public void HighlightWonNumber(string number, int totalWin)
     {
         // The number arrives as first digit + first digit + second digit of the lucky number, so a
         // lucky "47" comes in as "447". Characters 1-2 give the double seat "47" and character 2
@@ -718,7 +718,7 @@ public class GameDC : MonoBehaviour, GameCentre
         // From here on the dialog, the status message and the 900 coin threshold use the server's
         // total, not the sum built above. singleBetWinChips and doubleBetWinChips keep the local
         // figures for the dialog breakdown.
-        totalBetWinChips = total;
+        totalBetWinChips = totalWin;
 
         if (totalBetWinChips > 0)
         {
@@ -742,7 +742,7 @@ public class GameDC : MonoBehaviour, GameCentre
         gameController.multiBetHistory.Clear();
         seatBetDict.Clear();
     }
-    private IEnumerator test(GameObject panelTab,string number,bool tripleBetWon)
+    private IEnumerator HighlightWonTripleSeat(GameObject panelTab,string number,bool tripleBetWon)
     {
         yield return new WaitForSeconds(.5f);
         GameObject seatObj = panelTab.transform.Find("InnerFrame").Find(number).gameObject;
@@ -948,9 +948,9 @@ public class GameDC : MonoBehaviour, GameCentre
         Result.text = data;
     }
 
-    public void GameHistoryItemClicked(string itemId)
+    public void GameHistoryItemClicked(string ticketId)
     {
-        infoPanel.GetComponent<InfoPanel>().GHClicked(itemId);
+        infoPanel.GetComponent<InfoPanel>().GHClicked(ticketId);
     }
 
     public void ResetHighlight()
@@ -989,8 +989,8 @@ public class GameDC : MonoBehaviour, GameCentre
         txtTimer.text = mm + ":" + ss;
 
         // The bar fills as time runs out. 135 left gives (180 - 135) / 180 = 0.25.
-        float fillamount = 180 - sec;
-        UpdateTimerBar(fillamount / 180);
+        float elapsed = 180 - sec;
+        UpdateTimerBar(elapsed / 180);
 
 
         // Above 15 s the colours are white on green, from 15 to 6 yellow, and at 5 or below red.
@@ -1136,10 +1136,10 @@ public class GameDC : MonoBehaviour, GameCentre
             // digits. luckyNo needs at least two characters.
             if (count == 0)
             {
-                int num1 = Convert.ToInt32(spinNumber.Substring(0, 1));
-                int num2 = Convert.ToInt32(spinNumber.Substring(1, 1));
-                spinScriptCS2.temp = num1;
-                spinScriptCS3.temp = num2;
+                int midNo = Convert.ToInt32(spinNumber.Substring(0, 1));
+                int innerNo = Convert.ToInt32(spinNumber.Substring(1, 1));
+                spinScriptCS2.temp = midNo;
+                spinScriptCS3.temp = innerNo;
                 spinScriptCS2.startRotationImmediate(spinNumber.Substring(0, 1), 2);
                 spinScriptCS3.startRotationImmediate(spinNumber.Substring(1, 1), 3);
                 
@@ -1393,15 +1393,15 @@ public class GameDC : MonoBehaviour, GameCentre
 
         // Drops the cancelled ticket from multiBetHistory so it is not counted when the result is
         // evaluated. If no ticket matches, Remove(null) changes nothing.
-        MultiBet tmpmBetToRemove = null;
+        MultiBet delTicket = null;
         foreach (MultiBet mBet in Aptitude.GameController.Instance.multiBetHistory)
         {
             if (mBet.ticketID == tid)
             {
-                tmpmBetToRemove = mBet;
+                delTicket = mBet;
             }
         }
-        Aptitude.GameController.Instance.multiBetHistory.Remove(tmpmBetToRemove);
+        Aptitude.GameController.Instance.multiBetHistory.Remove(delTicket);
     }
 
     public void UpdateRebetResponse(ISFSArray seatsChipsArr,int bal,int betInplay)
@@ -1709,7 +1709,7 @@ public class GameDC : MonoBehaviour, GameCentre
                 int totalMultiChipsRequired = 0;
 
                 ISFSArray seatChipArray = new SFSArray();
-                int singleChipBet = curChip;
+                int totalChipsOnSeat = curChip;
                 string seat = null;
 
                 ValidateMultiBet(section, row, tab, name);
@@ -1728,8 +1728,8 @@ public class GameDC : MonoBehaviour, GameCentre
                         }
                         else if (section == 3)
                         {
-                            int q = tab == 0 ? 0 : tab * 100;
-                            seat = (q + (i + Convert.ToInt32(name) * 10)).ToString("D3");
+                            int tabOffset = tab == 0 ? 0 : tab * 100;
+                            seat = (tabOffset + (i + Convert.ToInt32(name) * 10)).ToString("D3");
                         }
                     }
                     else
@@ -1740,18 +1740,18 @@ public class GameDC : MonoBehaviour, GameCentre
                         }
                         else if (section == 3)
                         {
-                            int q = tab == 0 ? 0 : tab * 100;
-                            seat = (q + (i * 10 + Convert.ToInt32(name))).ToString("D3");
+                            int tabOffset = tab == 0 ? 0 : tab * 100;
+                            seat = (tabOffset + (i * 10 + Convert.ToInt32(name))).ToString("D3");
                         }
                     }
 
-                    singleChipBet = curChip;
+                    totalChipsOnSeat = curChip;
                     if (seatBetDict.ContainsKey(seat))
                     {
-                        singleChipBet += seatBetDict[seat];
+                        totalChipsOnSeat += seatBetDict[seat];
                     }
-                    UpdateChipsOnSeat(seat, singleChipBet);
-                    seatBetDict[seat] = singleChipBet;
+                    UpdateChipsOnSeat(seat, totalChipsOnSeat);
+                    seatBetDict[seat] = totalChipsOnSeat;
                     totalMultiChipsRequired += curChip;
                 }
                 // The balance is charged once for the whole line, 10 × curChip, after all seats
@@ -1820,10 +1820,10 @@ public class GameDC : MonoBehaviour, GameCentre
             if (betArray.Count > 0)
             {
 
-                foreach (string s in prevBetSeatList)
+                foreach (string seatNo in prevBetSeatList)
                 {
-                    seatBetDict.Remove(s);
-                    UpdateChipsOnSeat(s, 0);
+                    seatBetDict.Remove(seatNo);
+                    UpdateChipsOnSeat(seatNo, 0);
                 }
             }
 
@@ -1837,30 +1837,30 @@ public class GameDC : MonoBehaviour, GameCentre
             inPlay -= prevRandBets;
 
             int chipsRequired = 0;
-            bool limitReached = false;
+            bool maxLimitReached = false;
             if (betArray != null && betArray.Count > 0)
             {
                 foreach (ISFSObject dt in betArray)
                 {
-                    bool max = false;
+                    bool maxLimit = false;
                     int chipsBet = dt.GetInt("bet");
                     string seatNo = dt.GetText("seat");
                     switch (seatNo.Length)
                     {
                         case 1:
                             if (chipsBet > Aptitude.GameController.Instance.singleBetLimit)
-                                max = true;
+                                maxLimit = true;
                             break;
                         case 2:
                             if (chipsBet > Aptitude.GameController.Instance.doubleBetLimit)
-                                max = true;
+                                maxLimit = true;
                             break;
                         case 3:
                             if (chipsBet > Aptitude.GameController.Instance.tripleBetLimit)
-                                max = true;
+                                maxLimit = true;
                             break;
                     }
-                    if (!max)
+                    if (!maxLimit)
                     {
                         seatBetDict[seatNo] = chipsBet;
                         UpdateChipsOnSeat(seatNo, chipsBet);
@@ -1868,7 +1868,7 @@ public class GameDC : MonoBehaviour, GameCentre
                     }
                     else
                     {
-                        limitReached = max;
+                        maxLimitReached = maxLimit;
                     }
                 }
 
@@ -1877,7 +1877,7 @@ public class GameDC : MonoBehaviour, GameCentre
             inPlay += chipsRequired;
             UpdateBalance(Aptitude.GameController.Instance.balance);
             UpdateInPlayChips(inPlay);
-            if (limitReached)
+            if (maxLimitReached)
             {
                 UpdateStatusMsg(Constants.MAX_LIMIT_REACHED);
             }
@@ -1937,11 +1937,11 @@ public class GameDC : MonoBehaviour, GameCentre
 
             if (!Group)
             {
-                int tempbet = seatBetDict[seat];
-                tempbet -= lastBet;
+                int existingBet = seatBetDict[seat];
+                existingBet -= lastBet;
 
-                seatBetDict[seat] = tempbet;
-                OnUndo(seat, tempbet);
+                seatBetDict[seat] = existingBet;
+                OnUndo(seat, existingBet);
             }
         }
     }
@@ -1953,27 +1953,27 @@ public class GameDC : MonoBehaviour, GameCentre
 
         dt.PutSFSArray("undobets", betArray);
         dt.PutUtfString("cmd", "clrmb");
-        int lastBet;
+        int existingBet;
 
         int totalchipsreduced = 0;
 
         if (betArray != null && betArray.Count > 0)
         {
-            foreach (ISFSObject d in betArray)
+            foreach (ISFSObject obj in betArray)
             {
-                int chipsBet = d.GetInt("bet");
-                string seatNo = d.GetText("seat");
+                int chipsBet = obj.GetInt("bet");
+                string seatNo = obj.GetText("seat");
 
                 totalchipsreduced += chipsBet;
 
                 // Every seat in betArray must already be in seatBetDict. Stakes are reduced, and an
                 // emptied seat is removed.
-                lastBet = seatBetDict[seatNo];
-                lastBet -= chipsBet;
+                existingBet = seatBetDict[seatNo];
+                existingBet -= chipsBet;
 
-                seatBetDict[seatNo] = lastBet;
-                if (lastBet <= 0) seatBetDict.Remove(seatNo);
-                OnUndo(seatNo, lastBet);
+                seatBetDict[seatNo] = existingBet;
+                if (existingBet <= 0) seatBetDict.Remove(seatNo);
+                OnUndo(seatNo, existingBet);
             }
 
         }
@@ -2010,66 +2010,66 @@ public class GameDC : MonoBehaviour, GameCentre
                 ValidateDoubleBet();
                 ISFSObject dt = new SFSObject();
                 dt.PutUtfString("cmd", "double");
-                int tempChips = 0;
+                int chipsRequired = 0;
                
-                List<string> tempSeatList = new List<string>();
+                List<string> seatnos = new List<string>();
                 foreach (KeyValuePair<string, int> vPair in seatBetDict)
                 {
-                    tempChips = tempChips + vPair.Value;
+                    chipsRequired = chipsRequired + vPair.Value;
 
-                    if (tempChips <= Aptitude.GameController.Instance.balance)
+                    if (chipsRequired <= Aptitude.GameController.Instance.balance)
                     {
-                        tempSeatList.Add(vPair.Key);
+                        seatnos.Add(vPair.Key);
                     }
                 }
 
-                Debug.Log("chipsRequired after: " + tempChips);
+                Debug.Log("chipsRequired after: " + chipsRequired);
                 int totalDoubledBetChips = 0;
-                bool limitReached = false;
-                foreach (string seat in tempSeatList)
+                bool maxLimitReached = false;
+                foreach (string seat in seatnos)
                 {
-                    bool max = false;
-                    int tempChipsOnSeat = 0;
+                    bool maxLimit = false;
+                    int existingChip = 0;
                     if (seatBetDict.ContainsKey(seat))
                     {
-                        tempChipsOnSeat = seatBetDict[seat];
+                        existingChip = seatBetDict[seat];
                     }
-                    int doubledChips = tempChipsOnSeat * 2;
+                    int doubledChips = existingChip * 2;
                     Debug.Log("doubledChips: " + doubledChips +",tripleBetLimit: "+ Aptitude.GameController.Instance.tripleBetLimit);
                     switch (seat.Length)
                     {
                         case 1:
                             if (doubledChips > Aptitude.GameController.Instance.singleBetLimit)
-                                max = true;
+                                maxLimit = true;
                             break;
                         case 2:
                             if (doubledChips > Aptitude.GameController.Instance.doubleBetLimit)
-                                max = true;
+                                maxLimit = true;
                             break;
                         case 3:
                             if (doubledChips > Aptitude.GameController.Instance.tripleBetLimit)
-                                max = true;
+                                maxLimit = true;
                             break;
                     }
-                    if (!max)
+                    if (!maxLimit)
                     {
                         UpdateChipsOnSeat(seat, doubledChips);
                         seatBetDict[seat] = doubledChips;
                         // The charge per doubled seat is its old stake, the amount added to it.
                         // Seats over their limit are skipped and not charged.
-                        totalDoubledBetChips += tempChipsOnSeat;
+                        totalDoubledBetChips += existingChip;
                     }
                     else
                     {
-                        limitReached = max;
+                        maxLimitReached = maxLimit;
                     }
                 }
-                Debug.Log("chipsRequired: " + tempChips + ", balance: " + Aptitude.GameController.Instance.balance);
-                if (tempChips > Aptitude.GameController.Instance.balance)
+                Debug.Log("chipsRequired: " + chipsRequired + ", balance: " + Aptitude.GameController.Instance.balance);
+                if (chipsRequired > Aptitude.GameController.Instance.balance)
                 {
                     UpdateStatusMsg(Constants.NOT_ENOUGH_POINTS);
                 }
-                if (limitReached)
+                if (maxLimitReached)
                     UpdateStatusMsg(Constants.MAX_LIMIT_REACHED);
                 Aptitude.GameController.Instance.balance -= totalDoubledBetChips;
                 inPlay += totalDoubledBetChips;
@@ -2094,16 +2094,16 @@ public class GameDC : MonoBehaviour, GameCentre
         {
             try
             {
-                int prevBet = 0;
+                int currentBetChips = 0;
                 List<string> outSeatList = new List<string>();
                 List<string> clearSeatList = new List<string>();
-                int tempChips = 0;
+                int previousBetChips = 0;
                 ValidateRebet();
                 // Keys are collected first because changing the dictionary while enumerating it
                 // can throw.
                 foreach (KeyValuePair<string, int> vPair in seatBetDict)
                 {
-                    prevBet += vPair.Value;
+                    currentBetChips += vPair.Value;
                     outSeatList.Add(vPair.Key);
                 }
 
@@ -2112,8 +2112,8 @@ public class GameDC : MonoBehaviour, GameCentre
                     seatBetDict[seat] = 0;
                     UpdateChipsOnSeat(seat, 0);
                 }
-                Aptitude.GameController.Instance.balance += prevBet;
-                inPlay -= prevBet;
+                Aptitude.GameController.Instance.balance += currentBetChips;
+                inPlay -= currentBetChips;
 
                 seatBetDict.Clear();
 
@@ -2124,11 +2124,11 @@ public class GameDC : MonoBehaviour, GameCentre
                     UpdateChipsOnSeat(seatNumber, seatBetChips);
 
                     seatBetDict[seatNumber] = seatBetChips;
-                    tempChips += seatBetChips;
+                    previousBetChips += seatBetChips;
                 }
                 
-                Aptitude.GameController.Instance.balance -= tempChips;
-                inPlay += tempChips;
+                Aptitude.GameController.Instance.balance -= previousBetChips;
+                inPlay += previousBetChips;
 
                 UpdateBalance(Aptitude.GameController.Instance.balance);
                 UpdateInPlayChips(inPlay);
@@ -2191,24 +2191,24 @@ public class GameDC : MonoBehaviour, GameCentre
             throw new NotEnoughCoinsException();
         }
 
-        List<string> tempSlotList = new List<string>();
-        tempSlotList.Clear();
+        List<string> slots = new List<string>();
+        slots.Clear();
         for (int i = 0; i < 10; i++)
         {
             string seat = null;
             if (name == "E")
             {
                 seat = i.ToString();
-                tempSlotList.Add(seat);
+                slots.Add(seat);
             }
             else
             {
                 seat = i.ToString();
-                tempSlotList.Add(seat);
+                slots.Add(seat);
             }
         }
 
-        foreach (string seat in tempSlotList)
+        foreach (string seat in slots)
         {
             int singleChipBet = curChip;
 
@@ -2250,8 +2250,8 @@ public class GameDC : MonoBehaviour, GameCentre
                 }
                 else if (section == 3)
                 {
-                    int q = tab == 0 ? 0 : tab * 100;
-                    seat = (q + (i + Convert.ToInt32(name) * 10)).ToString("D3");
+                    int tabOffset = tab == 0 ? 0 : tab * 100;
+                    seat = (tabOffset + (i + Convert.ToInt32(name) * 10)).ToString("D3");
                 }
             }
             else
@@ -2262,8 +2262,8 @@ public class GameDC : MonoBehaviour, GameCentre
                 }
                 else if (section == 3)
                 {
-                    int q = tab == 0 ? 0 : tab * 100;
-                    seat = (q + (i * 10 + Convert.ToInt32(name))).ToString("D3");
+                    int tabOffset = tab == 0 ? 0 : tab * 100;
+                    seat = (tabOffset + (i * 10 + Convert.ToInt32(name))).ToString("D3");
                 }
             }
 
@@ -2284,47 +2284,47 @@ public class GameDC : MonoBehaviour, GameCentre
         List<string> randBetSlotList = null;
 
         List<string> randSet = new List<string>();
-        int intSeq = 0;
-        int endSeq = 0;
+        int startIndex = 0;
+        int endIndex = 0;
         if (section == 1)
         {
-            intSeq = 0;
-            endSeq = Aptitude.GameController.Instance.section1Slots.Count;
+            startIndex = 0;
+            endIndex = Aptitude.GameController.Instance.section1Slots.Count;
             randBetSlotList = new List<string>(Aptitude.GameController.Instance.section1Slots);
         }
         else if (section == 2)
         {
-            intSeq = 0;
-            endSeq = Aptitude.GameController.Instance.section2Slots.Count;
+            startIndex = 0;
+            endIndex = Aptitude.GameController.Instance.section2Slots.Count;
             randBetSlotList = new List<string>(Aptitude.GameController.Instance.section2Slots);
         }
         else if (section == 3)
         {
-            intSeq = Aptitude.GameController.Instance.tripleBetTabIndex * 100;
-            endSeq = (Aptitude.GameController.Instance.tripleBetTabIndex + 1) * 100;
+            startIndex = Aptitude.GameController.Instance.tripleBetTabIndex * 100;
+            endIndex = (Aptitude.GameController.Instance.tripleBetTabIndex + 1) * 100;
 
             randBetSlotList = new List<string>();
-            for (int i = intSeq; i < endSeq; i++)
+            for (int i = startIndex; i < endIndex; i++)
             {
                 randBetSlotList.Add(Aptitude.GameController.Instance.section3Slots[i]);
             }
         }
         else if (section == 4)
         {
-            intSeq = 0;
-            endSeq = Aptitude.GameController.Instance.section4Slots.Count;
+            startIndex = 0;
+            endIndex = Aptitude.GameController.Instance.section4Slots.Count;
             randBetSlotList = new List<string>(Aptitude.GameController.Instance.section4Slots);
         }
         else if (section == 5)
         {
-            intSeq = 0;
-            endSeq = Aptitude.GameController.Instance.section5Slots.Count;
+            startIndex = 0;
+            endIndex = Aptitude.GameController.Instance.section5Slots.Count;
             randBetSlotList = new List<string>(Aptitude.GameController.Instance.section5Slots);
         }
         else if (section == 6)
         {
-            intSeq = 0;
-            endSeq = Aptitude.GameController.Instance.section6Slots.Count;
+            startIndex = 0;
+            endIndex = Aptitude.GameController.Instance.section6Slots.Count;
             randBetSlotList = new List<string>(Aptitude.GameController.Instance.section6Slots);
         }
 
@@ -2371,12 +2371,12 @@ public class GameDC : MonoBehaviour, GameCentre
         int doubleChipsRequired = 0;
         List<string> okSeats = new List<string>();
 
-        foreach (KeyValuePair<string, int> studentBet in seatBetDict)
+        foreach (KeyValuePair<string, int> betPair in seatBetDict)
         {
-            doubleChipsRequired = doubleChipsRequired + studentBet.Value;
+            doubleChipsRequired = doubleChipsRequired + betPair.Value;
             if (doubleChipsRequired <= Aptitude.GameController.Instance.balance)
             {
-                okSeats.Add(studentBet.Key);
+                okSeats.Add(betPair.Key);
             }
         }
 
@@ -2390,22 +2390,22 @@ public class GameDC : MonoBehaviour, GameCentre
 
     public void ValidateRebet()
     {
-        int chipsRequired = 0;
+        int currentBetChips = 0;
         int previousBetChips = 0;
 
 
-        foreach (KeyValuePair<string, int> studentBet in seatBetDict)
+        foreach (KeyValuePair<string, int> betPair in seatBetDict)
         {
-            chipsRequired = chipsRequired + studentBet.Value;
+            currentBetChips = currentBetChips + betPair.Value;
         }
 
-        foreach (KeyValuePair<string, int> studentBet in previousBet)
+        foreach (KeyValuePair<string, int> betPair in previousBet)
         {
-            previousBetChips = previousBetChips + studentBet.Value;
+            previousBetChips = previousBetChips + betPair.Value;
         }
 
         // The board's stakes are handed back before the repeat is charged, so they count too.
-        if (previousBetChips > Aptitude.GameController.Instance.balance + chipsRequired)
+        if (previousBetChips > Aptitude.GameController.Instance.balance + currentBetChips)
         {
             throw new NotEnoughCoinsException();
         }
@@ -2431,18 +2431,18 @@ public class GameDC : MonoBehaviour, GameCentre
         {
             string panelName = Convert.ToString(Math.Floor(Convert.ToInt32(seatNo) / 100f) * 100);
             int panelIndex = Convert.ToInt32(seatNo.Substring(0, 1));
-            tripleNumberPanelSwitch tnp = GameObject.Find("RightPanel").GetComponent<tripleNumberPanelSwitch>();
+            tripleNumberPanelSwitch panelSwitch = GameObject.Find("RightPanel").GetComponent<tripleNumberPanelSwitch>();
             
-            GameObject b = tnp.GetTabById(panelIndex);
-            ButtonDC g = b.transform.Find("InnerFrame/" + seatNo).GetComponent<ButtonDC>();
-            g.valueUpdates(betAmount);
+            GameObject tripleBetTab = panelSwitch.GetTabById(panelIndex);
+            ButtonDC button = tripleBetTab.transform.Find("InnerFrame/" + seatNo).GetComponent<ButtonDC>();
+            button.valueUpdates(betAmount);
         }
         else
         {
             if (GameObject.Find(seatNo).GetComponent<ButtonDC>())
             {
-                ButtonDC g = GameObject.Find(seatNo).GetComponent<ButtonDC>();
-                g.valueUpdates(betAmount);
+                ButtonDC button = GameObject.Find(seatNo).GetComponent<ButtonDC>();
+                button.valueUpdates(betAmount);
             }
         }
 
@@ -2495,19 +2495,19 @@ public class GameDC : MonoBehaviour, GameCentre
 
     public void ShowSpinHistory()
     {
-        foreach (KeyValuePair<int, SpinHistory> sd in spinHistoryDict)
+        foreach (KeyValuePair<int, SpinHistory> entry in spinHistoryDict)
         {
-            string spinNumber = sd.Value.luckyNo;
-            string time = sd.Value.drawTime;
+            string spinNumber = entry.Value.luckyNo;
+            string time = entry.Value.drawTime;
 
             // Slot k shows the first two characters and slot k+10 the second character. "47" at
             // index 0 fills slot 0 with "47" and slot 10 with "7".
             string spinLuckyNumber = spinNumber.Substring(0, 2);
-            string spinLuckyNobruh = spinNumber.Substring(1, 1);
+            string spinLuckyDigit = spinNumber.Substring(1, 1);
 
-            UpdateGamePlayHistory(sd.Key, spinLuckyNumber, sd.Value.bonusSpin, time);
+            UpdateGamePlayHistory(entry.Key, spinLuckyNumber, entry.Value.bonusSpin, time);
 
-            UpdateGamePlayHistory(sd.Key + 10, spinLuckyNobruh, sd.Value.bonusSpin);
+            UpdateGamePlayHistory(entry.Key + 10, spinLuckyDigit, entry.Value.bonusSpin);
         }
     }
 
@@ -2574,47 +2574,47 @@ public class GameDC : MonoBehaviour, GameCentre
 
             List<string> randSet = new List<string>();
 
-            int intSeq = 0;
-            int endSeq = 0;
+            int startIndex = 0;
+            int endIndex = 0;
             if (section == 1)
             {
-                intSeq = 0;
-                endSeq = Aptitude.GameController.Instance.section1Slots.Count;
+                startIndex = 0;
+                endIndex = Aptitude.GameController.Instance.section1Slots.Count;
                 randBetSlotList = new List<string>(Aptitude.GameController.Instance.section1Slots);
             }
             else if (section == 2)
             {
-                intSeq = 0;
-                endSeq = Aptitude.GameController.Instance.section2Slots.Count;
+                startIndex = 0;
+                endIndex = Aptitude.GameController.Instance.section2Slots.Count;
                 randBetSlotList = new List<string>(Aptitude.GameController.Instance.section2Slots);
             }
             else if (section == 3)
             {
-                intSeq = Aptitude.GameController.Instance.tripleBetTabIndex * 100;
-                endSeq = (Aptitude.GameController.Instance.tripleBetTabIndex + 1) * 100;
+                startIndex = Aptitude.GameController.Instance.tripleBetTabIndex * 100;
+                endIndex = (Aptitude.GameController.Instance.tripleBetTabIndex + 1) * 100;
 
                 randBetSlotList = new List<string>();
-                for (int i = intSeq; i < endSeq; i++)
+                for (int i = startIndex; i < endIndex; i++)
                 {
                     randBetSlotList.Add(Aptitude.GameController.Instance.section3Slots[i]);
                 }
             }
             else if (section == 4)
             {
-                intSeq = 0;
-                endSeq = Aptitude.GameController.Instance.section4Slots.Count;
+                startIndex = 0;
+                endIndex = Aptitude.GameController.Instance.section4Slots.Count;
                 randBetSlotList = new List<string>(Aptitude.GameController.Instance.section4Slots);
             }
             else if (section == 5)
             {
-                intSeq = 0;
-                endSeq = Aptitude.GameController.Instance.section5Slots.Count;
+                startIndex = 0;
+                endIndex = Aptitude.GameController.Instance.section5Slots.Count;
                 randBetSlotList = new List<string>(Aptitude.GameController.Instance.section5Slots);
             }
             else if (section == 6)
             {
-                intSeq = 0;
-                endSeq = Aptitude.GameController.Instance.section6Slots.Count;
+                startIndex = 0;
+                endIndex = Aptitude.GameController.Instance.section6Slots.Count;
                 randBetSlotList = new List<string>(Aptitude.GameController.Instance.section6Slots);
             }
 
@@ -2747,24 +2747,24 @@ public class GameDC : MonoBehaviour, GameCentre
     public void StartWheelRotation(string luckyNo, int totalWon, int single, int doubleW, int triple)
     {
         wheel.GetComponent<WheelDC>().CancelTweens();
-        // Both num1 and num2 come from the first character and num3 from the second. "47" sets the
+        // Both outerNo and midNo come from the first character and innerNo from the second. "47" sets the
         // mid wheel to 4 and the inner wheel to 7, and Highlight receives "4", "4", "7".
         string num1Char = luckyNo.Substring(0, 1);
-        int num1 = int.Parse(string.Format(num1Char));
+        int outerNo = int.Parse(string.Format(num1Char));
 
         string num2Char = luckyNo.Substring(0, 1);
-        int num2 = int.Parse(string.Format(num2Char));
+        int midNo = int.Parse(string.Format(num2Char));
 
         string num3Char = luckyNo.Substring(1, 1);
-        int num3 = int.Parse(string.Format(num3Char));
+        int innerNo = int.Parse(string.Format(num3Char));
 
         AudioManager.Instance.wheelSpinSound.Play();
         Result.text = string.Empty;
-        spinScriptCS2.temp = num2;
-        spinScriptCS3.temp = num3;
+        spinScriptCS2.temp = midNo;
+        spinScriptCS3.temp = innerNo;
         showResultTxt(luckyNo.ToString(), totalWon);
-        spinScriptCS2.startRotation(num2.ToString(), 2);
-        spinScriptCS3.startRotation(num3.ToString(), 3);
+        spinScriptCS2.startRotation(midNo.ToString(), 2);
+        spinScriptCS3.startRotation(innerNo.ToString(), 3);
         if (GameController.Instance.playerBonus)
         {
             wheel.GetComponent<WheelDC>().StartCenterWheelRotation("2xAnim");
@@ -2775,7 +2775,7 @@ public class GameDC : MonoBehaviour, GameCentre
         }
         
 
-        StartCoroutine(Highlight(num1.ToString(), num2.ToString(), num3.ToString(), totalWon, single, doubleW, triple));
+        StartCoroutine(Highlight(outerNo.ToString(), midNo.ToString(), innerNo.ToString(), totalWon, single, doubleW, triple));
     }
 
     /// <summary>
@@ -2816,10 +2816,10 @@ public class GameDC : MonoBehaviour, GameCentre
         Result.gameObject.SetActive(false);
         Result.text = number.ToString();
         EnableWinLabel(false);
-        StartCoroutine(res(number,totalWon));
+        StartCoroutine(RevealResult(number,totalWon));
     }
 
-    private IEnumerator res(string number,int totalWon)
+    private IEnumerator RevealResult(string number,int totalWon)
     {
         
         // Realtime wait, so unlike Highlight this ignores Time.timeScale. ClearBtnPressed only
