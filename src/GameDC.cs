@@ -476,11 +476,9 @@ public class GameDC : MonoBehaviour, GameCentre
 
     public void OnClearLeftRandom()
     {
-        int i = 0;
         foreach (Button b in secLeftRandom)
         {
             b.GetComponent<Image>().sprite = randSpritesDisabled;
-            i++;
         }
     }
 
@@ -498,13 +496,8 @@ public class GameDC : MonoBehaviour, GameCentre
         {
             Destroy(child.gameObject);
         }
-        string res = string.Empty;
         for (int i = 0; i < 10; i++)
         {
-            if (i % 2 == 0)
-            {
-                res = res == string.Empty ? "red" : string.Empty;
-            }
             var singleSlot = Instantiate(singleBetSlotPrefab);
             singleSlot.transform.SetParent(singleBetContainer.transform);
             singleSlot.GetComponent<RectTransform>().localScale = new Vector3(1f, 1f, 1f);
@@ -595,9 +588,6 @@ public class GameDC : MonoBehaviour, GameCentre
         doubleBetWinChips = 0;
         totalBetWinChips = 0;
 
-        //  handle bonus wins
-        string bonusNumber = number;
-
         //handle double wins
         string doubleNumber = number.Substring(1, 2);
 
@@ -614,7 +604,6 @@ public class GameDC : MonoBehaviour, GameCentre
 
         bool foundSingleBetWin = false;
         bool foundDoubleBetWin = false;
-        string foundBonusBetWin = null;
 
         int powerModeValue = 1;
         if (powerSpinMode)
@@ -648,11 +637,6 @@ public class GameDC : MonoBehaviour, GameCentre
                 if (betRecord.Key.Equals(singleNumber))
                 {
                     foundSingleBetWin = true;
-                }
-
-                if (betRecord.Key.Equals(bonusNumber))
-                {
-                    foundBonusBetWin = betRecord.Key;
                 }
             }
         }
@@ -1165,7 +1149,7 @@ public class GameDC : MonoBehaviour, GameCentre
         }
         UpdateBalance(bal);
         UpdateRoomID(roomID);
-        UpdateTimer((int)gameTime);
+        UpdateTimer(gameTime);
         UpdateInPlayChips(inplay);
         UpdateMsg();
 
@@ -1295,7 +1279,7 @@ public class GameDC : MonoBehaviour, GameCentre
         powerSpinMode = powerM;
         powerSpinValue = powerV;
         UpdateInPlayChips(inPlay);
-        UpdateTimer((int)gameTime);
+        UpdateTimer(gameTime);
 
         StopCoroutine(countdownTimerCo);
         StartCoroutine(countdownTimerCo);
@@ -1319,8 +1303,6 @@ public class GameDC : MonoBehaviour, GameCentre
                 UIManager.Instance.printJob.CreateData(ticketData, PrinterJob.PrintType.BETSAVED);
             }
         }
-        DateTime now = DateTime.Now;
-        string timenow = now.ToString("MM-dd-yyyy hh:mm tt");
         
         
         UpdateBalance(balance);
@@ -1555,7 +1537,7 @@ public class GameDC : MonoBehaviour, GameCentre
         {
             yield return new WaitForSeconds(1f);
             UpdateGameTimer(1, false);
-            UpdateTimer((int)gameTime);
+            UpdateTimer(gameTime);
             if (gameTime == 15)
             {
                 AudioManager.Instance.PlayEffects(Effects.FINAL_CHANCE);
@@ -1644,8 +1626,8 @@ public class GameDC : MonoBehaviour, GameCentre
 
                 if (seatBetDict.ContainsKey(seat))
                 {
-                    inPlay -= (int)seatBetDict[seat];
-                    Aptitude.GameController.Instance.balance += (int)seatBetDict[seat];
+                    inPlay -= seatBetDict[seat];
+                    Aptitude.GameController.Instance.balance += seatBetDict[seat];
                 }
 
                 inPlay += currentBet;
@@ -1708,7 +1690,6 @@ public class GameDC : MonoBehaviour, GameCentre
             {
                 int totalMultiChipsRequired = 0;
 
-                ISFSArray seatChipArray = new SFSArray();
                 int totalChipsOnSeat = curChip;
                 string seat = null;
 
@@ -2192,7 +2173,6 @@ public class GameDC : MonoBehaviour, GameCentre
         }
 
         List<string> slots = new List<string>();
-        slots.Clear();
         for (int i = 0; i < 10; i++)
         {
             string seat = null;
@@ -2210,11 +2190,9 @@ public class GameDC : MonoBehaviour, GameCentre
 
         foreach (string seat in slots)
         {
-            int singleChipBet = curChip;
-
             try
             {
-                ValidateSingleBet(singleChipBet, seat);
+                ValidateSingleBet(curChip, seat);
             }
             catch (Exception e)
             {
@@ -2239,7 +2217,6 @@ public class GameDC : MonoBehaviour, GameCentre
 
         for (int i = 0; i < 10; i++)
         {
-            int tempChips = curChip;
             seat = null;
 
             if (row)
@@ -2269,7 +2246,7 @@ public class GameDC : MonoBehaviour, GameCentre
 
             try
             {
-                ValidateSingleBet(tempChips, seat);
+                ValidateSingleBet(curChip, seat);
             }
             catch (Exception e)
             {
@@ -2349,7 +2326,6 @@ public class GameDC : MonoBehaviour, GameCentre
 
         int chipsRequired = 0;
         int okSeats = 0;
-        ISFSArray randomBets = new SFSArray();
         foreach (string seat in randSet)
         {
             chipsRequired += curChip;
@@ -2423,11 +2399,9 @@ public class GameDC : MonoBehaviour, GameCentre
 
         seatBetDict[seatNo] = betAmount;
 
-        int len = seatNo.Length;
-
         // Three-digit seats live in tabs under RightPanel. The first digit picks the tab: "347" is
         // looked up in tab 3 as "InnerFrame/347".
-        if (len == 3)
+        if (seatNo.Length == 3)
         {
             string panelName = Convert.ToString(Math.Floor(Convert.ToInt32(seatNo) / 100f) * 100);
             int panelIndex = Convert.ToInt32(seatNo.Substring(0, 1));
@@ -2487,10 +2461,7 @@ public class GameDC : MonoBehaviour, GameCentre
 
     private string gameTypeID()
     {
-        string gameType = string.Empty;
-        gameType = "DC";
-
-        return gameType;
+        return "DC";
     }
 
     public void ShowSpinHistory()
@@ -2749,20 +2720,17 @@ public class GameDC : MonoBehaviour, GameCentre
         wheel.GetComponent<WheelDC>().CancelTweens();
         // Both outerNo and midNo come from the first character and innerNo from the second. "47" sets the
         // mid wheel to 4 and the inner wheel to 7, and Highlight receives "4", "4", "7".
-        string num1Char = luckyNo.Substring(0, 1);
-        int outerNo = int.Parse(string.Format(num1Char));
+        int outerNo = int.Parse(luckyNo.Substring(0, 1));
 
-        string num2Char = luckyNo.Substring(0, 1);
-        int midNo = int.Parse(string.Format(num2Char));
+        int midNo = int.Parse(luckyNo.Substring(0, 1));
 
-        string num3Char = luckyNo.Substring(1, 1);
-        int innerNo = int.Parse(string.Format(num3Char));
+        int innerNo = int.Parse(luckyNo.Substring(1, 1));
 
         AudioManager.Instance.wheelSpinSound.Play();
         Result.text = string.Empty;
         spinScriptCS2.temp = midNo;
         spinScriptCS3.temp = innerNo;
-        showResultTxt(luckyNo.ToString(), totalWon);
+        showResultTxt(luckyNo, totalWon);
         spinScriptCS2.startRotation(midNo.ToString(), 2);
         spinScriptCS3.startRotation(innerNo.ToString(), 3);
         if (GameController.Instance.playerBonus)
@@ -2814,7 +2782,7 @@ public class GameDC : MonoBehaviour, GameCentre
     private void showResultTxt(string number, int totalWon)
     {
         Result.gameObject.SetActive(false);
-        Result.text = number.ToString();
+        Result.text = number;
         EnableWinLabel(false);
         StartCoroutine(RevealResult(number,totalWon));
     }
