@@ -174,9 +174,9 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 	}
 	public void DisableInputFields()
 	{
-		foreach(var buttons in betButtons)
+		foreach(var btn in betButtons)
 		{
-			buttons.DisableInputField();
+			btn.DisableInputField();
 		}
 	}
 	public void Init(string gID){
@@ -236,9 +236,9 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 		initRandomBetUI(secLeftRandom,sec2RandBetChips,1);
 		// chipSprite follows selectedChip index for index.
 		chipSprite = new Sprite[selectedChip.Length];
-		for(int a = 0;a<selectedChip.Length;a++)
+		for(int i = 0;i<selectedChip.Length;i++)
 		{
-			chipSprite[a] = selectedChip[a].GetComponent<Image>().sprite;
+			chipSprite[i] = selectedChip[i].GetComponent<Image>().sprite;
 		}
 		// The wheel must have a child named "innerWheel" with a SpinWheelnew component.
 		spinWheelCtrl3 = wheel.transform.Find("innerWheel").gameObject;
@@ -256,8 +256,8 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 	{
 		// The bar fills as time runs down from 90: time 30 gives 60/90, about 0.67. Unity clamps
 		// fillAmount to 0..1, so times above 90 show an empty bar.
-		float val = 90 - time;
-		loadingBar.fillAmount = (val/90);
+		float elapsedTime = 90 - time;
+		loadingBar.fillAmount = (elapsedTime/90);
 	}
 	public void UpdateBalance(int data)
 	{
@@ -266,42 +266,42 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 	}
 	void initRandomBetUI(Button[] randButtons,int[] secRandBetChips,int section)
 	{
-		for(int a = 0;a<randButtons.Length;a++)
+		for(int i = 0;i<randButtons.Length;i++)
 		{
 			// Copies the loop values into locals so each listener captures its own chip count and
 			// button. The for-loop variable is shared across iterations, so capturing it would
 			// make every button read its final value.
-			var rand = secRandBetChips[a];
-			var butn  = randButtons[a];
-			randButtons[a].onClick.AddListener (() => 
+			var randomChip = secRandBetChips[i];
+			var button  = randButtons[i];
+			randButtons[i].onClick.AddListener (() => 
 				{
-					RandBet(section,rand,butn);
+					RandBet(section,randomChip,button);
 				});
 		}
 	}
 	public void RandBet (int section,int randomChip,Button button)
 	{
 		AudioManager.Instance.PlayMusic(Music.BUTTON);
-		Aptitude.RandomBet rb = GenRandomBet (section, randomChip, 
+		Aptitude.RandomBet randomBetResult = GenRandomBet (section, randomChip, 
 			(e) => {
 				OnError (e);
 			}
 		);
-		bool located = false;
-		bool partial = false;
-		switch (rb) {
+		bool isBet = false;
+		bool isPartialBet = false;
+		switch (randomBetResult) {
 		case Aptitude.RandomBet.FULL:
-			located = true;
+			isBet = true;
 			break;
 		case Aptitude.RandomBet.PARTIAL:
-			located = true;
-			partial = true;
+			isBet = true;
+			isPartialBet = true;
 			break;
 		case Aptitude.RandomBet.NONE:
-			located = false;
+			isBet = false;
 			break;
 		}
-		if (!located || partial)
+		if (!isBet || isPartialBet)
 		{
 			UpdateStatusMsg (Constants.NOT_ENOUGH_POINTS);
 			UIManager.Instance.alertDialog.SetActive (true);
@@ -331,8 +331,8 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 	public void OnClearLeftRandom()
 	{
 		int index=0;
-		foreach (Button sec in secLeftRandom) {
-			sec.GetComponent<Image>().sprite = randSpritesDisabled;
+		foreach (Button btn in secLeftRandom) {
+			btn.GetComponent<Image>().sprite = randSpritesDisabled;
 			index++;
 		}
 	}
@@ -444,7 +444,7 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 		gm.multiBetHistory.Clear ();
 		seatBetDict.Clear ();
 	}
-	private IEnumerator winHighLight(int seat,string bet)
+	private IEnumerator winHighLight(int totalWin,string number)
 	{
 		yield return new WaitForSeconds(3f);
 		AudioManager.Instance.PlayEffects(Effects.WIN);
@@ -461,7 +461,7 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 		// The win dialog closes itself 5.5s after opening.
 		Invoke("CloseWinDialog",5.5f);
 	}
-	private IEnumerator test(GameObject panelTab,string number,bool tripleBetWon)
+	private IEnumerator HighlightWonTripleSeat(GameObject panelTab,string number,bool tripleBetWon)
 	{
 		yield return new WaitForSeconds(0.5f);
 		GameObject seatObj = panelTab.transform.Find("InnerFrame").Find(number).gameObject;
@@ -649,9 +649,9 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 	public void UpdateResult(string data){
 		Result.text = data;
 	}
-	public void GameHistoryItemClicked(string a)
+	public void GameHistoryItemClicked(string ticketId)
 	{
-		infoPanel.GetComponent<InfoPanel>().GHClicked(a);
+		infoPanel.GetComponent<InfoPanel>().GHClicked(ticketId);
 	}
 	public void ResetHighlight()
 	{
@@ -713,11 +713,11 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 	public void ClrAction (bool timeOver = false)
 	{
 		int sum = 0;
-		foreach (ButtonSTW b in betButtons) {
-			b.clear ();
-			if(seatBetDict.ContainsKey(b.seat))
+		foreach (ButtonSTW btn in betButtons) {
+			btn.clear ();
+			if(seatBetDict.ContainsKey(btn.seat))
 			{
-				sum += seatBetDict[b.seat];
+				sum += seatBetDict[btn.seat];
 			}
 		}
 		OnClearLeftRandom();
@@ -853,11 +853,11 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 		if (seatsChipsDoubeArr != null && seatsChipsDoubeArr.Count > 0) {
 			foreach (SFSObject data in seatsChipsDoubeArr) {
 				string[] keys = data.GetKeys ();
-				string hackSeatNo = keys [0];
-				int doubledChips = data.GetInt (hackSeatNo);
-				UpdateChipsOnSeat (hackSeatNo, doubledChips);
-				seatBetDict.Remove(hackSeatNo);
-				seatBetDict.Add(hackSeatNo,doubledChips);
+				string seatNo = keys [0];
+				int doubledChips = data.GetInt (seatNo);
+				UpdateChipsOnSeat (seatNo, doubledChips);
+				seatBetDict.Remove(seatNo);
+				seatBetDict.Add(seatNo,doubledChips);
 			}
 		}
 		Aptitude.GameController.Instance.balance = bal;
@@ -1006,11 +1006,11 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 	{
 		if (seatsChipsArr != null && seatsChipsArr.Count > 0) {
 			foreach (SFSObject data in seatsChipsArr) {
-				string hackSeatNo = data.GetText ("seat");
-				int doubledChips = data.GetInt ("bet");
-				UpdateChipsOnSeat (hackSeatNo, doubledChips);
-				seatBetDict.Remove(hackSeatNo);
-				seatBetDict.Add(hackSeatNo,doubledChips);
+				string seatNo = data.GetText ("seat");
+				int seatChip = data.GetInt ("bet");
+				UpdateChipsOnSeat (seatNo, seatChip);
+				seatBetDict.Remove(seatNo);
+				seatBetDict.Add(seatNo,seatChip);
 			}
 		}
 		Aptitude.GameController.Instance.balance = bal;
@@ -1151,12 +1151,12 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 	public void SendBetRequest(string seat,Action<Exception> onError){
 		if (gameState == GameState.COUNTDOWN) {
 			try {
-				int tempCurChip = curChip;
+				int singleChipBet = curChip;
 				// Validation runs before any state changes, so a thrown exception leaves balance,
 				// inPlay and the seat untouched.
-				ValidateSingleBet (tempCurChip, seat);
-				inPlay += tempCurChip;
-				Aptitude.GameController.Instance.balance -= tempCurChip;
+				ValidateSingleBet (singleChipBet, seat);
+				inPlay += singleChipBet;
+				Aptitude.GameController.Instance.balance -= singleChipBet;
 				UpdateBalance (Aptitude.GameController.Instance.balance);
 				UpdateInPlayChips (inPlay);
 				
@@ -1164,7 +1164,7 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 				if (seatBetDict.ContainsKey (seat)) {
 					currentSeatvalue = seatBetDict [seat];
 				}
-				currentSeatvalue += tempCurChip;
+				currentSeatvalue += singleChipBet;
 				seatBetDict [seat] = currentSeatvalue;
 				UpdateChipsOnSeat (seat, currentSeatvalue);
 			} catch (Exception e) {
@@ -1207,10 +1207,10 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 		AudioManager.Instance.PlayMusic(Music.BUTTON);
 		if (gameState == GameState.COUNTDOWN) {
 			try {
-				int tempCurChip = curChip;
+				int singleChipBet = curChip;
 				ValidateSingleBet (curChip, seat,true);
-				inPlay += tempCurChip;
-				Aptitude.GameController.Instance.balance -= tempCurChip;
+				inPlay += singleChipBet;
+				Aptitude.GameController.Instance.balance -= singleChipBet;
 				UpdateBalance (Aptitude.GameController.Instance.balance);
 				UpdateInPlayChips (inPlay);
 
@@ -1218,7 +1218,7 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 				if (seatBetDict.ContainsKey (seat)) {
 					currentSeatvalue = seatBetDict [seat];
 				}
-				currentSeatvalue += tempCurChip;
+				currentSeatvalue += singleChipBet;
 				seatBetDict [seat] = currentSeatvalue;
 				UpdateChipsOnSeat (GroupName, currentSeatvalue);
 			} catch (Exception e) {
@@ -1232,36 +1232,36 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 			try {
 				int tempDeductBalSums = 0;
 				ISFSArray seatchips = new SFSArray ();
-				int seatNo = curChip;
-				string s = null;
+				int totalChipsOnSeat = curChip;
+				string seat = null;
 				ValidateOEBet (section, row, tab, name);
 				// Evens include 0 (0, 2, 4, 6, 8) and odds are 1, 3, 5, 7, 9. Each side therefore
 				// charges curChip five times, which matches the curChip*5 check in ValidateOEBet.
 				for (int j = 0; j < 10; j++) {
 					
-					s = null;
+					seat = null;
 					if (name == "E") {
 
 						if (j % 2 == 0) {
-							s = j.ToString ();
-							seatNo = curChip;
-							if (seatBetDict.ContainsKey (s)) {
-								seatNo += seatBetDict [s];
+							seat = j.ToString ();
+							totalChipsOnSeat = curChip;
+							if (seatBetDict.ContainsKey (seat)) {
+								totalChipsOnSeat += seatBetDict [seat];
 							}
-							UpdateChipsOnSeat (s, seatNo);
-							seatBetDict [s] = seatNo;
+							UpdateChipsOnSeat (seat, totalChipsOnSeat);
+							seatBetDict [seat] = totalChipsOnSeat;
 							tempDeductBalSums += curChip;
 						}
 
 					} else {
 						if (j % 2 != 0) {
-							s = j.ToString ();
-							seatNo = curChip;
-							if (seatBetDict.ContainsKey (s)) {
-								seatNo += seatBetDict [s];
+							seat = j.ToString ();
+							totalChipsOnSeat = curChip;
+							if (seatBetDict.ContainsKey (seat)) {
+								totalChipsOnSeat += seatBetDict [seat];
 							}
-							UpdateChipsOnSeat (s, seatNo);
-							seatBetDict [s] = seatNo;
+							UpdateChipsOnSeat (seat, totalChipsOnSeat);
+							seatBetDict [seat] = totalChipsOnSeat;
 							tempDeductBalSums += curChip;
 						}
 					}
@@ -1314,18 +1314,18 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 					UpdateChipsOnSeat (prevBetSeat, 0);
 				}
 			}
-			ISFSObject clrsb = new SFSObject();
-			clrsb.PutSFSArray ("bets", betArray);
-			clrsb.PutInt ("section", section);
-			clrsb.PutInt ("tab_index", tripleBetTabIndex);
-			clrsb.PutUtfString ("cmd", "randomBet");
+			ISFSObject randomBetRequest = new SFSObject();
+			randomBetRequest.PutSFSArray ("bets", betArray);
+			randomBetRequest.PutInt ("section", section);
+			randomBetRequest.PutInt ("tab_index", tripleBetTabIndex);
+			randomBetRequest.PutUtfString ("cmd", "randomBet");
 			Aptitude.GameController.Instance.balance += prevRandBets;
 			inPlay -= prevRandBets;
 			int currentRandBetsums = 0;
-			bool convertAllRandBets2Max = false;
+			bool maxLimitReached = false;
 			if (betArray != null && betArray.Count > 0) {
 				foreach (SFSObject solo in betArray) {
-					bool hasMaxReached = false;
+					bool isLimitReached = false;
 					var seat_chip = solo.GetInt("bet");
 					var seat_no = solo.GetText("seat");
 					switch(seat_no.Length)
@@ -1333,25 +1333,25 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 						case 1:
 						if(seat_chip > GameController.Instance.singleBetLimit)
 						{							
-							hasMaxReached = true;
+							isLimitReached = true;
 						}	
 						break;
 						case 2:
 						if(seat_chip > GameController.Instance.doubleBetLimit)
 						{
-							hasMaxReached = true;
+							isLimitReached = true;
 						}
 						break;
 						case 3:
 						if(seat_chip > GameController.Instance.tripleBetLimit)
 						{
-							hasMaxReached = true;
+							isLimitReached = true;
 						}
 						break;
 					}
 					// Over-limit entries are dropped without being charged. If any were dropped, a
 					// single MAX_LIMIT_REACHED message is shown.
-					if(!hasMaxReached)
+					if(!isLimitReached)
 					{
 						seatBetDict[seat_no] = seat_chip;
 						UpdateChipsOnSeat(seat_no,seat_chip);
@@ -1359,7 +1359,7 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 					}
 					else
 					{
-						convertAllRandBets2Max = hasMaxReached;
+						maxLimitReached = isLimitReached;
 					}
 				}
 			}
@@ -1367,7 +1367,7 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 				inPlay += currentRandBetsums;
 			UpdateBalance (Aptitude.GameController.Instance.balance);
 			UpdateInPlayChips (inPlay);
-			if (convertAllRandBets2Max) {
+			if (maxLimitReached) {
 				UpdateStatusMsg(Constants.MAX_LIMIT_REACHED);
 			}
 		}
@@ -1422,18 +1422,18 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 		ISFSObject clr = new SFSObject ();
 		clr.PutSFSArray ("undobets", betArray);
 		clr.PutUtfString ("cmd", "clrmb");
-		int bet;
+		int remainingChips;
 		int overallChips = 0;
 		if (betArray != null && betArray.Count > 0) {
 			foreach (SFSObject solo in betArray) {
-				int bets = solo.GetInt ("bet");
+				int undoChips = solo.GetInt ("bet");
 				string seatNo = solo.GetText ("seat");
-				overallChips += bets;
-				bet = seatBetDict [seatNo];
-				bet -= bets;
-				seatBetDict [seatNo] = bet;
-				if (bet <= 0) seatBetDict.Remove (seatNo);
-				OnUndo (seatNo, bet);
+				overallChips += undoChips;
+				remainingChips = seatBetDict [seatNo];
+				remainingChips -= undoChips;
+				seatBetDict [seatNo] = remainingChips;
+				if (remainingChips <= 0) seatBetDict.Remove (seatNo);
+				OnUndo (seatNo, remainingChips);
 			}
 		}
 		Aptitude.GameController.Instance.balance += overallChips;
@@ -1453,11 +1453,11 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 		if (gameState == GameState.COUNTDOWN) {
 			try {
 				ValidateDoubleBet();
-				ISFSObject clr = new SFSObject ();
-				clr.PutUtfString ("cmd", "double");
+				ISFSObject doubleRequest = new SFSObject ();
+				doubleRequest.PutUtfString ("cmd", "double");
 				int chipsRequired = 0;
 
-				List<string> chippedSeatNo = new List<string>();
+				List<string> seatNoForDouble = new List<string>();
 
 				// Seats qualify for doubling by a running total of their current stakes against
 				// balance, in dictionary enumeration order. Stakes are never negative, so once the
@@ -1468,22 +1468,22 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 					chipsRequired += seatbet.Value;
 					if(chipsRequired <= Aptitude.GameController.Instance.balance)
 					{
-						chippedSeatNo.Add(seatbet.Key);
+						seatNoForDouble.Add(seatbet.Key);
 					}
 				}
 				Debug.Log("chipsRequired after: "+chipsRequired);
 					int overallChips = 0;
-					bool hasMaxReached = false;
-					foreach(string seatN in chippedSeatNo)
+					bool maxLimitReached = false;
+					foreach(string seatN in seatNoForDouble)
 					{
-						bool tempHasMaxReached = false;
-						int seatchipsDouble =0;
+						bool isLimitReached = false;
+						int seatChips =0;
 						if(seatBetDict.ContainsKey(seatN)){
-							seatchipsDouble = seatBetDict[seatN];
+							seatChips = seatBetDict[seatN];
 						}
 						// Doubling a seat costs its current stake again, so overallChips grows by
-						// seatchipsDouble, not by doubledChips.
-						int doubledChips = seatchipsDouble*2;
+						// seatChips, not by doubledChips.
+						int doubledChips = seatChips*2;
 						Debug.Log("doubledChips: "+doubledChips+",tripleBetLimit: "+Aptitude.GameController.Instance.tripleBetLimit);
 						// The limit comes from the seat key length: 1 is single, 2 is double, 3 is
 						// triple. Seats that would pass their limit keep their stake and are not
@@ -1493,38 +1493,38 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 							case 1:
 							if(doubledChips > GameController.Instance.singleBetLimit)
 							{							
-								tempHasMaxReached = true;
+								isLimitReached = true;
 							}	
 							break;
 							case 2:
 							if(doubledChips > GameController.Instance.doubleBetLimit)
 							{
-								tempHasMaxReached = true;
+								isLimitReached = true;
 							}
 							break;
 							case 3:
 							if(doubledChips > GameController.Instance.tripleBetLimit)
 							{
-								tempHasMaxReached = true;
+								isLimitReached = true;
 							}
 							break;
 						}
-						if(!tempHasMaxReached)
+						if(!isLimitReached)
 						{
 							UpdateChipsOnSeat(seatN,doubledChips);
 							seatBetDict[seatN] = doubledChips;
-							overallChips += seatchipsDouble;
+							overallChips += seatChips;
 						}
 						else
 						{
-							hasMaxReached = tempHasMaxReached;
+							maxLimitReached = isLimitReached;
 						}
 					}
 				Debug.Log("chipsRequired: "+chipsRequired+", balance: "+Aptitude.GameController.Instance.balance);
 				if (chipsRequired > Aptitude.GameController.Instance.balance) {
 					UpdateStatusMsg(Constants.NOT_ENOUGH_POINTS);
 				}
-				if(hasMaxReached)
+				if(maxLimitReached)
 				{
 					UpdateStatusMsg(Constants.MAX_LIMIT_REACHED);
 				}
@@ -1541,16 +1541,16 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 	{
 		if (gameState == GameState.COUNTDOWN) {
 			try {
-				int prevBetChips = 0;
+				int refundedChips = 0;
 				List<string> prevBetSeats = new List<string>();
 				List<string> betSeatAray = new List<string>();
-				int currentSum = 0;
+				int rebetChipSum = 0;
 				ValidateRebet();
 				// Repeat first refunds everything on the board, then applies previousBet as it
 				// stands. Current stakes are discarded, not added to.
 				foreach(KeyValuePair<string, int> seatbet in seatBetDict)
 				{
-					prevBetChips += seatbet.Value;
+					refundedChips += seatbet.Value;
 					betSeatAray.Add(seatbet.Key);
 				}
 				foreach(string seatNumber in betSeatAray)
@@ -1558,21 +1558,21 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 					seatBetDict[seatNumber] = 0;
 					UpdateChipsOnSeat(seatNumber, 0);
 				}
-				Aptitude.GameController.Instance.balance += prevBetChips;
-				inPlay -= prevBetChips;
+				Aptitude.GameController.Instance.balance += refundedChips;
+				inPlay -= refundedChips;
 				seatBetDict.Clear();
 
 				foreach(KeyValuePair<string, int> seatbet in previousBet)
 				{
-					int doubledChips = seatbet.Value;
+					int chips = seatbet.Value;
 					string seatN = seatbet.Key;
-					UpdateChipsOnSeat(seatN,doubledChips);
-					seatBetDict[seatN] = doubledChips;
-					currentSum += doubledChips;
+					UpdateChipsOnSeat(seatN,chips);
+					seatBetDict[seatN] = chips;
+					rebetChipSum += chips;
 				}
 
-				Aptitude.GameController.Instance.balance -= currentSum;
-				inPlay += currentSum;
+				Aptitude.GameController.Instance.balance -= rebetChipSum;
+				inPlay += rebetChipSum;
 				UpdateBalance(Aptitude.GameController.Instance.balance);
 				UpdateInPlayChips(inPlay);
 			} catch (Exception e) {
@@ -1640,10 +1640,10 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 				if (j % 2 != 0) singleSeatsArr.Add (s);
 			}
 		}
-		foreach (string sANum in singleSeatsArr) {
+		foreach (string seatNo in singleSeatsArr) {
 			int tempChip = curChip;
 			try {
-				ValidateSingleBet (tempChip,sANum);
+				ValidateSingleBet (tempChip,seatNo);
 			}catch(Exception e){
 				Debug.Log(e.ToString());
 				throw e;
@@ -1698,60 +1698,60 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 	{
 		List<string> seatArr = null;
 		List<string> seats = new List<string> ();
-		int x = 0;
-		int y = 0;
+		int startIndex = 0;
+		int endIndex = 0;
 
 		//Sec1
 		if (section == 1) {
-			x = 0;
-			y = GameController.Instance.section1Slots.Count;
+			startIndex = 0;
+			endIndex = GameController.Instance.section1Slots.Count;
 			seatArr = new List<string> (GameController.Instance.section1Slots);
 		} else if (section == 2) {
-			x = 0;
-			y = GameController.Instance.section2Slots.Count;
+			startIndex = 0;
+			endIndex = GameController.Instance.section2Slots.Count;
 			seatArr = new List<string> (GameController.Instance.section2Slots);
 		} else if (section == 3) {
 			//Sec3
-			x = GameController.Instance.tripleBetTabIndex * 100;
-			y = (GameController.Instance.tripleBetTabIndex + 1) * 100;
+			startIndex = GameController.Instance.tripleBetTabIndex * 100;
+			endIndex = (GameController.Instance.tripleBetTabIndex + 1) * 100;
 			seatArr = new List<string> ();
-			for (int i = x; i < y; i++) {
+			for (int i = startIndex; i < endIndex; i++) {
 				seatArr.Add (Convert.ToString (GameController.Instance.section3Slots [i]));
 			}
 		} 
 		else if (section == 4) {
 			//Sec4
-			x = 0;
-			y = GameController.Instance.section4Slots.Count;
+			startIndex = 0;
+			endIndex = GameController.Instance.section4Slots.Count;
 			seatArr = new List<string> (GameController.Instance.section4Slots);
 		} 
 		else if (section == 5) {
 			//Sec5
-			x = 0;
-			y = GameController.Instance.section5Slots.Count;
+			startIndex = 0;
+			endIndex = GameController.Instance.section5Slots.Count;
 			seatArr = new List<string> (GameController.Instance.section5Slots);	
 		} 
 		else if (section == 6) {
 			//Sec6
-			x = 0;
-			y = GameController.Instance.section6Slots.Count;
+			startIndex = 0;
+			endIndex = GameController.Instance.section6Slots.Count;
 			seatArr = new List<string> (GameController.Instance.section6Slots);
 		} 
 		
-		int balanceAfterDeductingRandomBetExistingChips = 0;
+		int prevRandomBetChips = 0;
 		// Chips already on this section's seats count as available because the random bet refunds
 		// them before charging.
 		foreach (string kvalue in seatArr) {
 			if (seatBetDict.ContainsKey(kvalue)) {
-				balanceAfterDeductingRandomBetExistingChips += seatBetDict[kvalue];
+				prevRandomBetChips += seatBetDict[kvalue];
 			}
 		}
 		//Random amount betting
 		for (int i = 0; i < randBetChip; i++) {	
-			int v = UnityEngine.Random.Range (0, seatArr.Count);
-			string randSeats = seatArr [v];
-			seats.Add (randSeats);
-			seatArr.Remove (randSeats);
+			int randIndex = UnityEngine.Random.Range (0, seatArr.Count);
+			string pickedSeat = seatArr [randIndex];
+			seats.Add (pickedSeat);
+			seatArr.Remove (pickedSeat);
 		}
 		int requestedChips = 0;
 		int includedBetsChips = 0;
@@ -1760,7 +1760,7 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 		// three fit at 15, so includedBetsChips is 3. It throws only when none fit.
 		foreach (var radS in seats) {
 			requestedChips += curChip;
-			if (requestedChips <= Aptitude.GameController.Instance.balance + balanceAfterDeductingRandomBetExistingChips) {
+			if (requestedChips <= Aptitude.GameController.Instance.balance + prevRandomBetChips) {
 				includedBetsChips++;
 			}
 			
@@ -1772,16 +1772,16 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 	public void ValidateDoubleBet()
 	{
 		int chipsRequired = 0;
-		List<string> chippedSeatNo = new List<string>();
+		List<string> seatNoForDouble = new List<string>();
 		foreach(KeyValuePair<string, int> seatbet in seatBetDict)
 		{
 			chipsRequired += seatbet.Value;
 			if(chipsRequired <= Aptitude.GameController.Instance.balance)
 			{
-				chippedSeatNo.Add(seatbet.Key);
+				seatNoForDouble.Add(seatbet.Key);
 			}
 		}
-		if (chippedSeatNo.Count <= 0) {
+		if (seatNoForDouble.Count <= 0) {
 			throw new NotEnoughCoinsException ();
 		}
 	}
@@ -1821,16 +1821,16 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 			// as InnerFrame/345.
 			string tabId = Convert.ToString(Math.Floor(Convert.ToInt32 (seatno)/100f) *100);
 			int activeTabId = Convert.ToInt32(seatno.Substring(0,1));
-			tripleNumberPanelSwitch panelList = GameObject.Find("RightPanel").GetComponent<tripleNumberPanelSwitch>();
-			GameObject tabPanel = panelList.GetTabById(activeTabId);
+			tripleNumberPanelSwitch panelSwitch = GameObject.Find("RightPanel").GetComponent<tripleNumberPanelSwitch>();
+			GameObject tabPanel = panelSwitch.GetTabById(activeTabId);
 			ButtonSTW seatButton = tabPanel.transform.Find("InnerFrame/"+seatno).GetComponent<ButtonSTW>();
 			seatButton.valueUpdates (bet);
 		}
 		else
 		{
 			if ( GameObject.Find (seatno).GetComponent<ButtonSTW>() ) {
-				ButtonSTW btns = GameObject.Find (seatno).GetComponent<ButtonSTW>();
-				btns.valueUpdates (bet);
+				ButtonSTW seatButton = GameObject.Find (seatno).GetComponent<ButtonSTW>();
+				seatButton.valueUpdates (bet);
 			}
 		}
 	}
@@ -1932,69 +1932,69 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 	}
 	public Aptitude.RandomBet GenRandomBet (int section,int chip,Action<Exception> onError)
 	{
-		int reqC = 0;
+		int requestedChips = 0;
 		ISFSArray betArray = new SFSArray ();
-		int balAfterDeductingRandomBetExistingChips = 0;
+		int prevRandomBetChips = 0;
 		int bal = Aptitude.GameController.Instance.balance;
 		try {
 			ValidateRandBet (section, chip); //for balance overflow check;
 			List<string> seatArr = null;
 			List<string> seats = new List<string> ();
-			int x = 0;
-			int y = 0;
+			int startIndex = 0;
+			int endIndex = 0;
 			//Sec1
 			if (section == 1) {
-				x = 0;
-				y = GameController.Instance.section1Slots.Count;
+				startIndex = 0;
+				endIndex = GameController.Instance.section1Slots.Count;
 				seatArr = new List<string> (GameController.Instance.section1Slots);
 			} else if (section == 2) {
-				x = 0;
-				y = GameController.Instance.section2Slots.Count;
+				startIndex = 0;
+				endIndex = GameController.Instance.section2Slots.Count;
 				seatArr = new List<string> (GameController.Instance.section2Slots);
 			} else if (section == 3) {
 				//Sec3
-				x = GameController.Instance.tripleBetTabIndex * 100;
-				y = (GameController.Instance.tripleBetTabIndex + 1) * 100;
+				startIndex = GameController.Instance.tripleBetTabIndex * 100;
+				endIndex = (GameController.Instance.tripleBetTabIndex + 1) * 100;
 				seatArr = new List<string> ();
-				for (int i = x; i < y; i++) {
+				for (int i = startIndex; i < endIndex; i++) {
 					seatArr.Add (GameController.Instance.section3Slots [i]);
 				}
 			} else if (section == 4) {
 				//Sec4
-				x = 0;
-				y = GameController.Instance.section4Slots.Count;
+				startIndex = 0;
+				endIndex = GameController.Instance.section4Slots.Count;
 				seatArr = new List<string> (GameController.Instance.section4Slots);
 			} else if (section == 5) {
 				//Sec5
-				x = 0;
-				y = GameController.Instance.section5Slots.Count;
+				startIndex = 0;
+				endIndex = GameController.Instance.section5Slots.Count;
 				seatArr = new List<string> (GameController.Instance.section5Slots);	
 			} else if (section == 6) {
 				//Sec6
-				x = 0;
-				y = GameController.Instance.section6Slots.Count;
+				startIndex = 0;
+				endIndex = GameController.Instance.section6Slots.Count;
 				seatArr = new List<string> (GameController.Instance.section6Slots);
 			}
-			List<string> prevSeatMap = new List<string> ();
+			List<string> prevSeats = new List<string> ();
 			foreach (string kvalue in seatArr) {
 				if (seatBetDict.ContainsKey (kvalue)) {
-					balAfterDeductingRandomBetExistingChips += seatBetDict [kvalue];
-					prevSeatMap.Add (kvalue);
+					prevRandomBetChips += seatBetDict [kvalue];
+					prevSeats.Add (kvalue);
 				}
 			}
 			//Random amount betting
 			for (int i = 0; i < chip; i++) {	
-				int v = UnityEngine.Random.Range (0, seatArr.Count);
-				string randSeats = seatArr [v];
-				seats.Add (randSeats);
-				seatArr.Remove (randSeats);
+				int randIndex = UnityEngine.Random.Range (0, seatArr.Count);
+				string pickedSeat = seatArr [randIndex];
+				seats.Add (pickedSeat);
+				seatArr.Remove (pickedSeat);
 			}
 			
 			foreach (var randSeat in seats) {
-				reqC += curChip;
+				requestedChips += curChip;
 				// Seats beyond what balance plus the refundable stakes cover are left out of
 				// betArray, which makes the bet partial.
-				if (reqC <= Aptitude.GameController.Instance.balance + balAfterDeductingRandomBetExistingChips) {
+				if (requestedChips <= Aptitude.GameController.Instance.balance + prevRandomBetChips) {
 					SFSObject data = new SFSObject ();
 					data.PutText ("seat", randSeat);
 					data.PutInt ("bet", curChip);
@@ -2003,14 +2003,14 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 			}
 			// The existing section stakes are passed as prevRandBets, so they are refunded and
 			// their seats are cleared before the new picks are charged.
-			SendRandomBetRequest(section, betArray, Aptitude.GameController.Instance.tripleBetTabIndex, balAfterDeductingRandomBetExistingChips, prevSeatMap, reqC, balAfterDeductingRandomBetExistingChips);
+			SendRandomBetRequest(section, betArray, Aptitude.GameController.Instance.tripleBetTabIndex, prevRandomBetChips, prevSeats, requestedChips, prevRandomBetChips);
 		} catch (Exception e) {
 			onError (e);
 		}
 
 		// FULL when every picked seat fit, PARTIAL when only some went into betArray, NONE
 		// otherwise. The caller treats both PARTIAL and NONE as not enough points.
-		if(betArray.Count > 0 && reqC <= bal + balAfterDeductingRandomBetExistingChips )
+		if(betArray.Count > 0 && requestedChips <= bal + prevRandomBetChips )
 		{
 			return Aptitude.RandomBet.FULL;
 		}
@@ -2022,51 +2022,51 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 	}
 	private void revertUISelectionSystem(string seatNo){
 		if ( GameObject.Find(seatNo).GetComponent<ButtonSTW>() ) {
-			ButtonSTW btns = GameObject.Find(seatNo).GetComponent<ButtonSTW>();
-			btns.clear();
+			ButtonSTW seatButton = GameObject.Find(seatNo).GetComponent<ButtonSTW>();
+			seatButton.clear();
 		} else {
-			int seant = 0;
+			int notResBtnIndex = 0;
 			// Seat keys "50" and "100" through "900" map to notResBtns indexes 0 through 9. Any
 			// other key falls back to index 0.
 			if(seatNo == "50"){
-				seant = 0;
+				notResBtnIndex = 0;
 			}
 			else if(seatNo == "100"){
-				seant = 1;
+				notResBtnIndex = 1;
 			}
 			else if(seatNo == "200"){
-				seant = 2;
+				notResBtnIndex = 2;
 			}
 			else if(seatNo == "300"){
-				seant = 3;
+				notResBtnIndex = 3;
 			}
 			else if(seatNo == "400"){
-				seant = 4;
+				notResBtnIndex = 4;
 			}
 			else if(seatNo == "500"){
-				seant = 5;
+				notResBtnIndex = 5;
 			}
 			else if(seatNo == "600"){
-				seant = 6;
+				notResBtnIndex = 6;
 			}
 			else if(seatNo == "700"){
-				seant = 7;
+				notResBtnIndex = 7;
 			}
 			else if(seatNo == "800"){
-				seant = 8;
+				notResBtnIndex = 8;
 			}
 			else if(seatNo == "900"){
-				seant = 9;
+				notResBtnIndex = 9;
 			}
-			ButtonSTW btns = Aptitude.GameController.Instance.notResBtns[seant].GetComponent<ButtonSTW>();
-			btns.clear();
+			ButtonSTW seatButton = Aptitude.GameController.Instance.notResBtns[notResBtnIndex].GetComponent<ButtonSTW>();
+			seatButton.clear();
 		}
 	}
 	private void OnUndo (string seatNo, int chip)
 	{
 		if ( GameObject.Find("BetContainer/"+seatNo).GetComponent<ButtonSTW>() ) {
-			ButtonSTW btns = GameObject.Find("BetContainer/"+seatNo).GetComponent<ButtonSTW>();
-			btns.OnUndo (chip);
+			ButtonSTW seatButton = GameObject.Find("BetContainer/"+seatNo).GetComponent<ButtonSTW>();
+			seatButton.OnUndo (chip);
 		}
 	}
 	private void UpdateChipsOnSeat (string seatNo, int chip)
@@ -2141,10 +2141,10 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 		Result.gameObject.SetActive(false);
 		wheel.GetComponent<WheelSTW>().powerSpinImg.gameObject.SetActive(false);
 			Result.text = number;
-		StartCoroutine(res(number, totalWon));
+		StartCoroutine(RevealResult(number, totalWon));
 	}
 
-	private IEnumerator res(String number, int totalWon){
+	private IEnumerator RevealResult(String number, int totalWon){
 		// Uses realtime so the board clear at 8s ignores Time.timeScale, unlike the other delays.
 		yield return new WaitForSecondsRealtime(8f);
 		ClearBtnPressed();
