@@ -330,10 +330,8 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 	}
 	public void OnClearLeftRandom()
 	{
-		int index=0;
 		foreach (Button btn in secLeftRandom) {
 			btn.GetComponent<Image>().sprite = randSpritesDisabled;
-			index++;
 		}
 	}
 	public void InitSingleBetContainer(){
@@ -341,15 +339,10 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 		foreach (Transform child in singleBetContainer.transform) {
 			GameObject.Destroy(child.gameObject);
 		}
-		String colors = string.Empty;
 		// Slots 1 to 9 are created before 0, so 0 is last in the grid. Each slot is named by its
 		// number so Find(number) resolves it.
 		for(int i = 1; i< 10; i++)
 		{
-			if( i%2 == 0 )
-			{
-				colors = colors == string.Empty ? "red" : string.Empty;
-			}
 			GameObject slot = Instantiate(singleBetSlotPrefab);
 			slot.GetComponent<Animator>().enabled = false;
 			slot.GetComponent<Outline>().enabled = false;
@@ -411,7 +404,6 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 				}
 			}
 		}
-		Vector3 buttonPos = new Vector3(0.5f,0.7f,0);
 		slot.GetComponent<Animator>().enabled = true;
 		slot.GetComponent<Outline>().enabled = true; 
 		if (isWon)
@@ -772,19 +764,16 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 		previousBet.Clear();
 		spinHistoryDict.Clear();
 		this.gameTime = gameTime;
-		count = 0;
 		foreach (SpinHistory sh in spinHistory) {
 
 			spinHis = sh.luckyNo.ToString ();
-			var bonus = sh.bonusSpin;
 			spinHistoryDict.Add (count, sh);
 
 			// The wheel is placed on entry 0 without animation, so it rests on that number until
 			// the next spin.
 			if (count == 0)
 			{
-				int a = Convert.ToInt32(spinHis);
-				spinScriptCS3.temp = a;
+				spinScriptCS3.temp = Convert.ToInt32(spinHis);
 				spinScriptCS3.startRotationImmediate(spinHis,3);
 			}
 			count++;
@@ -931,7 +920,6 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 				UIManager.Instance.printJob.CreateData(ticketData,PrinterJob.PrintType.BETSAVED);
 			}
 		}
-		var jsonCurrentDate = DateTime.Now.ToString("MM-dd-yyyy hh:mm tt");
 		UpdateBalance(balance);
 	}
 	public void UpdateClaimTicketResponse(string ticketID, int bal)
@@ -1231,7 +1219,6 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 		if (gameState == GameState.COUNTDOWN) {
 			try {
 				int tempDeductBalSums = 0;
-				ISFSArray seatchips = new SFSArray ();
 				int totalChipsOnSeat = curChip;
 				string seat = null;
 				ValidateOEBet (section, row, tab, name);
@@ -1542,7 +1529,6 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 		if (gameState == GameState.COUNTDOWN) {
 			try {
 				int refundedChips = 0;
-				List<string> prevBetSeats = new List<string>();
 				List<string> betSeatAray = new List<string>();
 				int rebetChipSum = 0;
 				ValidateRebet();
@@ -1641,9 +1627,8 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 			}
 		}
 		foreach (string seatNo in singleSeatsArr) {
-			int tempChip = curChip;
 			try {
-				ValidateSingleBet (tempChip,seatNo);
+				ValidateSingleBet (curChip,seatNo);
 			}catch(Exception e){
 				Debug.Log(e.ToString());
 				throw e;
@@ -1664,7 +1649,6 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 			throw new NotEnoughCoinsException ();
 		}
 		for (int j = 0; j < 10; j++) {
-			int tempChip = curChip;
 			s = null;
 			if (row) {
 				if (section == 2) {
@@ -1683,7 +1667,7 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 			}
 			
 			try {
-				ValidateSingleBet (tempChip, s);
+				ValidateSingleBet (curChip, s);
 			}catch(Exception e){
 				Debug.Log(e.ToString());
 				throw e;
@@ -1716,7 +1700,7 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 			endIndex = (GameController.Instance.tripleBetTabIndex + 1) * 100;
 			seatArr = new List<string> ();
 			for (int i = startIndex; i < endIndex; i++) {
-				seatArr.Add (Convert.ToString (GameController.Instance.section3Slots [i]));
+				seatArr.Add (GameController.Instance.section3Slots [i]);
 			}
 		} 
 		else if (section == 4) {
@@ -1755,7 +1739,6 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 		}
 		int requestedChips = 0;
 		int includedBetsChips = 0;
-		ISFSArray betArray = new SFSArray();
 		// Example: balance 10, existing 6, curChip 5, four seats gives 16 available. The first
 		// three fit at 15, so includedBetsChips is 3. It throws only when none fit.
 		foreach (var radS in seats) {
@@ -1813,8 +1796,7 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 		UpdateInPlayChips(betInplay);
 		seatBetDict[seatno] = bet;
 		
-		int len = seatno.Length;
-		if(len == 3) //section3
+		if(seatno.Length == 3) //section3
 		{
 			
 			// The first digit of a three-digit seat selects the tab panel: "345" is found on tab 3
@@ -1865,17 +1847,13 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 		}
 	}
 	private String gameTypeID(){
-		string g_type = string.Empty;
-			g_type = "SW";
-		return g_type;
+		return "SW";
 	}
 	public void ShowSpinHistory(bool showAnim)
 	{
 		foreach (KeyValuePair<int,SpinHistory > sh in spinHistoryDict) {
 
-			string lky =  sh.Value.luckyNo;
-			string drawTime = sh.Value.drawTime;
-			UpdateGamePlayHistory (sh.Key, lky, sh.Value.bonusSpin, drawTime);
+			UpdateGamePlayHistory (sh.Key, sh.Value.luckyNo, sh.Value.bonusSpin, sh.Value.drawTime);
 		}
 		if(showAnim)
 		{
@@ -2014,7 +1992,7 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 		{
 			return Aptitude.RandomBet.FULL;
 		}
-		else if (((SFSArray)betArray).Count > 0)
+		else if (betArray.Count > 0)
 		{
 			return Aptitude.RandomBet.PARTIAL;
 		}
@@ -2085,15 +2063,14 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 	public void StartWheelRotation (string luckyNo, int totalWon, int single, int doubleW, int triple)
 	{
 		wheel.GetComponent<WheelSTW>().CancelTweens();
-		var lk = luckyNo;
 		// The lucky number must parse as an integer, or a FormatException stops the spin.
-		int outerData = int.Parse(lk.ToString());
-		int midData =  int.Parse(lk.ToString() );
-		int innerData = int.Parse(lk.ToString());
+		int outerData = int.Parse(luckyNo.ToString());
+		int midData =  int.Parse(luckyNo.ToString() );
+		int innerData = int.Parse(luckyNo.ToString());
 		AudioManager.Instance.wheelSpinSound.Play();
 		Result.text = String.Empty;
 		spinScriptCS3.temp = innerData;
-		showResultTxt(lk.ToString(),totalWon);
+		showResultTxt(luckyNo.ToString(),totalWon);
 		spinScriptCS3.startRotation(innerData.ToString(),3);
 
 		if(Aptitude.GameController.Instance.playerBonus)
