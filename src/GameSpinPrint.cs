@@ -225,10 +225,10 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 				AudioManager.Instance.PlayMusic(Music.BUTTON);
 				EvensPressed();
 			});
-		EnablePlayButton((ButtonType.BET), false);
-		EnablePlayButton((ButtonType.CLEAR), false);
-		EnablePlayButton((ButtonType.REPEAT), false);
-		EnablePlayButton((ButtonType.DOUBLE), false);
+		EnablePlayButton(ButtonType.BET, false);
+		EnablePlayButton(ButtonType.CLEAR, false);
+		EnablePlayButton(ButtonType.REPEAT, false);
+		EnablePlayButton(ButtonType.DOUBLE, false);
 		highlight.SetActive(false);
 		// The first chip selector is the default stake and the one Reset returns to.
 		curChip = selectedChip[0].GetComponent<HoverButton>().chips;
