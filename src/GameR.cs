@@ -73,13 +73,13 @@ public class GameR : MonoBehaviour, GameCentre
 
     public Transform GetResult()
     {
-        Transform a = null;
+        Transform result = null;
         if (Result)
         {
-            a = Result.transform;
+            result = Result.transform;
         }
 
-        return a;
+        return result;
     }
 
     public bool startG { get; set; }
@@ -245,7 +245,7 @@ public class GameR : MonoBehaviour, GameCentre
     public int tripleBetWinChips { get; set; }
     public int totalBetWinChips { get; set; }
 
-    public void HighLightWonNumber(string number, int totalWin, int s, int d, int t)
+    public void HighLightWonNumber(string number, int totalWin, int singleWin, int doubleWin, int tripleWin)
     {
         totalBetWinChips = 0;
         // An active object named after the number must exist, otherwise this line throws
@@ -481,8 +481,8 @@ public class GameR : MonoBehaviour, GameCentre
     public void TimerProgress(int progress)
     {
         // Example: 30 gives (90 - 30) / 90 = 0.67 fill. 0 gives a full bar and 90 an empty one.
-        float remainingTime = 90 - progress;
-        TimerImage.fillAmount = remainingTime / (float)90;
+        float elapsedTime = 90 - progress;
+        TimerImage.fillAmount = elapsedTime / (float)90;
     }
 
     public void CloseWinDialog()
@@ -577,9 +577,9 @@ public class GameR : MonoBehaviour, GameCentre
         infoPanel.GetComponent<InfoPanel>().OnHistoryPressed(useDate);
     }
 
-    public void GameHistoryItemClicked(string a)
+    public void GameHistoryItemClicked(string ticketId)
     {
-        infoPanel.GetComponent<InfoPanel>().GHClicked(a);
+        infoPanel.GetComponent<InfoPanel>().GHClicked(ticketId);
     }
 
     /// <summary>
@@ -647,13 +647,13 @@ public class GameR : MonoBehaviour, GameCentre
     {
         // Stakes are summed before Clear empties the dictionaries. With none left, clear and
         // double are disabled.
-        int count = 0;
+        int sum = 0;
         foreach (var item in betButtons)
         {
             item.clear();
             if (seatBetDict.ContainsKey(item.seat))
             {
-                count += seatBetDict[item.seat];
+                sum += seatBetDict[item.seat];
             }
         }
 
@@ -662,13 +662,13 @@ public class GameR : MonoBehaviour, GameCentre
             item.clear();
             if (seatBetDict.ContainsKey(item.seat))
             {
-                count += seatBetDict[item.seat];
+                sum += seatBetDict[item.seat];
             }
         }
 
 
 
-        if (count <= 0)
+        if (sum <= 0)
         {
             EnablePlayButton(ButtonType.CLEAR, false);
             EnablePlayButton(ButtonType.DOUBLE, false);
@@ -772,7 +772,7 @@ public class GameR : MonoBehaviour, GameCentre
         UpdateInPlayChips(inplay);
         UpdateMsg();
         powerSpinMode = powerSpinM;
-        // powerSpinValue falls back to 1 when power spin is off. res uses it as a sprite index
+        // powerSpinValue falls back to 1 when power spin is off. RevealResult uses it as a sprite index
         // minus 1.
         if (powerSpinMode)
             powerSpinValue = powerSpinV;
@@ -1005,17 +1005,17 @@ public class GameR : MonoBehaviour, GameCentre
         }
         Debug.Log(balance);
         Debug.Log(tid + " delete ticket");
-        MultiBet abc = null;
-        // The last matching entry is removed. With no match, abc stays null and Remove finds
+        MultiBet multi = null;
+        // The last matching entry is removed. With no match, multi stays null and Remove finds
         // nothing to remove.
         foreach (var item in Aptitude.GameController.Instance.multiBetHistory)
         {
             if (item.ticketID == tid)
             {
-                abc = item;
+                multi = item;
             }
         }
-        Aptitude.GameController.Instance.multiBetHistory.Remove(abc);
+        Aptitude.GameController.Instance.multiBetHistory.Remove(multi);
     }
 
     public void UpdateRebetResponse(ISFSArray seatsChipsArr, int bal, int betInplay)
@@ -1228,17 +1228,17 @@ public class GameR : MonoBehaviour, GameCentre
                 UpdateBalance(Aptitude.GameController.Instance.balance);
                 UpdateInPlayChips(inPlay);
 
-                int balac = 0;
+                int totalChipsOnSeat = 0;
                 if (seatBetDict.ContainsKey(seat))
                 {
-                    balac = seatBetDict[seat];
+                    totalChipsOnSeat = seatBetDict[seat];
                 }
 
-                balac += curChip;
+                totalChipsOnSeat += curChip;
                 // The indexer creates the entry or overwrites it.
-                seatBetDict[seat] = balac;
+                seatBetDict[seat] = totalChipsOnSeat;
 
-                UpdateChipsOnSeat(seat, balac);
+                UpdateChipsOnSeat(seat, totalChipsOnSeat);
             }
             catch (Exception e)
             {
@@ -1303,17 +1303,17 @@ public class GameR : MonoBehaviour, GameCentre
                 UpdateBalance(Aptitude.GameController.Instance.balance);
                 UpdateInPlayChips(inPlay);
 
-                int balac = 0;
+                int totalChipsOnSeat = 0;
                 if (groupBetDict.ContainsKey(seat))
                 {
-                    balac = groupBetDict[seat];
+                    totalChipsOnSeat = groupBetDict[seat];
                 }
 
-                balac += amount;
-                groupBetDict[seat] = balac;
+                totalChipsOnSeat += amount;
+                groupBetDict[seat] = totalChipsOnSeat;
 
                 // The board shows the amount on GroupName, while groupBetDict is keyed by seat.
-                UpdateChipsOnSeat(GroupName, balac);
+                UpdateChipsOnSeat(GroupName, totalChipsOnSeat);
             }
             catch (Exception e)
             {
@@ -1395,7 +1395,7 @@ public class GameR : MonoBehaviour, GameCentre
                 {
                     // Group keys must be names of active scene objects that carry a
                     // ButtonConnecter.
-                    ButtonConnecter tempButton = GameObject.Find(item.Key).GetComponent<ButtonConnecter>();
+                    ButtonConnecter groupButton = GameObject.Find(item.Key).GetComponent<ButtonConnecter>();
 
                     ISFSObject subObj = new SFSObject();
                     ISFSArray subArr = new SFSArray();
@@ -1403,50 +1403,50 @@ public class GameR : MonoBehaviour, GameCentre
                     // The group id follows the number of covered numbers. 12 means a column or
                     // row, and 18 means a half, a colour or a parity. Any other count uses the
                     // count itself, so four numbers give "R_GRP4".
-                    if (tempButton.ConnectButtons.Length==12)
+                    if (groupButton.ConnectButtons.Length==12)
                     {
-                        if (tempButton._groupBetTypes == ButtonConnecter.GroupBetType.C1 ||
-                            tempButton._groupBetTypes == ButtonConnecter.GroupBetType.C2 ||
-                            tempButton._groupBetTypes == ButtonConnecter.GroupBetType.C3)
+                        if (groupButton._groupBetTypes == ButtonConnecter.GroupBetType.C1 ||
+                            groupButton._groupBetTypes == ButtonConnecter.GroupBetType.C2 ||
+                            groupButton._groupBetTypes == ButtonConnecter.GroupBetType.C3)
                         {
                             subObj.PutText("group_id", "R_GRPC12");
 
                         }
-                        else if (tempButton._groupBetTypes == ButtonConnecter.GroupBetType.R1 ||
-                            tempButton._groupBetTypes == ButtonConnecter.GroupBetType.R2 ||
-                            tempButton._groupBetTypes == ButtonConnecter.GroupBetType.R3)
+                        else if (groupButton._groupBetTypes == ButtonConnecter.GroupBetType.R1 ||
+                            groupButton._groupBetTypes == ButtonConnecter.GroupBetType.R2 ||
+                            groupButton._groupBetTypes == ButtonConnecter.GroupBetType.R3)
                         {
                             subObj.PutText("group_id", "R_GRPR12");
 
                         }
                     }
-                    else if (tempButton.ConnectButtons.Length == 18)
+                    else if (groupButton.ConnectButtons.Length == 18)
                     {
-                        if (tempButton._groupBetTypes == ButtonConnecter.GroupBetType.FH)
+                        if (groupButton._groupBetTypes == ButtonConnecter.GroupBetType.FH)
                         {
                             subObj.PutText("group_id", "R_GRP1-18");
 
-                        }else if (tempButton._groupBetTypes == ButtonConnecter.GroupBetType.SH)
+                        }else if (groupButton._groupBetTypes == ButtonConnecter.GroupBetType.SH)
                         {
                             subObj.PutText("group_id", "R_GRP19-36");
 
                         }
-                        else if (tempButton._groupBetTypes == ButtonConnecter.GroupBetType.RED)
+                        else if (groupButton._groupBetTypes == ButtonConnecter.GroupBetType.RED)
                         {
                             subObj.PutText("group_id", "R_GRPR");
 
                         }
-                        else if (tempButton._groupBetTypes == ButtonConnecter.GroupBetType.BLACK)
+                        else if (groupButton._groupBetTypes == ButtonConnecter.GroupBetType.BLACK)
                         {
                             subObj.PutText("group_id", "R_GRPB");
 
                         }
-                        else if (tempButton._groupBetTypes == ButtonConnecter.GroupBetType.ODD)
+                        else if (groupButton._groupBetTypes == ButtonConnecter.GroupBetType.ODD)
                         {
                             subObj.PutText("group_id", "R_GRPO");
 
                         }
-                        else if (tempButton._groupBetTypes == ButtonConnecter.GroupBetType.EVEN)
+                        else if (groupButton._groupBetTypes == ButtonConnecter.GroupBetType.EVEN)
                         {
                             subObj.PutText("group_id", "R_GRPE");
 
@@ -1454,12 +1454,12 @@ public class GameR : MonoBehaviour, GameCentre
                     }
                     else
                     {
-                        subObj.PutText("group_id", "R_GRP" + tempButton.ConnectButtons.Length);
+                        subObj.PutText("group_id", "R_GRP" + groupButton.ConnectButtons.Length);
                     }
-                    foreach (var item1 in tempButton.ConnectButtons)
+                    foreach (var seat in groupButton.ConnectButtons)
                     {
                         ISFSObject betObj = new SFSObject();
-                        betObj.PutText("seat", item1);
+                        betObj.PutText("seat", seat);
                         subArr.AddSFSObject(betObj);
                     }
 
@@ -1622,21 +1622,21 @@ public class GameR : MonoBehaviour, GameCentre
         {
             if (Group)
             {
-                int balac = groupBetDict[seat];
-                Debug.Log(balac + " netCHip" + seat + " " + groupBetDict[seat]);
-                balac -= lastBet;
-                groupBetDict[seat] = balac;
+                int totalChipsOnSeat = groupBetDict[seat];
+                Debug.Log(totalChipsOnSeat + " netCHip" + seat + " " + groupBetDict[seat]);
+                totalChipsOnSeat -= lastBet;
+                groupBetDict[seat] = totalChipsOnSeat;
                 // An emptied stake is dropped, as in the clrsb reply, so no zero bet is sent.
-                if (balac <= 0) groupBetDict.Remove(seat);
-                OnUndo(seat, balac);
+                if (totalChipsOnSeat <= 0) groupBetDict.Remove(seat);
+                OnUndo(seat, totalChipsOnSeat);
             }
             else
             {
-                int balac = seatBetDict[seat];
-                balac -= lastBet;
-                seatBetDict[seat] = balac;
-                if (balac <= 0) seatBetDict.Remove(seat);
-                OnUndo(seat, balac);
+                int totalChipsOnSeat = seatBetDict[seat];
+                totalChipsOnSeat -= lastBet;
+                seatBetDict[seat] = totalChipsOnSeat;
+                if (totalChipsOnSeat <= 0) seatBetDict.Remove(seat);
+                OnUndo(seat, totalChipsOnSeat);
             }
         }
     }
@@ -1820,17 +1820,17 @@ public class GameR : MonoBehaviour, GameCentre
     /// </summary>
     public void ValidateSingleBet(int bet, string seat, bool groupB = false)
     {
-        int count = bet;
+        int totBet = bet;
         Dictionary<string, int> stakes = groupB ? groupBetDict : seatBetDict;
-        if (count > Aptitude.GameController.Instance.balance)
+        if (totBet > Aptitude.GameController.Instance.balance)
         {
             throw new NotEnoughCoinsException();
         }
         if (stakes.ContainsKey(seat))
         {
-            count += stakes[seat];
+            totBet += stakes[seat];
         }
-        if (count > Aptitude.GameController.Instance.singleBetLimit)
+        if (totBet > Aptitude.GameController.Instance.singleBetLimit)
         {
             throw new MaxLimitReachedException();
         }
@@ -1859,12 +1859,12 @@ public class GameR : MonoBehaviour, GameCentre
                 seatNos.Add(seatNo);
             }
         }
-        foreach (var currentState in seatNos)
+        foreach (var seatNo in seatNos)
         {
             int curcoin = curChip;
             try
             {
-                ValidateSingleBet(curcoin, currentState);
+                ValidateSingleBet(curcoin, seatNo);
             }
             catch (Exception exp)
             {
@@ -1941,10 +1941,10 @@ public class GameR : MonoBehaviour, GameCentre
         // section must be 1 to 6, or seatNos stays null.
         for (int i = 0; i < randBetChip; i++)
         {
-            int remainingSeat = UnityEngine.Random.Range(0, seatNos.Count);
-            string generatedValue = seatNos[remainingSeat];
-            randomBets.Add(generatedValue);
-            seatNos.Remove(generatedValue);
+            int randIndex = UnityEngine.Random.Range(0, seatNos.Count);
+            string pickedSeat = seatNos[randIndex];
+            randomBets.Add(pickedSeat);
+            seatNos.Remove(pickedSeat);
         }
 
         int chipSum = 0, chipCount = 0;
@@ -2059,17 +2059,17 @@ public class GameR : MonoBehaviour, GameCentre
             string act;
             act = Convert.ToString(Math.Floor(Convert.ToInt32(seatNo) / 100.0f) * 100);
             int tabid = Convert.ToInt32(seatNo.Substring(0, 1));
-            tripleNumberPanelSwitch TripleSectionScript = GameObject.Find("RightPanel").GetComponent<tripleNumberPanelSwitch>();
-            GameObject tabb = TripleSectionScript.GetTabById(tabid);
-            UISetup UIs = tabb.transform.Find("InnerFrame/" + seatNo).GetComponent<UISetup>();
-            UIs.valueUpdates(chips, false);
+            tripleNumberPanelSwitch panelSwitch = GameObject.Find("RightPanel").GetComponent<tripleNumberPanelSwitch>();
+            GameObject tabPanel = panelSwitch.GetTabById(tabid);
+            UISetup seatButton = tabPanel.transform.Find("InnerFrame/" + seatNo).GetComponent<UISetup>();
+            seatButton.valueUpdates(chips, false);
         }
         else
         {
             if (GameObject.Find(seatNo).GetComponent<UISetup>())
             {
-                UISetup UIs = GameObject.Find(seatNo).GetComponent<UISetup>();
-                UIs.valueUpdates(chips, false);
+                UISetup seatButton = GameObject.Find(seatNo).GetComponent<UISetup>();
+                seatButton.valueUpdates(chips, false);
             }
         }
     }
@@ -2103,7 +2103,7 @@ public class GameR : MonoBehaviour, GameCentre
         else
             EnableBlocker(enabled: true);
 
-        // Moves the result tray down to -250 over 1 second. res brings it back up to -35.
+        // Moves the result tray down to -250 over 1 second. RevealResult brings it back up to -35.
         LeanTween.moveLocalY(GetWinImageTray, -250, 1f);
         Result.transform.parent.gameObject.SetActive(false);
         Result.text = string.Empty;
@@ -2158,10 +2158,10 @@ public class GameR : MonoBehaviour, GameCentre
         }
 
         // FindObjectsOfType returns only active ButtonConnecters.
-        ButtonConnecter[] arter = FindObjectsOfType<ButtonConnecter>();
-        for (int i = 0; i < arter.Length; i++)
+        ButtonConnecter[] groupButtons = FindObjectsOfType<ButtonConnecter>();
+        for (int i = 0; i < groupButtons.Length; i++)
         {
-            arter[i].clear();
+            groupButtons[i].clear();
         }
 
         seatBetDict.Clear();
@@ -2185,7 +2185,7 @@ public class GameR : MonoBehaviour, GameCentre
             winText.text = string.Empty;
         }
         // The server's balance is stored here, but the labels are refreshed only at the end of
-        // res.
+        // RevealResult.
         Aptitude.GameController.Instance.balance = bal;
         Debug.Log(Aptitude.GameController.Instance.balance + " balance");
         StartWheelRotation(lucky, winAmount, singleWin, doubleWin, tripleWin);
@@ -2259,10 +2259,10 @@ public class GameR : MonoBehaviour, GameCentre
 
             for (int i = 0; i < chip; i++)
             {
-                int remainingSeat = UnityEngine.Random.Range(0, seatNos.Count);
-                string generatedValue = seatNos[remainingSeat];
-                randomBets.Add(generatedValue);
-                seatNos.Remove(generatedValue);
+                int randIndex = UnityEngine.Random.Range(0, seatNos.Count);
+                string pickedSeat = seatNos[randIndex];
+                randomBets.Add(pickedSeat);
+                seatNos.Remove(pickedSeat);
             }
 
             // Bets are added while the running total fits. Example: balance 30, refund 10, curChip
@@ -2314,57 +2314,57 @@ public class GameR : MonoBehaviour, GameCentre
         // An active object named seatNo must exist, or this throws NullReferenceException.
         if (GameObject.Find(seatNo).GetComponent<UISetup>())
         {
-            UISetup UIs = GameObject.Find(seatNo).GetComponent<UISetup>();
-            UIs.clear();
+            UISetup seatButton = GameObject.Find(seatNo).GetComponent<UISetup>();
+            seatButton.clear();
         }
         else
         {
-            int clicked = 0;
+            int notResBtnIndex = 0;
             // This is the fallback for objects without UISetup. "50" and "100" to "900" map to
             // notResBtns 0 to 9, and any other name uses index 0.
             if (seatNo == "50")
             {
-                clicked = 0;
+                notResBtnIndex = 0;
             }
             else if (seatNo == "100")
             {
-                clicked = 1;
+                notResBtnIndex = 1;
             }
             else if (seatNo == "200")
             {
-                clicked = 2;
+                notResBtnIndex = 2;
             }
             else if (seatNo == "300")
             {
-                clicked = 3;
+                notResBtnIndex = 3;
             }
             else if (seatNo == "400")
             {
-                clicked = 4;
+                notResBtnIndex = 4;
             }
             else if (seatNo == "500")
             {
-                clicked = 5;
+                notResBtnIndex = 5;
             }
             else if (seatNo == "600")
             {
-                clicked = 6;
+                notResBtnIndex = 6;
             }
             else if (seatNo == "700")
             {
-                clicked = 7;
+                notResBtnIndex = 7;
             }
             else if (seatNo == "800")
             {
-                clicked = 8;
+                notResBtnIndex = 8;
             }
             else if (seatNo == "900")
             {
-                clicked = 9;
+                notResBtnIndex = 9;
             }
 
-            UISetup UIs = Aptitude.GameController.Instance.notResBtns[clicked].GetComponent<UISetup>();
-            UIs.clear();
+            UISetup seatButton = Aptitude.GameController.Instance.notResBtns[notResBtnIndex].GetComponent<UISetup>();
+            seatButton.clear();
         }
     }
 
@@ -2373,15 +2373,15 @@ public class GameR : MonoBehaviour, GameCentre
         // Seat keys resolve by object name, and BetButton takes precedence over ButtonConnecter.
         if (GameObject.Find(seatNo).GetComponent<BetButton>())
         {
-            BetButton temp = GameObject.Find(seatNo).GetComponent<BetButton>();
-            Debug.Log(temp.name.ToString() + " undoButton");
-            temp.OnUndo(chip);
+            BetButton seatButton = GameObject.Find(seatNo).GetComponent<BetButton>();
+            Debug.Log(seatButton.name.ToString() + " undoButton");
+            seatButton.OnUndo(chip);
         }
         else if (GameObject.Find(seatNo).GetComponent<ButtonConnecter>())
         {
-            ButtonConnecter temp = GameObject.Find(seatNo).GetComponent<ButtonConnecter>();
-            Debug.Log(temp.seat + " undoButton group " + chip);
-            temp.OnUndo(chip);
+            ButtonConnecter groupButton = GameObject.Find(seatNo).GetComponent<ButtonConnecter>();
+            Debug.Log(groupButton.seat + " undoButton group " + chip);
+            groupButton.OnUndo(chip);
         }
     }
 
@@ -2391,13 +2391,13 @@ public class GameR : MonoBehaviour, GameCentre
         EnableWinLabel(false);
         if (GameObject.Find(seatNo).GetComponent<BetButton>())
         {
-            BetButton temp = GameObject.Find(seatNo).GetComponent<BetButton>();
-            temp.valueUpdates(chip, false);
+            BetButton seatButton = GameObject.Find(seatNo).GetComponent<BetButton>();
+            seatButton.valueUpdates(chip, false);
         }
         else if (GameObject.Find(seatNo).GetComponent<ButtonConnecter>())
         {
-            ButtonConnecter temp = GameObject.Find(seatNo).GetComponent<ButtonConnecter>();
-            temp.valueUpdates(chip, false);
+            ButtonConnecter groupButton = GameObject.Find(seatNo).GetComponent<ButtonConnecter>();
+            groupButton.valueUpdates(chip, false);
         }
     }
 
@@ -2473,10 +2473,10 @@ public class GameR : MonoBehaviour, GameCentre
         Result.gameObject.SetActive(false);
         Result.text = number;
         EnableWinLabel(false);
-        StartCoroutine(res(number, totalWon));
+        StartCoroutine(RevealResult(number, totalWon));
     }
 
-    private IEnumerator res(string number, int totalWon)
+    private IEnumerator RevealResult(string number, int totalWon)
     {
         // This is a realtime wait, so the result appears after 9 seconds whatever Time.timeScale
         // is.
