@@ -482,7 +482,7 @@ public class GameR : MonoBehaviour, GameCentre
     {
         // Example: 30 gives (90 - 30) / 90 = 0.67 fill. 0 gives a full bar and 90 an empty one.
         float elapsedTime = 90 - progress;
-        TimerImage.fillAmount = elapsedTime / (float)90;
+        TimerImage.fillAmount = elapsedTime / 90;
     }
 
     public void CloseWinDialog()
@@ -532,9 +532,7 @@ public class GameR : MonoBehaviour, GameCentre
     {
         get
         {
-            GameObject a = null;
-            a = winNumberI.transform.parent.gameObject;
-            return a;
+            return winNumberI.transform.parent.gameObject;
         }
     }
 
@@ -727,7 +725,6 @@ public class GameR : MonoBehaviour, GameCentre
         bool gameStarted, string spinID, string nextSpin)
     {
         int count = 0;
-        string outer = string.Empty;
         seatBetDict.Clear();
         previousBet.Clear();
 
@@ -748,10 +745,8 @@ public class GameR : MonoBehaviour, GameCentre
         previousBet.Clear();
         previousGroupBet.Clear();
 
-        count = 0;
         foreach (SpinHistory spin_H in spinHistory)
         {
-            outer = spin_H.luckyNo;
             spinHistoryDict.Add(count, spin_H);
             count++;
         }
@@ -926,7 +921,6 @@ public class GameR : MonoBehaviour, GameCentre
                 UIManager.Instance.printJob.CreateData(ticketData, PrinterJob.PrintType.BETSAVED);
             }
         }
-        string date = DateTime.Now.ToString("MM-dd-yyyy hh:mm tt");
 
         UpdateBalance(balance);
     }
@@ -1216,8 +1210,6 @@ public class GameR : MonoBehaviour, GameCentre
         {
             try
             {
-
-                int amount = curChip;
 
                 // Validation runs before any state changes. A thrown exception therefore leaves
                 // the balance, in-play and the seat untouched.
@@ -1759,9 +1751,6 @@ public class GameR : MonoBehaviour, GameCentre
         {
             try
             {
-                List<string> seatNoForRebet = new List<string>();
-
-                List<string> gseatNoForRebet = new List<string>();
 
                 int rebetChipSum = 0;
 
@@ -1861,10 +1850,9 @@ public class GameR : MonoBehaviour, GameCentre
         }
         foreach (var seatNo in seatNos)
         {
-            int curcoin = curChip;
             try
             {
-                ValidateSingleBet(curcoin, seatNo);
+                ValidateSingleBet(curChip, seatNo);
             }
             catch (Exception exp)
             {
@@ -1904,7 +1892,7 @@ public class GameR : MonoBehaviour, GameCentre
             seatNos = new List<string>();
             for (int i = start_block; i < end_block; i++)
             {
-                seatNos.Add(Aptitude.GameController.Instance.section3Slots[i] + "");
+                seatNos.Add(Aptitude.GameController.Instance.section3Slots[i]);
             }
         }
         else if (section == 4)
@@ -1948,7 +1936,6 @@ public class GameR : MonoBehaviour, GameCentre
         }
 
         int chipSum = 0, chipCount = 0;
-        ISFSArray randBets = new SFSArray();
         // chipCount is how many curChip bets fit in the balance plus the refunded stake.
         // Validation fails only when none fits.
         foreach (string seatNo in randomBets)
@@ -2051,10 +2038,9 @@ public class GameR : MonoBehaviour, GameCentre
 
         // The server's amount overwrites the local stake.
         seatBetDict[seatNo] = chips;
-        int length = seatNo.Length;
         // Three-character seats live in a triple panel tab named by the first digit. "347" sits in
         // tab 3 under "InnerFrame/347".
-        if (length == 3)
+        if (seatNo.Length == 3)
         {
             string act;
             act = Convert.ToString(Math.Floor(Convert.ToInt32(seatNo) / 100.0f) * 100);
@@ -2130,18 +2116,14 @@ public class GameR : MonoBehaviour, GameCentre
 
     private string gameTypeID()
     {
-        string gameID = string.Empty;
-        gameID = "RT";
-        return gameID;
+        return "RT";
     }
 
     public void ShowSpinHistory()
     {
         foreach (var spin in spinHistoryDict)
         {
-            string outer = spin.Value.luckyNo;
-            string time = spin.Value.drawTime;
-            UpdateGamePlayHistory(spin.Key, outer, spin.Value.bonusSpin, time);
+            UpdateGamePlayHistory(spin.Key, spin.Value.luckyNo, spin.Value.bonusSpin, spin.Value.drawTime);
         }
     }
 
@@ -2374,7 +2356,7 @@ public class GameR : MonoBehaviour, GameCentre
         if (GameObject.Find(seatNo).GetComponent<BetButton>())
         {
             BetButton seatButton = GameObject.Find(seatNo).GetComponent<BetButton>();
-            Debug.Log(seatButton.name.ToString() + " undoButton");
+            Debug.Log(seatButton.name + " undoButton");
             seatButton.OnUndo(chip);
         }
         else if (GameObject.Find(seatNo).GetComponent<ButtonConnecter>())
@@ -2539,7 +2521,7 @@ public class GameR : MonoBehaviour, GameCentre
         else
         {
          
-            if (Aptitude.GameController.Instance.playerBonus == true)
+            if (Aptitude.GameController.Instance.playerBonus)
             {
                 // powerSpinValue must lie between 1 and the number of powerSpinImages.
                 powerspinImage.sprite = powerSpinImages[powerSpinValue - 1];
