@@ -606,25 +606,25 @@ public class Game52C : MonoBehaviour, GameCentre
     public void RandBet(int section, int randomChip)
     {
         AudioManager.Instance.PlayMusic(Music.BUTTON);
-        RandomBet rs = this.GenRandomBet(section, randomChip, OnError);
-        bool showWarning = false;
-        bool showPartialWarning = false;
-        switch (rs)
+        RandomBet randomBetResult = this.GenRandomBet(section, randomChip, OnError);
+        bool isBet = false;
+        bool isPartialBet = false;
+        switch (randomBetResult)
         {
             case RandomBet.FULL:
-                showWarning = true;
+                isBet = true;
                 break;
             case RandomBet.PARTIAL:
-                showWarning = true;
-                showPartialWarning = true;
+                isBet = true;
+                isPartialBet = true;
                 break;
             case RandomBet.NONE:
-                showWarning = false;
+                isBet = false;
                 break;
         }
-        // FULL sets showWarning and leaves showPartialWarning false, so it is the only outcome
+        // FULL sets isBet and leaves isPartialBet false, so it is the only outcome
         // that skips this block.
-        if (!showWarning || showPartialWarning)
+        if (!isBet || isPartialBet)
         {
             Debug.Log("show warning");
             this.UpdateStatusMsg(Constants.NOT_ENOUGH_POINTS);
@@ -679,11 +679,11 @@ public class Game52C : MonoBehaviour, GameCentre
 
     /// <summary>
     /// Plays the win animation on the object named exactly like the drawn card, so number must
-    /// match an active bet button such as "112" or OutWinO is null. A positive totalWin also shows
+    /// match an active bet button such as "112" or winPanel is null. A positive totalWin also shows
     /// the win message, switches the play-win panel to its won sprite and plays the win sound. In
     /// every case the second blocker is lifted and the close and info buttons become usable again.
     /// </summary>
-    public void HighlightWonNumber(string number, int totalWin, int s, int d, int t)
+    public void HighlightWonNumber(string number, int totalWin, int singleWin, int doubleWin, int tripleWin)
     {
         this.singleBetWinChips = 0;
 
@@ -691,8 +691,8 @@ public class Game52C : MonoBehaviour, GameCentre
 
         string area = number.Substring(0, 1);
         string grpOInTP = number.Substring(1, 1);
-        GameObject OutWinO = GameObject.Find(number);
-        OutWinO.GetComponent<Animator>().Play("winButton");
+        GameObject winPanel = GameObject.Find(number);
+        winPanel.GetComponent<Animator>().Play("winButton");
 
         this.totalBetWinChips = totalWin;
         if (this.totalBetWinChips > 0)
@@ -730,7 +730,7 @@ public class Game52C : MonoBehaviour, GameCentre
         }
     }
 
-    IEnumerator winHighLight(int seat, string bet)
+    IEnumerator winHighLight(int totalWin, string number)
     {
 
         yield return new WaitForSeconds(4f);
@@ -976,9 +976,9 @@ public class Game52C : MonoBehaviour, GameCentre
         this.infoPanel.GetComponent<InfoPanel>().OnHistoryPressed(useDate);
     }
 
-    public void GameHistoryItemClicked(string a)
+    public void GameHistoryItemClicked(string ticketId)
     {
-        this.infoPanel.GetComponent<InfoPanel>().GHClicked(a);
+        this.infoPanel.GetComponent<InfoPanel>().GHClicked(ticketId);
     }
 
     public void ResetHighlight()
@@ -1016,10 +1016,10 @@ public class Game52C : MonoBehaviour, GameCentre
     /// </summary>
     public void UpdateTimer(int sec)
     {
-        string seconds = Mathf.Floor((sec / 60)).ToString("00");
-        string seconds1 = Mathf.Floor((sec % 60)).ToString("00");
+        string mm = Mathf.Floor((sec / 60)).ToString("00");
+        string ss = Mathf.Floor((sec % 60)).ToString("00");
         //Separate minutes from seconds.
-        txtTimer.text = seconds + ":" + seconds1;//Insert the two into the clock text.
+        txtTimer.text = mm + ":" + ss;//Insert the two into the clock text.
         Timer.Instance.updateImageTimer(sec);
     }
 
@@ -1072,16 +1072,16 @@ public class Game52C : MonoBehaviour, GameCentre
     /// </summary>
     public void ClrAction(bool timeOver = false)
     {
-        int bal = 0;
+        int totalPoints = 0;
         foreach (Button52C btn in betButtons)
         {
             btn.clear(timeOver);
             if (this.seatBetDict.ContainsKey(btn.seat))
             {
-                bal = bal + this.seatBetDict[btn.seat];
+                totalPoints = totalPoints + this.seatBetDict[btn.seat];
             }
         }
-        if (bal <= 0)
+        if (totalPoints <= 0)
         {
             this.EnablePlayButton(ButtonType.CLEAR, false);
             this.EnablePlayButton(ButtonType.DOUBLE, false);
@@ -1873,15 +1873,15 @@ public class Game52C : MonoBehaviour, GameCentre
 
         foreach (KeyValuePair<string, int> sbd in this.seatBetDict)
         {
-            ISFSObject seatNo = new SFSObject();
-            ISFSObject od = new SFSObject();
+            ISFSObject seatObj = new SFSObject();
+            ISFSObject gbet = new SFSObject();
             ISFSArray seatArr = new SFSArray();
-            od.PutText("group_id", "FC_GRP1");
-            seatNo.PutText("seat", sbd.Key);
-            seatArr.AddSFSObject(seatNo);
-            od.PutSFSArray("seats", seatArr);
-            od.PutInt("bet", sbd.Value);
-            betArray.AddSFSObject(od);
+            gbet.PutText("group_id", "FC_GRP1");
+            seatObj.PutText("seat", sbd.Key);
+            seatArr.AddSFSObject(seatObj);
+            gbet.PutSFSArray("seats", seatArr);
+            gbet.PutInt("bet", sbd.Value);
+            betArray.AddSFSObject(gbet);
         }
         if (this.groupBetDict.Count > 0)
         {
@@ -1890,25 +1890,25 @@ public class Game52C : MonoBehaviour, GameCentre
             {
                 this.previousGroupBet.Add(sbd.Key, sbd.Value);
                 GroupBtn52C btn = GameObject.Find(sbd.Key).GetComponent<GroupBtn52C>();
-                ISFSObject od = new SFSObject();
+                ISFSObject gbet = new SFSObject();
                 ISFSArray seatArr = new SFSArray();
-                od.PutText("group_id", "FC_GRP" + btn.ConnectButtons.Length);
+                gbet.PutText("group_id", "FC_GRP" + btn.ConnectButtons.Length);
                 foreach (string seat in btn.ConnectButtons)
                 {
-                    ISFSObject seatNo = new SFSObject();
-                    seatNo.PutText("seat", seat);
-                    seatArr.AddSFSObject(seatNo);
+                    ISFSObject seatObj = new SFSObject();
+                    seatObj.PutText("seat", seat);
+                    seatArr.AddSFSObject(seatObj);
                 }
-                od.PutSFSArray("seats", seatArr);
-                od.PutInt("bet", sbd.Value);
-                betArray.AddSFSObject(od);
+                gbet.PutSFSArray("seats", seatArr);
+                gbet.PutInt("bet", sbd.Value);
+                betArray.AddSFSObject(gbet);
             }
         }
-        SFSObject avi = new SFSObject();
-        avi.PutSFSArray("bets", betArray);
-        avi.PutUtfString("cmd", "bet");
+        SFSObject betObj = new SFSObject();
+        betObj.PutSFSArray("bets", betArray);
+        betObj.PutUtfString("cmd", "bet");
 
-        Aptitude.SFSConnect.Instance.SendExtensionRequest("PRINTER_BET", avi);
+        Aptitude.SFSConnect.Instance.SendExtensionRequest("PRINTER_BET", betObj);
     }
 
     /// <summary>
@@ -1931,11 +1931,11 @@ public class Game52C : MonoBehaviour, GameCentre
                     UpdateChipsOnSeat(seatNo, 0);
                 }
             }
-            ISFSObject avi = new SFSObject();
-            avi.PutSFSArray("bets", betArray);
-            avi.PutInt("section", section);
-            avi.PutInt("tab_index", tripleBetTabIndex);
-            avi.PutUtfString("cmd", "randomBet");
+            ISFSObject payload = new SFSObject();
+            payload.PutSFSArray("bets", betArray);
+            payload.PutInt("section", section);
+            payload.PutInt("tab_index", tripleBetTabIndex);
+            payload.PutUtfString("cmd", "randomBet");
 
             Aptitude.GameController.Instance.balance += prevRandBets;
             this.inPlay -= prevRandBets;
@@ -2005,9 +2005,9 @@ public class Game52C : MonoBehaviour, GameCentre
         if (this.gameState == GameState.COUNTDOWN)
         {
 
-            ISFSObject avi = new SFSObject();
+            ISFSObject payload = new SFSObject();
 
-            avi.PutUtfString("cmd", "clear");
+            payload.PutUtfString("cmd", "clear");
 
             if (betClr)
             {
@@ -2037,10 +2037,10 @@ public class Game52C : MonoBehaviour, GameCentre
     /// </summary>
     public void SendClearSingleBetRequest(int lastBet, string seat, bool Group = false)
     {
-        SFSObject avi = new SFSObject();
-        avi.PutText("seatno", seat);
-        avi.PutInt("lastbet", lastBet);
-        avi.PutUtfString("cmd", "clrsb");
+        SFSObject payload = new SFSObject();
+        payload.PutText("seatno", seat);
+        payload.PutInt("lastbet", lastBet);
+        payload.PutUtfString("cmd", "clrsb");
 
         Aptitude.GameController.Instance.balance += lastBet;
         this.inPlay -= lastBet;
@@ -2075,9 +2075,9 @@ public class Game52C : MonoBehaviour, GameCentre
     /// </summary>
     public void SendUndoGroupBetRequest(ISFSArray betArray)
     {
-        SFSObject avi = new SFSObject();
-        avi.PutSFSArray("undobets", betArray);
-        avi.PutUtfString("cmd", "clrmb");
+        SFSObject payload = new SFSObject();
+        payload.PutSFSArray("undobets", betArray);
+        payload.PutUtfString("cmd", "clrmb");
 
         int currNetChips;
         int amt = 0;
@@ -2126,8 +2126,8 @@ public class Game52C : MonoBehaviour, GameCentre
             {
                 ValidateDoubleBet();
 
-                SFSObject avi = new SFSObject();
-                avi.PutUtfString("cmd", "double");
+                SFSObject payload = new SFSObject();
+                payload.PutUtfString("cmd", "double");
 
                 int chipsRequired = 0;
                 // which wagers we can actually double
@@ -2221,17 +2221,17 @@ public class Game52C : MonoBehaviour, GameCentre
     /// </summary>
     bool isGroupKey(string key)
     {
-        bool worked = false;
+        bool isGrp = false;
         if (key == "AK" || key == "AQ" || key == "AJ" || key == "AH" ||
             key == "AD" || key == "AC" || key == "AS" || key == "AA")
         {
-            worked = true;
+            isGrp = true;
         }
         else
         {
-            worked = false;
+            isGrp = false;
         }
-        return worked;
+        return isGrp;
     }
 
     /// <summary>
@@ -2442,27 +2442,27 @@ public class Game52C : MonoBehaviour, GameCentre
     {
         List<string> seatList = null;
         List<string> seatNoArray = new List<string>();
-        int s_ = 0;
-        int f_ = 0;
+        int startIndex = 0;
+        int endIndex = 0;
         if (section == 1)
         {
-            s_ = 0;
-            f_ = Aptitude.GameController.Instance.section1Slots.Count;
+            startIndex = 0;
+            endIndex = Aptitude.GameController.Instance.section1Slots.Count;
             seatList = new List<string>(Aptitude.GameController.Instance.section1Slots);
         }
         else if (section == 2)
         {
-            s_ = 0;
-            f_ = Aptitude.GameController.Instance.section2Slots.Count;
+            startIndex = 0;
+            endIndex = Aptitude.GameController.Instance.section2Slots.Count;
             seatList = new List<string>(Aptitude.GameController.Instance.section2Slots);
         }
         else if (section == 3)
         {
-            s_ = Aptitude.GameController.Instance.tripleBetTabIndex * 100;
-            f_ = (Aptitude.GameController.Instance.tripleBetTabIndex + 1) * 100;
+            startIndex = Aptitude.GameController.Instance.tripleBetTabIndex * 100;
+            endIndex = (Aptitude.GameController.Instance.tripleBetTabIndex + 1) * 100;
             seatList = new List<string>();
 
-            for (int i = s_; i < f_; i++)
+            for (int i = startIndex; i < endIndex; i++)
             {
                 seatList.Add(Aptitude.GameController.Instance.section3Slots[i].ToString());
 
@@ -2470,20 +2470,20 @@ public class Game52C : MonoBehaviour, GameCentre
         }
         else if (section == 4)
         {
-            s_ = 0;
-            f_ = Aptitude.GameController.Instance.section4Slots.Count;
+            startIndex = 0;
+            endIndex = Aptitude.GameController.Instance.section4Slots.Count;
             seatList = new List<string>(Aptitude.GameController.Instance.section4Slots);
         }
         else if (section == 5)
         {
-            s_ = 0;
-            f_ = Aptitude.GameController.Instance.section5Slots.Count;
+            startIndex = 0;
+            endIndex = Aptitude.GameController.Instance.section5Slots.Count;
             seatList = new List<string>(Aptitude.GameController.Instance.section5Slots);
         }
         else if (section == 6)
         {
-            s_ = 0;
-            f_ = Aptitude.GameController.Instance.section6Slots.Count;
+            startIndex = 0;
+            endIndex = Aptitude.GameController.Instance.section6Slots.Count;
             seatList = new List<string>(Aptitude.GameController.Instance.section6Slots);
         }
 
@@ -2602,10 +2602,10 @@ public class Game52C : MonoBehaviour, GameCentre
         if (length_ == 3)
         {
             String str = System.Convert.ToString(Math.Floor((Convert.ToInt32(seatNo) / 100f)) * 100);
-            int lastDigit = Convert.ToInt32(seatNo.Substring(0, 1));
+            int tab = Convert.ToInt32(seatNo.Substring(0, 1));
 
             tripleNumberPanelSwitch tpanel = GameObject.Find("RightPanel").GetComponent<tripleNumberPanelSwitch>();
-            GameObject tObject = tpanel.GetTabById(lastDigit);
+            GameObject tObject = tpanel.GetTabById(tab);
             UISetup tScript = tObject.transform.Find("InnerFrame/" + seatNo).GetComponent<UISetup>();
 
             tScript.valueUpdates(amtStake, false);
@@ -2751,56 +2751,56 @@ public class Game52C : MonoBehaviour, GameCentre
     {
         int proposedAddChips_ = 0;
         ISFSArray betArray = new SFSArray();
-        int prevReqBets = 0;
+        int prevRandBets = 0;
         try
         {
             this.ValidateRandBet(section, chip);
 
             List<string> seatList = null;
             List<string> seatNoArray = new List<string>();
-            int s_ = 0;
-            int f_ = 0;
+            int startIndex = 0;
+            int endIndex = 0;
             if (section == 1)
             {
-                s_ = 0;
-                f_ = Aptitude.GameController.Instance.section1Slots.Count;
+                startIndex = 0;
+                endIndex = Aptitude.GameController.Instance.section1Slots.Count;
                 seatList = new List<string>(Aptitude.GameController.Instance.section1Slots);
 
             }
             else if (section == 2)
             {
-                s_ = 0;
-                f_ = Aptitude.GameController.Instance.section2Slots.Count;
+                startIndex = 0;
+                endIndex = Aptitude.GameController.Instance.section2Slots.Count;
                 seatList = new List<string>(Aptitude.GameController.Instance.section2Slots);
             }
             else if (section == 3)
             {
 
-                s_ = Aptitude.GameController.Instance.tripleBetTabIndex * 100;
-                f_ = (Aptitude.GameController.Instance.tripleBetTabIndex + 1) * 100;
+                startIndex = Aptitude.GameController.Instance.tripleBetTabIndex * 100;
+                endIndex = (Aptitude.GameController.Instance.tripleBetTabIndex + 1) * 100;
                 seatList = new List<string>();
 
-                for (int i = s_; i < f_; i++)
+                for (int i = startIndex; i < endIndex; i++)
                 {
                     seatList.Add(Aptitude.GameController.Instance.section3Slots[i]);
                 }
             }
             else if (section == 4)
             {
-                s_ = 0;
-                f_ = Aptitude.GameController.Instance.section4Slots.Count;
+                startIndex = 0;
+                endIndex = Aptitude.GameController.Instance.section4Slots.Count;
                 seatList = new List<string>(Aptitude.GameController.Instance.section4Slots);
             }
             else if (section == 5)
             {
-                s_ = 0;
-                f_ = Aptitude.GameController.Instance.section5Slots.Count;
+                startIndex = 0;
+                endIndex = Aptitude.GameController.Instance.section5Slots.Count;
                 seatList = new List<string>(Aptitude.GameController.Instance.section5Slots);
             }
             else if (section == 6)
             {
-                s_ = 0;
-                f_ = Aptitude.GameController.Instance.section6Slots.Count;
+                startIndex = 0;
+                endIndex = Aptitude.GameController.Instance.section6Slots.Count;
                 seatList = new List<string>(Aptitude.GameController.Instance.section6Slots);
             }
 
@@ -2809,7 +2809,7 @@ public class Game52C : MonoBehaviour, GameCentre
             {
                 if (this.seatBetDict.ContainsKey(seatNo))
                 {
-                    prevReqBets += this.seatBetDict[seatNo];
+                    prevRandBets += this.seatBetDict[seatNo];
                     prevBetSeatList.Add(seatNo);
                 }
             }
@@ -2824,7 +2824,7 @@ public class Game52C : MonoBehaviour, GameCentre
             foreach (string seatNo_ in seatNoArray)
             {
                 proposedAddChips_ = proposedAddChips_ + this.curChip;
-                if (proposedAddChips_ <= Aptitude.GameController.Instance.balance + prevReqBets)
+                if (proposedAddChips_ <= Aptitude.GameController.Instance.balance + prevRandBets)
                 {
                     ISFSObject bets_ = new SFSObject();
                     bets_.PutText("seat", seatNo_);
@@ -2832,7 +2832,7 @@ public class Game52C : MonoBehaviour, GameCentre
                     betArray.AddSFSObject(bets_);
                 }
             }
-            this.SendRandomBetRequest(section, betArray, Aptitude.GameController.Instance.tripleBetTabIndex, prevReqBets, prevBetSeatList, proposedAddChips_, prevReqBets);
+            this.SendRandomBetRequest(section, betArray, Aptitude.GameController.Instance.tripleBetTabIndex, prevRandBets, prevBetSeatList, proposedAddChips_, prevRandBets);
         }
         catch (Exception e)
         {
@@ -2965,15 +2965,15 @@ public class Game52C : MonoBehaviour, GameCentre
 
         this.UpdateResult(string.Empty);
 
-        string cardValue_ = luckyNo.Substring(1, 1);
-        int cardValue = int.Parse(cardValue_.ToString());
+        string digits_ = luckyNo.Substring(1, 1);
+        int cardValue = int.Parse(digits_.ToString());
         if (luckyNo.Length == 3)
         {
-            cardValue_ = luckyNo.Substring(1, 2);
-            cardValue = int.Parse(cardValue_.ToString());
+            digits_ = luckyNo.Substring(1, 2);
+            cardValue = int.Parse(digits_.ToString());
         }
-        cardValue_ = luckyNo.Substring(0, 1);
-        int cardSuit = int.Parse(cardValue_.ToString());
+        digits_ = luckyNo.Substring(0, 1);
+        int cardSuit = int.Parse(digits_.ToString());
 
         this.spinScriptCS0.temp = cardValue;
         this.spinScriptCS1.temp = cardSuit;
@@ -3042,13 +3042,13 @@ public class Game52C : MonoBehaviour, GameCentre
     }
 
     /// <summary>
-    /// Shows the result three seconds later through resJJ.
+    /// Shows the result three seconds later through RevealResult.
     /// </summary>
     private void showResultTxt(string number, int totalWon)
     {
-        StartCoroutine(resJJ(number));
+        StartCoroutine(RevealResult(number));
     }
-    IEnumerator resJJ(string number)
+    IEnumerator RevealResult(string number)
     {
         yield return new WaitForSeconds(3.0f);
         this.UpdateResult(number);
