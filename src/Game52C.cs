@@ -422,7 +422,7 @@ public class Game52C : MonoBehaviour, GameCentre
 
         // One win dialog is created per Init and parented under the bet-slot layer, with its scale
         // set back to one after reparenting.
-        this.winDialog = Instantiate(this.winDialogPrefab) as GameObject;
+        this.winDialog = Instantiate(this.winDialogPrefab);
         this.winDialog.GetComponent<WinDialog>().EnableDialog(false);
         this.winDialog.transform.SetParent(this.betSlotInfoLayer.transform);
         this.winDialog.transform.localScale = new Vector3(1f, 1f, 1f);
@@ -446,7 +446,7 @@ public class Game52C : MonoBehaviour, GameCentre
         {
             string name_ = "0" + k;
 
-            GameObject go = Instantiate(buttonPrefab, betButtonContainer) as GameObject;
+            GameObject go = Instantiate(buttonPrefab, betButtonContainer);
             go.name = name_;
 
             go.GetComponent<Button52C>().DisableInputField();
@@ -460,7 +460,7 @@ public class Game52C : MonoBehaviour, GameCentre
         {
             string name_ = "1" + k;
 
-            GameObject go = Instantiate(buttonPrefab, betButtonContainer) as GameObject;
+            GameObject go = Instantiate(buttonPrefab, betButtonContainer);
             go.name = name_;
 
             go.GetComponent<Button52C>().DisableInputField();
@@ -474,7 +474,7 @@ public class Game52C : MonoBehaviour, GameCentre
         {
             string name_ = "2" + k;
 
-            GameObject go = Instantiate(buttonPrefab, betButtonContainer) as GameObject;
+            GameObject go = Instantiate(buttonPrefab, betButtonContainer);
             go.name = name_;
 
             go.GetComponent<Button52C>().DisableInputField();
@@ -488,7 +488,7 @@ public class Game52C : MonoBehaviour, GameCentre
         {
             string name_ = "3" + k;
 
-            GameObject go = Instantiate(buttonPrefab, betButtonContainer) as GameObject;
+            GameObject go = Instantiate(buttonPrefab, betButtonContainer);
             go.name = name_;
 
             go.GetComponent<Button52C>().DisableInputField();
@@ -660,11 +660,9 @@ public class Game52C : MonoBehaviour, GameCentre
     /// </summary>
     public void OnClearLeftRandom()
     {
-        int i = 0;
         foreach (Button btn in this.secLeftRandom)
         {
             btn.GetComponent<Image>().sprite = this.randSpritesDisabled;
-            i++;
         }
     }
 
@@ -702,7 +700,7 @@ public class Game52C : MonoBehaviour, GameCentre
             AudioManager.Instance.PlayEffects(Effects.WIN_JJ);
             StartCoroutine(winHighLight(totalWin, number));
         }
-        if ((bool)this.ButtonBlocker2)
+        if (this.ButtonBlocker2)
         {
             this.ButtonBlocker2.gameObject.SetActive(false);
         }
@@ -1057,7 +1055,7 @@ public class Game52C : MonoBehaviour, GameCentre
     {
         UIManager.Instance.header.GetComponent<Header>().headerButtonBlocker.SetActive(enabled);
         this.ButtonBlocker.gameObject.SetActive(enabled);
-        if ((bool)this.ButtonBlocker2)
+        if (this.ButtonBlocker2)
         {
             this.ButtonBlocker2.gameObject.SetActive(enabled);
         }
@@ -1387,7 +1385,6 @@ public class Game52C : MonoBehaviour, GameCentre
             }
 
         }
-        string currentDateTimeSub = System.DateTime.Now.ToString("MM-dd-yyyy hh:mm tt");
         this.UpdateBalance(balance);
     }
 
@@ -1814,7 +1811,6 @@ public class Game52C : MonoBehaviour, GameCentre
             try
             {
                 int betStake = 0;
-                ISFSArray bets = new SFSArray();
 
                 int chipValue_ = this.curChip;
 
@@ -2365,7 +2361,7 @@ public class Game52C : MonoBehaviour, GameCentre
         }
         foreach (string seatNo in seatList)
         {
-            int chipValue_ = this.curChip * 1;
+            int chipValue_ = this.curChip;
             try
             {
                 this.ValidateSingleBet(chipValue_, seatNo);
@@ -2385,7 +2381,7 @@ public class Game52C : MonoBehaviour, GameCentre
     /// </summary>
     public void ValidateMultiBet(int section, bool row, int tab, string name)
     {
-        int multiBetTotalChips = this.curChip * 10;
+        int multiBetTotalChips;
         string currSeat = null;
         if (row)
         {
@@ -2396,7 +2392,7 @@ public class Game52C : MonoBehaviour, GameCentre
                 {
                     throw new NotEnoughCoinsException();
                 }
-                currSeat = i.ToString() + "" + tab;
+                currSeat = i.ToString() + tab;
 
                 try
                 {
@@ -2418,7 +2414,7 @@ public class Game52C : MonoBehaviour, GameCentre
                 {
                     throw new NotEnoughCoinsException();
                 }
-                currSeat = tab + "" + i.ToString();
+                currSeat = tab + i.ToString();
                 try
                 {
                     this.ValidateSingleBet(this.curChip, currSeat);
@@ -2464,7 +2460,7 @@ public class Game52C : MonoBehaviour, GameCentre
 
             for (int i = startIndex; i < endIndex; i++)
             {
-                seatList.Add(Aptitude.GameController.Instance.section3Slots[i].ToString());
+                seatList.Add(Aptitude.GameController.Instance.section3Slots[i]);
 
             }
         }
@@ -2507,7 +2503,6 @@ public class Game52C : MonoBehaviour, GameCentre
         }
         int proposedAddBet = 0;
         int betCounter = 0;
-        ISFSArray betArray = new SFSArray();
 
         foreach (string seatNo_ in seatNoArray)
         {
@@ -2598,8 +2593,7 @@ public class Game52C : MonoBehaviour, GameCentre
         this.UpdateInPlayChips(betInplay);
 
         this.seatBetDict[seatNo] = amtStake;
-        int length_ = seatNo.Length;
-        if (length_ == 3)
+        if (seatNo.Length == 3)
         {
             String str = System.Convert.ToString(Math.Floor((Convert.ToInt32(seatNo) / 100f)) * 100);
             int tab = Convert.ToInt32(seatNo.Substring(0, 1));
@@ -2610,7 +2604,7 @@ public class Game52C : MonoBehaviour, GameCentre
 
             tScript.valueUpdates(amtStake, false);
         }
-        else if ((bool)GameObject.Find(seatNo).GetComponent<UISetup>())
+        else if (GameObject.Find(seatNo).GetComponent<UISetup>())
         {
             UISetup script = GameObject.Find(seatNo).GetComponent<UISetup>();
             script.valueUpdates(amtStake, false);
@@ -2666,9 +2660,7 @@ public class Game52C : MonoBehaviour, GameCentre
 
     string gameTypeID()
     {
-        string g_id_ = string.Empty;
-        g_id_ = "FC";
-        return g_id_;
+        return "FC";
     }
 
     /// <summary>
@@ -2865,7 +2857,7 @@ public class Game52C : MonoBehaviour, GameCentre
     /// </summary>
     private void revertUISelectionSystem(string seatNo)
     {
-        if ((bool)GameObject.Find(seatNo).GetComponent<UISetup>())
+        if (GameObject.Find(seatNo).GetComponent<UISetup>())
         {
             UISetup script = GameObject.Find(seatNo).GetComponent<UISetup>();
             script.clear();
@@ -2923,7 +2915,7 @@ public class Game52C : MonoBehaviour, GameCentre
     /// </summary>
     private void OnUndo(string seatNo, int chip)
     {
-        if ((bool)GameObject.Find(seatNo).GetComponent<Button52C>())
+        if (GameObject.Find(seatNo).GetComponent<Button52C>())
         {
             Button52C script = GameObject.Find(seatNo).GetComponent<Button52C>();
             script.OnUndo(chip);
@@ -2938,7 +2930,7 @@ public class Game52C : MonoBehaviour, GameCentre
     {
         this.EnableWinLabel(false);
         this.SwitchSpritePlayWin(false);
-        if ((bool)GameObject.Find(seatNo).GetComponent<Button52C>())
+        if (GameObject.Find(seatNo).GetComponent<Button52C>())
         {
             Button52C script = GameObject.Find(seatNo).GetComponent<Button52C>();
             script.valueUpdates(chip, false);
@@ -2966,14 +2958,14 @@ public class Game52C : MonoBehaviour, GameCentre
         this.UpdateResult(string.Empty);
 
         string digits_ = luckyNo.Substring(1, 1);
-        int cardValue = int.Parse(digits_.ToString());
+        int cardValue = int.Parse(digits_);
         if (luckyNo.Length == 3)
         {
             digits_ = luckyNo.Substring(1, 2);
-            cardValue = int.Parse(digits_.ToString());
+            cardValue = int.Parse(digits_);
         }
         digits_ = luckyNo.Substring(0, 1);
-        int cardSuit = int.Parse(digits_.ToString());
+        int cardSuit = int.Parse(digits_);
 
         this.spinScriptCS0.temp = cardValue;
         this.spinScriptCS1.temp = cardSuit;
