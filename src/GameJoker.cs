@@ -246,9 +246,9 @@ public class GameJoker : MonoBehaviour, GameCentre
 
     public void DisableInputFields() 
     {
-        foreach (ButtonJJ b in betButtons) 
+        foreach (ButtonJJ btn in betButtons) 
         {
-            b.DisableInputField();
+            btn.DisableInputField();
         }
     }
 
@@ -405,23 +405,23 @@ public class GameJoker : MonoBehaviour, GameCentre
     public void RandBet(int section, int randomChip)
     {
         AudioManager.Instance.PlayMusic(Music.BUTTON);
-        RandomBet a =  GenRandomBet(section, randomChip, OnError);
-        bool enoughBal = false;
-        bool partialBet=false;
-        switch (a) {
+        RandomBet randomBetResult =  GenRandomBet(section, randomChip, OnError);
+        bool isBet = false;
+        bool isPartialBet=false;
+        switch (randomBetResult) {
             case RandomBet.FULL: 
-                enoughBal = true;
+                isBet = true;
                 break;
             case RandomBet.PARTIAL:
-                enoughBal = true;
-                partialBet = true;
+                isBet = true;
+                isPartialBet = true;
                 break;
             case RandomBet.NONE:
-                enoughBal = false;
+                isBet = false;
                 break;
         }
 
-        if (!enoughBal || partialBet) {
+        if (!isBet || isPartialBet) {
             Debug.Log("show warning");
             UpdateStatusMsg(Constants.NOT_ENOUGH_POINTS);
             UIManager.Instance.alertDialog.SetActive(true);
@@ -518,7 +518,7 @@ public class GameJoker : MonoBehaviour, GameCentre
     /// <summary>
     /// The win dialog opens 4 seconds after the win is shown and closes itself 5 seconds later.
     /// </summary>
-    IEnumerator winHighLight(int seat, string bet)
+    IEnumerator winHighLight(int totalWin, string number)
     {
         yield return new WaitForSeconds(4.0f);
         ShowWinDialog();
@@ -728,9 +728,9 @@ public class GameJoker : MonoBehaviour, GameCentre
         infoPanel.GetComponent<InfoPanel>().OnHistoryPressed(useDate);
     }
 
-    public void GameHistoryItemClicked(string a)
+    public void GameHistoryItemClicked(string ticketId)
     {
-        infoPanel.GetComponent<InfoPanel>().GHClicked(a);
+        infoPanel.GetComponent<InfoPanel>().GHClicked(ticketId);
     }
 
     public void ResetHighlight()
@@ -772,8 +772,8 @@ public class GameJoker : MonoBehaviour, GameCentre
     /// </summary>
     public void updateTimerImage(int timer, int totalTime)
     {
-        float partial = (totalTime - timer);
-        timerImg.fillAmount = 1 - (partial / totalTime);
+        float elapsed = (totalTime - timer);
+        timerImg.fillAmount = 1 - (elapsed / totalTime);
     }
 
     public void UpdateInPlayChips(int inp)
@@ -817,27 +817,27 @@ public class GameJoker : MonoBehaviour, GameCentre
     /// </summary>
     public void ClrAction(bool timeOver = false)
     {
-        int value = 0;
-        foreach (ButtonJJ b in betButtons)
+        int totalPoints = 0;
+        foreach (ButtonJJ btn in betButtons)
         {
-            b.clear(timeOver);
-            if (seatBetDict.ContainsKey(b.seat))
+            btn.clear(timeOver);
+            if (seatBetDict.ContainsKey(btn.seat))
             {
-                value += seatBetDict[b.seat];
+                totalPoints += seatBetDict[btn.seat];
             }
         }
 
 
-        foreach (GroupButtonJJ c in grpBetButtons)
+        foreach (GroupButtonJJ grpBtn in grpBetButtons)
         {
-            c.clear(timeOver);
-            if (seatBetDict.ContainsKey(c.seat))
+            grpBtn.clear(timeOver);
+            if (seatBetDict.ContainsKey(grpBtn.seat))
             {
-                value += seatBetDict[c.seat];
+                totalPoints += seatBetDict[grpBtn.seat];
             }
         }
 
-        if (value <= 0)
+        if (totalPoints <= 0)
         {
             EnablePlayButton(ButtonType.CLEAR, false);
             EnablePlayButton(ButtonType.DOUBLE, false);
@@ -855,13 +855,13 @@ public class GameJoker : MonoBehaviour, GameCentre
 
     public void DisablePlay(bool enable)
     {
-        foreach (ButtonJJ b in betButtons)
+        foreach (ButtonJJ btn in betButtons)
         {
-            b.clearPlay(enable);
+            btn.clearPlay(enable);
         }
-        foreach (GroupButtonJJ c in grpBetButtons) 
+        foreach (GroupButtonJJ grpBtn in grpBetButtons) 
         {
-            c.clearPlay(enable);
+            grpBtn.clearPlay(enable);
         }
 
     }
@@ -912,23 +912,23 @@ public class GameJoker : MonoBehaviour, GameCentre
         this.gameTime = gameTime;
         foreach (SpinHistory his in spinHistory)
         {
-            string num = his.luckyNo;
+            string luckyNo = his.luckyNo;
             spinHistoryDict.Add(i, his);
             // Only the first history entry sets the wheels, placing them immediately on that
             // result without animation.
             if (i == 0)
             {
-                int a;
-                int b;
-                Debug.Log(num + " lucky");
-                a = Convert.ToInt32(num.Substring(0, 1));
-                b = Convert.ToInt32(num.Substring(1, 1));
+                int cardValue;
+                int cardSuite;
+                Debug.Log(luckyNo + " lucky");
+                cardValue = Convert.ToInt32(luckyNo.Substring(0, 1));
+                cardSuite = Convert.ToInt32(luckyNo.Substring(1, 1));
                 int num3;
-                num3 = Convert.ToInt32(num.Substring(0, 1));
-                spinScriptCS0.temp = a;
-                spinScriptCS1.temp = b;
-                spinScriptCS0.startRotationImmediate(num.Substring(0, 1), 1);
-                spinScriptCS1.startRotationImmediate(num.Substring(1, 1), 2);
+                num3 = Convert.ToInt32(luckyNo.Substring(0, 1));
+                spinScriptCS0.temp = cardValue;
+                spinScriptCS1.temp = cardSuite;
+                spinScriptCS0.startRotationImmediate(luckyNo.Substring(0, 1), 1);
+                spinScriptCS1.startRotationImmediate(luckyNo.Substring(1, 1), 2);
             }
             i++;
         }
@@ -1022,15 +1022,15 @@ public class GameJoker : MonoBehaviour, GameCentre
             {
                 // Each item holds a single key, which is the seat. Its int value is the doubled
                 // stake.
-                String[] bl = dataItem.GetKeys();
-                String s = bl[0];
-                int chip = dataItem.GetInt(s);
+                String[] keys = dataItem.GetKeys();
+                String seat = keys[0];
+                int chip = dataItem.GetInt(seat);
 
-                UpdateChipsOnSeat(s, chip);
+                UpdateChipsOnSeat(seat, chip);
 
                 // Remove then Add overwrites the stake, whether or not the seat was present.
-                seatBetDict.Remove(s);
-                seatBetDict.Add(s, chip);
+                seatBetDict.Remove(seat);
+                seatBetDict.Add(seat, chip);
 
             }
         }
@@ -1595,9 +1595,9 @@ public class GameJoker : MonoBehaviour, GameCentre
                 GroupButtonJJ g_btn = GameObject.Find(name).GetComponent<GroupButtonJJ>();
                 g_btn.GroupbetCount++;
                 g_btn.chipValueHistory.Add(curChip);
-                foreach (string b in g_btn.ConnectButtons)
+                foreach (string seat in g_btn.ConnectButtons)
                 {
-                    ButtonJJ currentB = GameObject.Find(b).GetComponent<ButtonJJ>();
+                    ButtonJJ currentB = GameObject.Find(seat).GetComponent<ButtonJJ>();
                     currentB.groupBetCount++;
                     currentB.parentName.Add(name);
                     currentB.lastbetGroup = row;
@@ -1616,13 +1616,13 @@ public class GameJoker : MonoBehaviour, GameCentre
 
                     }
                     cChip = curChip;
-                    if (seatBetDict.ContainsKey(b))
+                    if (seatBetDict.ContainsKey(seat))
                     {
-                        cChip += seatBetDict[b];
+                        cChip += seatBetDict[seat];
                     }
-                    UpdateChipsOnSeat(b, cChip);
+                    UpdateChipsOnSeat(seat, cChip);
 
-                    seatBetDict[b] = cChip;
+                    seatBetDict[seat] = cChip;
                     betAmount += curChip;
                 }
 
@@ -1669,14 +1669,14 @@ public class GameJoker : MonoBehaviour, GameCentre
         // Each single seat goes as its own group "GRP1" holding one seat.
         foreach (KeyValuePair<string, int> k in seatBetDict)
         {
-            ISFSObject isfobj = new SFSObject();
+            ISFSObject seatObj = new SFSObject();
             ISFSObject gbet = new SFSObject();
             ISFSArray seatsJson = new SFSArray();
             Debug.Log(k.Key + " seatBet");
             gbet.PutText("group_id", "GRP1");
-            isfobj.PutText("seat", k.Key);
+            seatObj.PutText("seat", k.Key);
 
-            seatsJson.AddSFSObject(isfobj);
+            seatsJson.AddSFSObject(seatObj);
             gbet.PutSFSArray("seats", seatsJson);
             gbet.PutInt("bet", k.Value);
             seatChipArr.AddSFSObject(gbet);
@@ -1686,21 +1686,21 @@ public class GameJoker : MonoBehaviour, GameCentre
             foreach (KeyValuePair<string, int> k in groupBetDict)
             {
                 GroupButtonJJ g_btn = GameObject.Find(k.Key).GetComponent<GroupButtonJJ>();
-                ISFSObject isfobj = new SFSObject();
+                ISFSObject gbet = new SFSObject();
                 ISFSArray seatsJson = new SFSArray();
                 // Group ids are "GRP" plus the number of connected seats. A group of three buttons
                 // is sent as "GRP3" with all three seats listed.
-                isfobj.PutText("group_id", "GRP" + g_btn.ConnectButtons.Length);
-                foreach (string b in g_btn.ConnectButtons)
+                gbet.PutText("group_id", "GRP" + g_btn.ConnectButtons.Length);
+                foreach (string seat in g_btn.ConnectButtons)
                 {
-                    ISFSObject seatText = new SFSObject();
-                    seatText.PutText("seat", b);
-                    seatsJson.AddSFSObject(seatText);
+                    ISFSObject seatObj = new SFSObject();
+                    seatObj.PutText("seat", seat);
+                    seatsJson.AddSFSObject(seatObj);
 
                 }
-                isfobj.PutSFSArray("seats", seatsJson);
-                isfobj.PutInt("bet", k.Value);
-                seatChipArr.AddSFSObject(isfobj);
+                gbet.PutSFSArray("seats", seatsJson);
+                gbet.PutInt("bet", k.Value);
+                seatChipArr.AddSFSObject(gbet);
             }
         }
         SFSObject betObj = new SFSObject();
@@ -1868,8 +1868,8 @@ public class GameJoker : MonoBehaviour, GameCentre
         ISFSObject payload = new SFSObject();
         payload.PutSFSArray("undobets", betArray);
         payload.PutUtfString("cmd", "clrmb");
-        int totalBetchipLastGroup;
-        int forwardChipForOuterBet = 0;
+        int currentChip;
+        int totalBet = 0;
 
         if (betArray != null && betArray.Count > 0)
         {
@@ -1878,16 +1878,16 @@ public class GameJoker : MonoBehaviour, GameCentre
 
                 int chip = dataItem.GetInt("bet");
                 string seat = dataItem.GetText("seat");
-                forwardChipForOuterBet += chip;
-                totalBetchipLastGroup = seatBetDict[seat];
-                totalBetchipLastGroup -= chip;
-                seatBetDict[seat] = totalBetchipLastGroup;
-                if (totalBetchipLastGroup <= 0) seatBetDict.Remove(seat);
-                OnUndo(seat, totalBetchipLastGroup);
+                totalBet += chip;
+                currentChip = seatBetDict[seat];
+                currentChip -= chip;
+                seatBetDict[seat] = currentChip;
+                if (currentChip <= 0) seatBetDict.Remove(seat);
+                OnUndo(seat, currentChip);
             }
         }
-        GameController.Instance.balance += forwardChipForOuterBet;
-        inPlay -= forwardChipForOuterBet;
+        GameController.Instance.balance += totalBet;
+        inPlay -= totalBet;
 
         UpdateBalance(GameController.Instance.balance);
         UpdateInPlayChips(inPlay);
@@ -1920,31 +1920,31 @@ public class GameJoker : MonoBehaviour, GameCentre
                 ISFSObject payload = new SFSObject();
 
                 payload.PutUtfString("cmd", "double");
-                int cChip = 0;
-                List<string> temp = new List<string>();
+                int chipsRequired = 0;
+                List<string> affectedSeats = new List<string>();
                 foreach (KeyValuePair<string, int> k in seatBetDict)
                 {
-                    cChip += k.Value;
-                    if (cChip <= GameController.Instance.balance)
+                    chipsRequired += k.Value;
+                    if (chipsRequired <= GameController.Instance.balance)
                     {
-                        temp.Add(k.Key);
+                        affectedSeats.Add(k.Key);
                     }
 
 
                 }
                 foreach (KeyValuePair<string, int> k in groupBetDict)
                 {
-                    cChip += k.Value;
-                    if (cChip <= GameController.Instance.balance)
+                    chipsRequired += k.Value;
+                    if (chipsRequired <= GameController.Instance.balance)
                     {
-                        temp.Add(k.Key);
+                        affectedSeats.Add(k.Key);
                     }
                 }
 
-                Debug.Log("chipsRequired after: " + cChip);
+                Debug.Log("chipsRequired after: " + chipsRequired);
                 int totalInPlay = 0;
                 bool maxLimitReached = false;
-                foreach (string key in temp)
+                foreach (string key in affectedSeats)
                 {
                     bool isMaxLimitBet = false;
                     int orgChip = 0;
@@ -1988,8 +1988,8 @@ public class GameJoker : MonoBehaviour, GameCentre
 
 
 
-                Debug.Log("chipsRequired: " + cChip + ", balance: " + GameController.Instance.balance);
-                if (cChip > GameController.Instance.balance)
+                Debug.Log("chipsRequired: " + chipsRequired + ", balance: " + GameController.Instance.balance);
+                if (chipsRequired > GameController.Instance.balance)
                 {
                     UpdateStatusMsg(Constants.NOT_ENOUGH_POINTS);
                 }
@@ -2023,58 +2023,58 @@ public class GameJoker : MonoBehaviour, GameCentre
 
             try
             {
-                int cChip = 0;
-                List<string> temp = new List<string>();
-                List<string> temp2 = new List<string>();
-                int forwardChip = 0;
+                int inBet = 0;
+                List<string> unitsFromSeat = new List<string>();
+                List<string> unitsFromGroup = new List<string>();
+                int totalChipValue = 0;
 
                 ValidateRebet();
 
                 foreach (KeyValuePair<string, int> k in seatBetDict)
                 {
-                    cChip += k.Value;
-                    temp.Add(k.Key);
+                    inBet += k.Value;
+                    unitsFromSeat.Add(k.Key);
                 }
 
-                foreach (string b in temp)
+                foreach (string seatNo in unitsFromSeat)
                 {
-                    seatBetDict[b] = 0;
-                    UpdateChipsOnSeat(b, 0);
+                    seatBetDict[seatNo] = 0;
+                    UpdateChipsOnSeat(seatNo, 0);
                 }
-                temp2 = new List<string>();
+                unitsFromGroup = new List<string>();
                 foreach (KeyValuePair<string, int> k in groupBetDict)
                 {
-                    cChip += k.Value;
-                    temp2.Add(k.Key);
+                    inBet += k.Value;
+                    unitsFromGroup.Add(k.Key);
                 }
 
-                foreach (string b in temp2)
+                foreach (string seatNo in unitsFromGroup)
                 {
-                    groupBetDict[b] = 0;
-                    UpdateChipsOnSeat(b, 0);
+                    groupBetDict[seatNo] = 0;
+                    UpdateChipsOnSeat(seatNo, 0);
                 }
-                GameController.Instance.balance += cChip;
-                inPlay -= cChip;
+                GameController.Instance.balance += inBet;
+                inPlay -= inBet;
                 seatBetDict.Clear();
                 foreach (KeyValuePair<string, int> k in previousBet)
                 {
-                    int i = k.Value;
+                    int amt = k.Value;
                     string seat = k.Key;
-                    UpdateChipsOnSeat(seat, i);
-                    seatBetDict[seat] = i;
-                    forwardChip += i;
+                    UpdateChipsOnSeat(seat, amt);
+                    seatBetDict[seat] = amt;
+                    totalChipValue += amt;
                 }
                 foreach (KeyValuePair<string, int> k in previousGroupBet)
                 {
-                    int i = k.Value;
+                    int amt = k.Value;
                     string seat = k.Key;
-                    UpdateChipsOnSeat(seat, i);
-                    groupBetDict[seat] = i;
-                    forwardChip += i;
+                    UpdateChipsOnSeat(seat, amt);
+                    groupBetDict[seat] = amt;
+                    totalChipValue += amt;
                 }
 
-                GameController.Instance.balance -= forwardChip;
-                inPlay += forwardChip;
+                GameController.Instance.balance -= totalChipValue;
+                inPlay += totalChipValue;
                 UpdateBalance(GameController.Instance.balance);
                 UpdateInPlayChips(inPlay);
             }
@@ -2234,73 +2234,73 @@ public class GameJoker : MonoBehaviour, GameCentre
     }
 
     /// <summary>
-    /// section must be 1 to 6; any other value leaves temp null and the loop below throws. Section
+    /// section must be 1 to 6; any other value leaves seatList null and the loop below throws. Section
     /// 3 takes a window of 100 slots for the current tab, so tab 2 gives section3Slots[200..299].
     /// </summary>
     public void ValidateRandBet(int section, int randBetChip)
     {
-        List<string> temp = null;
+        List<string> seatList = null;
         List<string> ids = new List<string>();
-        int minRange = 0;
-        int maxLen = 0;
+        int startIndex = 0;
+        int endIndex = 0;
         if (section == 1)
         {
-            minRange = 0;
-            maxLen = GameController.Instance.section1Slots.Count;
-            temp = new List<string>(GameController.Instance.section1Slots);
+            startIndex = 0;
+            endIndex = GameController.Instance.section1Slots.Count;
+            seatList = new List<string>(GameController.Instance.section1Slots);
         }
         else if (section == 2)
         {
-            minRange = 0;
-            maxLen = GameController.Instance.section2Slots.Count;
-            temp = new List<string>(GameController.Instance.section2Slots);
+            startIndex = 0;
+            endIndex = GameController.Instance.section2Slots.Count;
+            seatList = new List<string>(GameController.Instance.section2Slots);
         }
         else if (section == 3)
         {
-            minRange = (GameController.Instance.tripleBetTabIndex) * 100;
-            maxLen = (GameController.Instance.tripleBetTabIndex + 1) * 100;
-            temp = new List<string>();
-            for (int i = minRange; i < maxLen; ++i)
+            startIndex = (GameController.Instance.tripleBetTabIndex) * 100;
+            endIndex = (GameController.Instance.tripleBetTabIndex + 1) * 100;
+            seatList = new List<string>();
+            for (int i = startIndex; i < endIndex; ++i)
             {
-                temp.Add(GameController.Instance.section3Slots[i].ToString());
+                seatList.Add(GameController.Instance.section3Slots[i].ToString());
             }
         }
         else if (section == 4)
         {
-            minRange = 0;
-            maxLen = GameController.Instance.section4Slots.Count;
-            temp = new List<string>(GameController.Instance.section4Slots);
+            startIndex = 0;
+            endIndex = GameController.Instance.section4Slots.Count;
+            seatList = new List<string>(GameController.Instance.section4Slots);
         }
         else if (section == 5)
         {
-            minRange = 0;
-            maxLen = GameController.Instance.section5Slots.Count;
-            temp = new List<string>(GameController.Instance.section5Slots);
+            startIndex = 0;
+            endIndex = GameController.Instance.section5Slots.Count;
+            seatList = new List<string>(GameController.Instance.section5Slots);
         }
         else if (section == 6)
         {
-            minRange = 0;
-            maxLen = GameController.Instance.section6Slots.Count;
-            temp = new List<string>(GameController.Instance.section6Slots);
+            startIndex = 0;
+            endIndex = GameController.Instance.section6Slots.Count;
+            seatList = new List<string>(GameController.Instance.section6Slots);
         }
-        int inPlayChip = 0;
-        foreach (string s in temp)
+        int prevRandBets = 0;
+        foreach (string seat in seatList)
         {
-            if (seatBetDict.ContainsKey(s))
+            if (seatBetDict.ContainsKey(seat))
             {
-                inPlayChip += seatBetDict[s];
+                prevRandBets += seatBetDict[seat];
             }
         }
 
 
         // Picks randBetChip distinct slots without replacement. The section must hold at least
-        // that many slots, or temp[index] fails once temp is empty.
+        // that many slots, or seatList[index] fails once seatList is empty.
         for (int i = 0; i < randBetChip; ++i)
         {
-            int index = UnityEngine.Random.Range(0, temp.Count);
-            string selectedId = temp[index];
+            int index = UnityEngine.Random.Range(0, seatList.Count);
+            string selectedId = seatList[index];
             ids.Add(selectedId);
-            temp.Remove(selectedId);
+            seatList.Remove(selectedId);
         }
         int reqChips = 0;
         int count = 0;
@@ -2313,7 +2313,7 @@ public class GameJoker : MonoBehaviour, GameCentre
             // Chips already on this section count toward what can be spent, because the random bet
             // refunds them first. Only the number of affordable picks matters here; the seats are
             // chosen again in GenRandomBet.
-            if (reqChips <= GameController.Instance.balance + inPlayChip)
+            if (reqChips <= GameController.Instance.balance + prevRandBets)
             {
                 count++;
             }
@@ -2331,13 +2331,13 @@ public class GameJoker : MonoBehaviour, GameCentre
     public void ValidateDoubleBet()
     {
         int totalAmt = 0;
-        List<string> temp = new List<string>();
+        List<string> affectedSeats = new List<string>();
         foreach (KeyValuePair<string, int> k in seatBetDict)
         {
             totalAmt += k.Value;
             if (totalAmt <= GameController.Instance.balance)
             {
-                temp.Add(k.Key);
+                affectedSeats.Add(k.Key);
             }
 
         }
@@ -2346,11 +2346,11 @@ public class GameJoker : MonoBehaviour, GameCentre
             totalAmt += k.Value;
             if (totalAmt <= GameController.Instance.balance)
             {
-                temp.Add(k.Key);
+                affectedSeats.Add(k.Key);
             }
 
         }
-        if (temp.Count <= 0)
+        if (affectedSeats.Count <= 0)
         {
             throw new NotEnoughCoinsException();
         }
@@ -2412,8 +2412,8 @@ public class GameJoker : MonoBehaviour, GameCentre
             string bk = System.Convert.ToString(System.Math.Floor((((System.Convert.ToInt32(seatNo)) / 100f))) * 100);
             int tab = Convert.ToInt32(seatNo.Substring(0, 1));
             tripleNumberPanelSwitch triplePanel = GameObject.Find("RightPanel").GetComponent<tripleNumberPanelSwitch>();
-            GameObject t = triplePanel.GetTabById(tab);
-            UISetup uiSetupScript = t.transform.Find("InnerFrame/" + seatNo).GetComponent<UISetup>();
+            GameObject tripleBetTab = triplePanel.GetTabById(tab);
+            UISetup uiSetupScript = tripleBetTab.transform.Find("InnerFrame/" + seatNo).GetComponent<UISetup>();
             uiSetupScript.valueUpdates(chip, false);
         }
         else
@@ -2559,64 +2559,64 @@ public class GameJoker : MonoBehaviour, GameCentre
         int betAmount = 0;
         ISFSArray dataArray = new SFSArray();
 
-        int inPlayChip = 0;
+        int prevRandBets = 0;
         int balance = GameController.Instance.balance;
         try
         {
 
 
             ValidateRandBet(section, chip);
-            List<string> temp = null;
+            List<string> seatList = null;
             List<string> ids = new List<string>();
-            int minRange = 0;
-            int maxLen = 0;
+            int startIndex = 0;
+            int endIndex = 0;
             if (section == 1)
             {
-                minRange = 0;
-                maxLen = GameController.Instance.section1Slots.Count;
-                temp = new List<string>(GameController.Instance.section1Slots);
+                startIndex = 0;
+                endIndex = GameController.Instance.section1Slots.Count;
+                seatList = new List<string>(GameController.Instance.section1Slots);
             }
             else if (section == 2)
             {
-                minRange = 0;
-                maxLen = GameController.Instance.section2Slots.Count;
-                temp = new List<string>(GameController.Instance.section2Slots);
+                startIndex = 0;
+                endIndex = GameController.Instance.section2Slots.Count;
+                seatList = new List<string>(GameController.Instance.section2Slots);
             }
             else if (section == 3)
             {
-                minRange = (GameController.Instance.tripleBetTabIndex) * 100;
-                maxLen = (GameController.Instance.tripleBetTabIndex + 1) * 100;
-                temp = new List<string>();
-                for (int i = minRange; i < maxLen; ++i)
+                startIndex = (GameController.Instance.tripleBetTabIndex) * 100;
+                endIndex = (GameController.Instance.tripleBetTabIndex + 1) * 100;
+                seatList = new List<string>();
+                for (int i = startIndex; i < endIndex; ++i)
                 {
-                    temp.Add(GameController.Instance.section3Slots[i]);
+                    seatList.Add(GameController.Instance.section3Slots[i]);
                 }
             }
             else if (section == 4)
             {
-                minRange = 0;
-                maxLen = GameController.Instance.section4Slots.Count;
-                temp = new List<string>(GameController.Instance.section4Slots);
+                startIndex = 0;
+                endIndex = GameController.Instance.section4Slots.Count;
+                seatList = new List<string>(GameController.Instance.section4Slots);
             }
             else if (section == 5)
             {
-                minRange = 0;
-                maxLen = GameController.Instance.section5Slots.Count;
-                temp = new List<string>(GameController.Instance.section5Slots);
+                startIndex = 0;
+                endIndex = GameController.Instance.section5Slots.Count;
+                seatList = new List<string>(GameController.Instance.section5Slots);
             }
             else if (section == 6)
             {
-                minRange = 0;
-                maxLen = GameController.Instance.section6Slots.Count;
-                temp = new List<string>(GameController.Instance.section6Slots);
+                startIndex = 0;
+                endIndex = GameController.Instance.section6Slots.Count;
+                seatList = new List<string>(GameController.Instance.section6Slots);
             }
 
             List<string> prevBetSeatList = new List<string>();
-            foreach (string seat in temp)
+            foreach (string seat in seatList)
             {
                 if (seatBetDict.ContainsKey(seat))
                 {
-                    inPlayChip += seatBetDict[seat];
+                    prevRandBets += seatBetDict[seat];
                     prevBetSeatList.Add(seat);
                 }
             }
@@ -2625,10 +2625,10 @@ public class GameJoker : MonoBehaviour, GameCentre
 
             for (int i = 0; i < chip; ++i)
             {
-                int index = UnityEngine.Random.Range(0, temp.Count);
-                string selectedId = temp[index];
+                int index = UnityEngine.Random.Range(0, seatList.Count);
+                string selectedId = seatList[index];
                 ids.Add(selectedId);
-                temp.Remove(selectedId);
+                seatList.Remove(selectedId);
             }
 
         
@@ -2636,7 +2636,7 @@ public class GameJoker : MonoBehaviour, GameCentre
             {
                 betAmount += curChip;
 
-                if (betAmount <= GameController.Instance.balance + inPlayChip)
+                if (betAmount <= GameController.Instance.balance + prevRandBets)
                 {
                     ISFSObject dataItem = new SFSObject();
 
@@ -2645,7 +2645,7 @@ public class GameJoker : MonoBehaviour, GameCentre
                     dataArray.AddSFSObject(dataItem);
                 }
             }
-            SendRandomBetRequest(section, dataArray, GameController.Instance.tripleBetTabIndex, inPlayChip, prevBetSeatList, betAmount, inPlayChip);
+            SendRandomBetRequest(section, dataArray, GameController.Instance.tripleBetTabIndex, prevRandBets, prevBetSeatList, betAmount, prevRandBets);
         }
         catch (Exception ex)
         {
@@ -2655,7 +2655,7 @@ public class GameJoker : MonoBehaviour, GameCentre
             onError(ex);
         }
 
-        if (betAmount <= balance + inPlayChip)
+        if (betAmount <= balance + prevRandBets)
         {
             return RandomBet.FULL;
         }
@@ -2680,48 +2680,48 @@ public class GameJoker : MonoBehaviour, GameCentre
         }
         else
         {
-            int section = 0;
+            int groupIndex = 0;
             if (seatNo == "50")
             {
-                section = 0;
+                groupIndex = 0;
             }
             else if (seatNo == "100")
             {
-                section = 1;
+                groupIndex = 1;
             }
             else if (seatNo == "200")
             {
-                section = 2;
+                groupIndex = 2;
             }
             else if (seatNo == "300")
             {
-                section = 3;
+                groupIndex = 3;
             }
             else if (seatNo == "400")
             {
-                section = 4;
+                groupIndex = 4;
             }
             else if (seatNo == "500")
             {
-                section = 5;
+                groupIndex = 5;
             }
             else if (seatNo == "600")
             {
-                section = 6;
+                groupIndex = 6;
             }
             else if (seatNo == "700")
             {
-                section = 7;
+                groupIndex = 7;
             }
             else if (seatNo == "800")
             {
-                section = 8;
+                groupIndex = 8;
             }
             else if (seatNo == "900")
             {
-                section = 9;
+                groupIndex = 9;
             }
-            UISetup _uiSetupScript = GameController.Instance.notResBtns[section].GetComponent<UISetup>();
+            UISetup _uiSetupScript = GameController.Instance.notResBtns[groupIndex].GetComponent<UISetup>();
             _uiSetupScript.clear();
         }
     }
@@ -2772,59 +2772,59 @@ public class GameJoker : MonoBehaviour, GameCentre
         wheel.GetComponent<WheelJJ>().CancelTweens();
         Debug.Log(luckyNo + " : lucky number");
         string num = luckyNo.Substring(0, 1);
-        int a = int.Parse(num);
+        int outerIndex = int.Parse(num);
         num = luckyNo.Substring(1, 1);
-        int b = int.Parse(num);
+        int midIndex = int.Parse(num);
         int c= int.Parse(num);
             AudioManager.Instance.wheelSpinSound.Play();
 
         UpdateResult("");
         // The outer ring is driven by the first digit mod 3 and the middle ring by the second
-        // digit mod 4. For example, lucky "75" gives a = 1 and b = 1. The raw digits still go to
+        // digit mod 4. For example, lucky "75" gives outerIndex = 1 and midIndex = 1. The raw digits still go to
         // temp below; only the ring sector uses the reduced values.
-        switch (a)
+        switch (outerIndex)
         {
             case 0:
             case 3:
             case 6:
             case 9:
-                a = 0;
+                outerIndex = 0;
                 break;
 
             case 1:
             case 4:
             case 7:
-                a = 1;
+                outerIndex = 1;
                 break;
 
             case 2:
             case 5:
             case 8:
-                a = 2;
+                outerIndex = 2;
                 break;
         }
-        switch (b)
+        switch (midIndex)
         {
             case 0:
             case 4:
             case 8:
-                b = 0;
+                midIndex = 0;
                 break;
 
             case 1:
             case 5:
             case 9:
-                b = 1;
+                midIndex = 1;
                 break;
 
             case 2:
             case 6:
-                b = 2;
+                midIndex = 2;
                 break;
 
             case 3:
             case 7:
-                b = 3;
+                midIndex = 3;
                 break;
         }
         // temp keeps the unreduced digits from luckyNo. startRotation receives only the reduced
@@ -2832,8 +2832,8 @@ public class GameJoker : MonoBehaviour, GameCentre
         spinScriptCS0.temp = int.Parse(luckyNo.Substring(0, 1));
         spinScriptCS1.temp = int.Parse(luckyNo.Substring(1, 1));
 
-        spinScriptCS0.startRotation(a + "", 1);
-            spinScriptCS1.startRotation(b + "", 2);
+        spinScriptCS0.startRotation(outerIndex + "", 1);
+            spinScriptCS1.startRotation(midIndex + "", 2);
         if (GameController.Instance.playerBonus)
         {
             wheel.GetComponent<WheelJJ>().StartCenterWheelRotation("2xAnim");
@@ -2848,7 +2848,7 @@ public class GameJoker : MonoBehaviour, GameCentre
     /// <summary>
     /// Timeline from the start of the spin. At 5 s the highlight turns on. At 6 s the power mode
     /// scales. At 8 s the frame animates and the won card is highlighted. The result card also
-    /// appears at 8 s, through resJJ's 3 s delay started at 5 s. The win dialog follows 4 s later
+    /// appears at 8 s, through RevealResult's 3 s delay started at 5 s. The win dialog follows 4 s later
     /// and closes 5 s after that.
     /// </summary>
     IEnumerator Highlight(string outer,string mid,string inner, int totalWon, int single, int doubleW, int triple)
@@ -2885,9 +2885,9 @@ public class GameJoker : MonoBehaviour, GameCentre
     }
     private void showResultTxt(string number, int totalWon)
     {
-        StartCoroutine(resJJ(number));
+        StartCoroutine(RevealResult(number));
     }
-    private IEnumerator resJJ(string number)
+    private IEnumerator RevealResult(string number)
     {
        yield return new WaitForSeconds(3);
        UpdateResult(number);
