@@ -452,11 +452,9 @@ public class GameJoker : MonoBehaviour, GameCentre
 
     public void OnClearLeftRandom()
     {
-        int x = 0;
         foreach (Button rButton in secLeftRandom)
         {
             rButton.GetComponent<Image>().sprite = randSpritesDisabled;
-            x++;
         }
     }
 
@@ -923,8 +921,6 @@ public class GameJoker : MonoBehaviour, GameCentre
                 Debug.Log(luckyNo + " lucky");
                 cardValue = Convert.ToInt32(luckyNo.Substring(0, 1));
                 cardSuite = Convert.ToInt32(luckyNo.Substring(1, 1));
-                int num3;
-                num3 = Convert.ToInt32(luckyNo.Substring(0, 1));
                 spinScriptCS0.temp = cardValue;
                 spinScriptCS1.temp = cardSuite;
                 spinScriptCS0.startRotationImmediate(luckyNo.Substring(0, 1), 1);
@@ -1137,7 +1133,6 @@ public class GameJoker : MonoBehaviour, GameCentre
             }
         }
 
-		string nextSpinTime = DateTime.Now.ToString("MM-dd-yyyy hh:mm tt");
         UpdateBalance(balance);
     }
 
@@ -1587,7 +1582,6 @@ public class GameJoker : MonoBehaviour, GameCentre
             try
             {
                 int betAmount = 0;
-                ISFSArray dataArray = new SFSArray();
 
                 int cChip = curChip;
                 ValidateMultiBet(section, row, tab, name);
@@ -2166,7 +2160,7 @@ public class GameJoker : MonoBehaviour, GameCentre
     public void ValidateMultiBet(int section, bool row, int tab, string name)
     {
 
-        int totalBetAmount = curChip * 10;
+        int totalBetAmount;
         string betBtnId = null;
         // A row covers seats i+tab for i = 0..2, and a column covers tab+i for i = 0..3. For
         // example, row tab 1 checks "01", "11" and "21". The balance check is for the whole row or
@@ -2183,7 +2177,7 @@ public class GameJoker : MonoBehaviour, GameCentre
                     throw new NotEnoughCoinsException();
                 }
 
-                betBtnId = "" + i + "" + tab;
+                betBtnId = "" + i + tab;
 
 
                 try
@@ -2213,7 +2207,7 @@ public class GameJoker : MonoBehaviour, GameCentre
                     throw new NotEnoughCoinsException();
                 }
 
-                betBtnId = "" + tab + "" + i;
+                betBtnId = "" + tab + i;
 
 
                 try
@@ -2262,7 +2256,7 @@ public class GameJoker : MonoBehaviour, GameCentre
             seatList = new List<string>();
             for (int i = startIndex; i < endIndex; ++i)
             {
-                seatList.Add(GameController.Instance.section3Slots[i].ToString());
+                seatList.Add(GameController.Instance.section3Slots[i]);
             }
         }
         else if (section == 4)
@@ -2305,7 +2299,6 @@ public class GameJoker : MonoBehaviour, GameCentre
         int reqChips = 0;
         int count = 0;
 
-        ISFSArray randomBets = new SFSArray();
         foreach (string id in ids)
         {
             reqChips += curChip;
@@ -2406,8 +2399,7 @@ public class GameJoker : MonoBehaviour, GameCentre
         UpdateBalance(GameController.Instance.balance);
         UpdateInPlayChips(betInplay);
         seatBetDict[seatNo] = chip;
-        int seatNumLen = seatNo.Length;
-        if (seatNumLen == 3)
+        if (seatNo.Length == 3)
         {
             string bk = System.Convert.ToString(System.Math.Floor((((System.Convert.ToInt32(seatNo)) / 100f))) * 100);
             int tab = Convert.ToInt32(seatNo.Substring(0, 1));
@@ -2483,9 +2475,7 @@ public class GameJoker : MonoBehaviour, GameCentre
 
     private string gameTypeID() 
     {
-        string gameID = string.Empty;
-        gameID = "JJ";
-        return gameID;
+        return "JJ";
     }
 
     public void ShowSpinHistory()
@@ -2775,7 +2765,6 @@ public class GameJoker : MonoBehaviour, GameCentre
         int outerIndex = int.Parse(num);
         num = luckyNo.Substring(1, 1);
         int midIndex = int.Parse(num);
-        int c= int.Parse(num);
             AudioManager.Instance.wheelSpinSound.Play();
 
         UpdateResult("");
