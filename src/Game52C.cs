@@ -422,7 +422,7 @@ public class Game52C : MonoBehaviour, GameCentre
 
         // One win dialog is created per Init and parented under the bet-slot layer, with its scale
         // set back to one after reparenting.
-        this.winDialog = Instantiate(this.winDialogPrefab) as GameObject;
+        this.winDialog = Instantiate(this.winDialogPrefab);
         this.winDialog.GetComponent<WinDialog>().EnableDialog(false);
         this.winDialog.transform.SetParent(this.betSlotInfoLayer.transform);
         this.winDialog.transform.localScale = new Vector3(1f, 1f, 1f);
@@ -446,7 +446,7 @@ public class Game52C : MonoBehaviour, GameCentre
         {
             string name_ = "0" + k;
 
-            GameObject go = Instantiate(buttonPrefab, betButtonContainer) as GameObject;
+            GameObject go = Instantiate(buttonPrefab, betButtonContainer);
             go.name = name_;
 
             go.GetComponent<Button52C>().DisableInputField();
@@ -460,7 +460,7 @@ public class Game52C : MonoBehaviour, GameCentre
         {
             string name_ = "1" + k;
 
-            GameObject go = Instantiate(buttonPrefab, betButtonContainer) as GameObject;
+            GameObject go = Instantiate(buttonPrefab, betButtonContainer);
             go.name = name_;
 
             go.GetComponent<Button52C>().DisableInputField();
@@ -474,7 +474,7 @@ public class Game52C : MonoBehaviour, GameCentre
         {
             string name_ = "2" + k;
 
-            GameObject go = Instantiate(buttonPrefab, betButtonContainer) as GameObject;
+            GameObject go = Instantiate(buttonPrefab, betButtonContainer);
             go.name = name_;
 
             go.GetComponent<Button52C>().DisableInputField();
@@ -488,7 +488,7 @@ public class Game52C : MonoBehaviour, GameCentre
         {
             string name_ = "3" + k;
 
-            GameObject go = Instantiate(buttonPrefab, betButtonContainer) as GameObject;
+            GameObject go = Instantiate(buttonPrefab, betButtonContainer);
             go.name = name_;
 
             go.GetComponent<Button52C>().DisableInputField();
@@ -606,25 +606,25 @@ public class Game52C : MonoBehaviour, GameCentre
     public void RandBet(int section, int randomChip)
     {
         AudioManager.Instance.PlayMusic(Music.BUTTON);
-        RandomBet rs = this.GenRandomBet(section, randomChip, OnError);
-        bool showWarning = false;
-        bool showPartialWarning = false;
-        switch (rs)
+        RandomBet randomBetResult = this.GenRandomBet(section, randomChip, OnError);
+        bool isBet = false;
+        bool isPartialBet = false;
+        switch (randomBetResult)
         {
             case RandomBet.FULL:
-                showWarning = true;
+                isBet = true;
                 break;
             case RandomBet.PARTIAL:
-                showWarning = true;
-                showPartialWarning = true;
+                isBet = true;
+                isPartialBet = true;
                 break;
             case RandomBet.NONE:
-                showWarning = false;
+                isBet = false;
                 break;
         }
-        // FULL sets showWarning and leaves showPartialWarning false, so it is the only outcome
+        // FULL sets isBet and leaves isPartialBet false, so it is the only outcome
         // that skips this block.
-        if (!showWarning || showPartialWarning)
+        if (!isBet || isPartialBet)
         {
             Debug.Log("show warning");
             this.UpdateStatusMsg(Constants.NOT_ENOUGH_POINTS);
@@ -660,11 +660,9 @@ public class Game52C : MonoBehaviour, GameCentre
     /// </summary>
     public void OnClearLeftRandom()
     {
-        int i = 0;
         foreach (Button btn in this.secLeftRandom)
         {
             btn.GetComponent<Image>().sprite = this.randSpritesDisabled;
-            i++;
         }
     }
 
@@ -679,11 +677,11 @@ public class Game52C : MonoBehaviour, GameCentre
 
     /// <summary>
     /// Plays the win animation on the object named exactly like the drawn card, so number must
-    /// match an active bet button such as "112" or OutWinO is null. A positive totalWin also shows
+    /// match an active bet button such as "112" or winPanel is null. A positive totalWin also shows
     /// the win message, switches the play-win panel to its won sprite and plays the win sound. In
     /// every case the second blocker is lifted and the close and info buttons become usable again.
     /// </summary>
-    public void HighlightWonNumber(string number, int totalWin, int s, int d, int t)
+    public void HighlightWonNumber(string number, int totalWin, int singleWin, int doubleWin, int tripleWin)
     {
         this.singleBetWinChips = 0;
 
@@ -691,8 +689,8 @@ public class Game52C : MonoBehaviour, GameCentre
 
         string area = number.Substring(0, 1);
         string grpOInTP = number.Substring(1, 1);
-        GameObject OutWinO = GameObject.Find(number);
-        OutWinO.GetComponent<Animator>().Play("winButton");
+        GameObject winPanel = GameObject.Find(number);
+        winPanel.GetComponent<Animator>().Play("winButton");
 
         this.totalBetWinChips = totalWin;
         if (this.totalBetWinChips > 0)
@@ -702,7 +700,7 @@ public class Game52C : MonoBehaviour, GameCentre
             AudioManager.Instance.PlayEffects(Effects.WIN_JJ);
             StartCoroutine(winHighLight(totalWin, number));
         }
-        if ((bool)this.ButtonBlocker2)
+        if (this.ButtonBlocker2)
         {
             this.ButtonBlocker2.gameObject.SetActive(false);
         }
@@ -730,7 +728,7 @@ public class Game52C : MonoBehaviour, GameCentre
         }
     }
 
-    IEnumerator winHighLight(int seat, string bet)
+    IEnumerator winHighLight(int totalWin, string number)
     {
 
         yield return new WaitForSeconds(4f);
@@ -976,9 +974,9 @@ public class Game52C : MonoBehaviour, GameCentre
         this.infoPanel.GetComponent<InfoPanel>().OnHistoryPressed(useDate);
     }
 
-    public void GameHistoryItemClicked(string a)
+    public void GameHistoryItemClicked(string ticketId)
     {
-        this.infoPanel.GetComponent<InfoPanel>().GHClicked(a);
+        this.infoPanel.GetComponent<InfoPanel>().GHClicked(ticketId);
     }
 
     public void ResetHighlight()
@@ -1016,10 +1014,10 @@ public class Game52C : MonoBehaviour, GameCentre
     /// </summary>
     public void UpdateTimer(int sec)
     {
-        string seconds = Mathf.Floor((sec / 60)).ToString("00");
-        string seconds1 = Mathf.Floor((sec % 60)).ToString("00");
+        string mm = Mathf.Floor((sec / 60)).ToString("00");
+        string ss = Mathf.Floor((sec % 60)).ToString("00");
         //Separate minutes from seconds.
-        txtTimer.text = seconds + ":" + seconds1;//Insert the two into the clock text.
+        txtTimer.text = mm + ":" + ss;//Insert the two into the clock text.
         Timer.Instance.updateImageTimer(sec);
     }
 
@@ -1057,7 +1055,7 @@ public class Game52C : MonoBehaviour, GameCentre
     {
         UIManager.Instance.header.GetComponent<Header>().headerButtonBlocker.SetActive(enabled);
         this.ButtonBlocker.gameObject.SetActive(enabled);
-        if ((bool)this.ButtonBlocker2)
+        if (this.ButtonBlocker2)
         {
             this.ButtonBlocker2.gameObject.SetActive(enabled);
         }
@@ -1072,16 +1070,16 @@ public class Game52C : MonoBehaviour, GameCentre
     /// </summary>
     public void ClrAction(bool timeOver = false)
     {
-        int bal = 0;
+        int totalPoints = 0;
         foreach (Button52C btn in betButtons)
         {
             btn.clear(timeOver);
             if (this.seatBetDict.ContainsKey(btn.seat))
             {
-                bal = bal + this.seatBetDict[btn.seat];
+                totalPoints = totalPoints + this.seatBetDict[btn.seat];
             }
         }
-        if (bal <= 0)
+        if (totalPoints <= 0)
         {
             this.EnablePlayButton(ButtonType.CLEAR, false);
             this.EnablePlayButton(ButtonType.DOUBLE, false);
@@ -1387,7 +1385,6 @@ public class Game52C : MonoBehaviour, GameCentre
             }
 
         }
-        string currentDateTimeSub = System.DateTime.Now.ToString("MM-dd-yyyy hh:mm tt");
         this.UpdateBalance(balance);
     }
 
@@ -1814,7 +1811,6 @@ public class Game52C : MonoBehaviour, GameCentre
             try
             {
                 int betStake = 0;
-                ISFSArray bets = new SFSArray();
 
                 int chipValue_ = this.curChip;
 
@@ -1873,15 +1869,15 @@ public class Game52C : MonoBehaviour, GameCentre
 
         foreach (KeyValuePair<string, int> sbd in this.seatBetDict)
         {
-            ISFSObject seatNo = new SFSObject();
-            ISFSObject od = new SFSObject();
+            ISFSObject seatObj = new SFSObject();
+            ISFSObject gbet = new SFSObject();
             ISFSArray seatArr = new SFSArray();
-            od.PutText("group_id", "FC_GRP1");
-            seatNo.PutText("seat", sbd.Key);
-            seatArr.AddSFSObject(seatNo);
-            od.PutSFSArray("seats", seatArr);
-            od.PutInt("bet", sbd.Value);
-            betArray.AddSFSObject(od);
+            gbet.PutText("group_id", "FC_GRP1");
+            seatObj.PutText("seat", sbd.Key);
+            seatArr.AddSFSObject(seatObj);
+            gbet.PutSFSArray("seats", seatArr);
+            gbet.PutInt("bet", sbd.Value);
+            betArray.AddSFSObject(gbet);
         }
         if (this.groupBetDict.Count > 0)
         {
@@ -1890,25 +1886,25 @@ public class Game52C : MonoBehaviour, GameCentre
             {
                 this.previousGroupBet.Add(sbd.Key, sbd.Value);
                 GroupBtn52C btn = GameObject.Find(sbd.Key).GetComponent<GroupBtn52C>();
-                ISFSObject od = new SFSObject();
+                ISFSObject gbet = new SFSObject();
                 ISFSArray seatArr = new SFSArray();
-                od.PutText("group_id", "FC_GRP" + btn.ConnectButtons.Length);
+                gbet.PutText("group_id", "FC_GRP" + btn.ConnectButtons.Length);
                 foreach (string seat in btn.ConnectButtons)
                 {
-                    ISFSObject seatNo = new SFSObject();
-                    seatNo.PutText("seat", seat);
-                    seatArr.AddSFSObject(seatNo);
+                    ISFSObject seatObj = new SFSObject();
+                    seatObj.PutText("seat", seat);
+                    seatArr.AddSFSObject(seatObj);
                 }
-                od.PutSFSArray("seats", seatArr);
-                od.PutInt("bet", sbd.Value);
-                betArray.AddSFSObject(od);
+                gbet.PutSFSArray("seats", seatArr);
+                gbet.PutInt("bet", sbd.Value);
+                betArray.AddSFSObject(gbet);
             }
         }
-        SFSObject avi = new SFSObject();
-        avi.PutSFSArray("bets", betArray);
-        avi.PutUtfString("cmd", "bet");
+        SFSObject betObj = new SFSObject();
+        betObj.PutSFSArray("bets", betArray);
+        betObj.PutUtfString("cmd", "bet");
 
-        Aptitude.SFSConnect.Instance.SendExtensionRequest("PRINTER_BET", avi);
+        Aptitude.SFSConnect.Instance.SendExtensionRequest("PRINTER_BET", betObj);
     }
 
     /// <summary>
@@ -1931,11 +1927,11 @@ public class Game52C : MonoBehaviour, GameCentre
                     UpdateChipsOnSeat(seatNo, 0);
                 }
             }
-            ISFSObject avi = new SFSObject();
-            avi.PutSFSArray("bets", betArray);
-            avi.PutInt("section", section);
-            avi.PutInt("tab_index", tripleBetTabIndex);
-            avi.PutUtfString("cmd", "randomBet");
+            ISFSObject payload = new SFSObject();
+            payload.PutSFSArray("bets", betArray);
+            payload.PutInt("section", section);
+            payload.PutInt("tab_index", tripleBetTabIndex);
+            payload.PutUtfString("cmd", "randomBet");
 
             Aptitude.GameController.Instance.balance += prevRandBets;
             this.inPlay -= prevRandBets;
@@ -2005,9 +2001,9 @@ public class Game52C : MonoBehaviour, GameCentre
         if (this.gameState == GameState.COUNTDOWN)
         {
 
-            ISFSObject avi = new SFSObject();
+            ISFSObject payload = new SFSObject();
 
-            avi.PutUtfString("cmd", "clear");
+            payload.PutUtfString("cmd", "clear");
 
             if (betClr)
             {
@@ -2037,10 +2033,10 @@ public class Game52C : MonoBehaviour, GameCentre
     /// </summary>
     public void SendClearSingleBetRequest(int lastBet, string seat, bool Group = false)
     {
-        SFSObject avi = new SFSObject();
-        avi.PutText("seatno", seat);
-        avi.PutInt("lastbet", lastBet);
-        avi.PutUtfString("cmd", "clrsb");
+        SFSObject payload = new SFSObject();
+        payload.PutText("seatno", seat);
+        payload.PutInt("lastbet", lastBet);
+        payload.PutUtfString("cmd", "clrsb");
 
         Aptitude.GameController.Instance.balance += lastBet;
         this.inPlay -= lastBet;
@@ -2075,9 +2071,9 @@ public class Game52C : MonoBehaviour, GameCentre
     /// </summary>
     public void SendUndoGroupBetRequest(ISFSArray betArray)
     {
-        SFSObject avi = new SFSObject();
-        avi.PutSFSArray("undobets", betArray);
-        avi.PutUtfString("cmd", "clrmb");
+        SFSObject payload = new SFSObject();
+        payload.PutSFSArray("undobets", betArray);
+        payload.PutUtfString("cmd", "clrmb");
 
         int currNetChips;
         int amt = 0;
@@ -2126,8 +2122,8 @@ public class Game52C : MonoBehaviour, GameCentre
             {
                 ValidateDoubleBet();
 
-                SFSObject avi = new SFSObject();
-                avi.PutUtfString("cmd", "double");
+                SFSObject payload = new SFSObject();
+                payload.PutUtfString("cmd", "double");
 
                 int chipsRequired = 0;
                 // which wagers we can actually double
@@ -2221,17 +2217,17 @@ public class Game52C : MonoBehaviour, GameCentre
     /// </summary>
     bool isGroupKey(string key)
     {
-        bool worked = false;
+        bool isGrp = false;
         if (key == "AK" || key == "AQ" || key == "AJ" || key == "AH" ||
             key == "AD" || key == "AC" || key == "AS" || key == "AA")
         {
-            worked = true;
+            isGrp = true;
         }
         else
         {
-            worked = false;
+            isGrp = false;
         }
-        return worked;
+        return isGrp;
     }
 
     /// <summary>
@@ -2365,7 +2361,7 @@ public class Game52C : MonoBehaviour, GameCentre
         }
         foreach (string seatNo in seatList)
         {
-            int chipValue_ = this.curChip * 1;
+            int chipValue_ = this.curChip;
             try
             {
                 this.ValidateSingleBet(chipValue_, seatNo);
@@ -2385,7 +2381,7 @@ public class Game52C : MonoBehaviour, GameCentre
     /// </summary>
     public void ValidateMultiBet(int section, bool row, int tab, string name)
     {
-        int multiBetTotalChips = this.curChip * 10;
+        int multiBetTotalChips;
         string currSeat = null;
         if (row)
         {
@@ -2396,7 +2392,7 @@ public class Game52C : MonoBehaviour, GameCentre
                 {
                     throw new NotEnoughCoinsException();
                 }
-                currSeat = i.ToString() + "" + tab;
+                currSeat = i.ToString() + tab;
 
                 try
                 {
@@ -2418,7 +2414,7 @@ public class Game52C : MonoBehaviour, GameCentre
                 {
                     throw new NotEnoughCoinsException();
                 }
-                currSeat = tab + "" + i.ToString();
+                currSeat = tab + i.ToString();
                 try
                 {
                     this.ValidateSingleBet(this.curChip, currSeat);
@@ -2442,48 +2438,48 @@ public class Game52C : MonoBehaviour, GameCentre
     {
         List<string> seatList = null;
         List<string> seatNoArray = new List<string>();
-        int s_ = 0;
-        int f_ = 0;
+        int startIndex = 0;
+        int endIndex = 0;
         if (section == 1)
         {
-            s_ = 0;
-            f_ = Aptitude.GameController.Instance.section1Slots.Count;
+            startIndex = 0;
+            endIndex = Aptitude.GameController.Instance.section1Slots.Count;
             seatList = new List<string>(Aptitude.GameController.Instance.section1Slots);
         }
         else if (section == 2)
         {
-            s_ = 0;
-            f_ = Aptitude.GameController.Instance.section2Slots.Count;
+            startIndex = 0;
+            endIndex = Aptitude.GameController.Instance.section2Slots.Count;
             seatList = new List<string>(Aptitude.GameController.Instance.section2Slots);
         }
         else if (section == 3)
         {
-            s_ = Aptitude.GameController.Instance.tripleBetTabIndex * 100;
-            f_ = (Aptitude.GameController.Instance.tripleBetTabIndex + 1) * 100;
+            startIndex = Aptitude.GameController.Instance.tripleBetTabIndex * 100;
+            endIndex = (Aptitude.GameController.Instance.tripleBetTabIndex + 1) * 100;
             seatList = new List<string>();
 
-            for (int i = s_; i < f_; i++)
+            for (int i = startIndex; i < endIndex; i++)
             {
-                seatList.Add(Aptitude.GameController.Instance.section3Slots[i].ToString());
+                seatList.Add(Aptitude.GameController.Instance.section3Slots[i]);
 
             }
         }
         else if (section == 4)
         {
-            s_ = 0;
-            f_ = Aptitude.GameController.Instance.section4Slots.Count;
+            startIndex = 0;
+            endIndex = Aptitude.GameController.Instance.section4Slots.Count;
             seatList = new List<string>(Aptitude.GameController.Instance.section4Slots);
         }
         else if (section == 5)
         {
-            s_ = 0;
-            f_ = Aptitude.GameController.Instance.section5Slots.Count;
+            startIndex = 0;
+            endIndex = Aptitude.GameController.Instance.section5Slots.Count;
             seatList = new List<string>(Aptitude.GameController.Instance.section5Slots);
         }
         else if (section == 6)
         {
-            s_ = 0;
-            f_ = Aptitude.GameController.Instance.section6Slots.Count;
+            startIndex = 0;
+            endIndex = Aptitude.GameController.Instance.section6Slots.Count;
             seatList = new List<string>(Aptitude.GameController.Instance.section6Slots);
         }
 
@@ -2507,7 +2503,6 @@ public class Game52C : MonoBehaviour, GameCentre
         }
         int proposedAddBet = 0;
         int betCounter = 0;
-        ISFSArray betArray = new SFSArray();
 
         foreach (string seatNo_ in seatNoArray)
         {
@@ -2598,19 +2593,18 @@ public class Game52C : MonoBehaviour, GameCentre
         this.UpdateInPlayChips(betInplay);
 
         this.seatBetDict[seatNo] = amtStake;
-        int length_ = seatNo.Length;
-        if (length_ == 3)
+        if (seatNo.Length == 3)
         {
             String str = System.Convert.ToString(Math.Floor((Convert.ToInt32(seatNo) / 100f)) * 100);
-            int lastDigit = Convert.ToInt32(seatNo.Substring(0, 1));
+            int tab = Convert.ToInt32(seatNo.Substring(0, 1));
 
             tripleNumberPanelSwitch tpanel = GameObject.Find("RightPanel").GetComponent<tripleNumberPanelSwitch>();
-            GameObject tObject = tpanel.GetTabById(lastDigit);
+            GameObject tObject = tpanel.GetTabById(tab);
             UISetup tScript = tObject.transform.Find("InnerFrame/" + seatNo).GetComponent<UISetup>();
 
             tScript.valueUpdates(amtStake, false);
         }
-        else if ((bool)GameObject.Find(seatNo).GetComponent<UISetup>())
+        else if (GameObject.Find(seatNo).GetComponent<UISetup>())
         {
             UISetup script = GameObject.Find(seatNo).GetComponent<UISetup>();
             script.valueUpdates(amtStake, false);
@@ -2666,9 +2660,7 @@ public class Game52C : MonoBehaviour, GameCentre
 
     string gameTypeID()
     {
-        string g_id_ = string.Empty;
-        g_id_ = "FC";
-        return g_id_;
+        return "FC";
     }
 
     /// <summary>
@@ -2751,56 +2743,56 @@ public class Game52C : MonoBehaviour, GameCentre
     {
         int proposedAddChips_ = 0;
         ISFSArray betArray = new SFSArray();
-        int prevReqBets = 0;
+        int prevRandBets = 0;
         try
         {
             this.ValidateRandBet(section, chip);
 
             List<string> seatList = null;
             List<string> seatNoArray = new List<string>();
-            int s_ = 0;
-            int f_ = 0;
+            int startIndex = 0;
+            int endIndex = 0;
             if (section == 1)
             {
-                s_ = 0;
-                f_ = Aptitude.GameController.Instance.section1Slots.Count;
+                startIndex = 0;
+                endIndex = Aptitude.GameController.Instance.section1Slots.Count;
                 seatList = new List<string>(Aptitude.GameController.Instance.section1Slots);
 
             }
             else if (section == 2)
             {
-                s_ = 0;
-                f_ = Aptitude.GameController.Instance.section2Slots.Count;
+                startIndex = 0;
+                endIndex = Aptitude.GameController.Instance.section2Slots.Count;
                 seatList = new List<string>(Aptitude.GameController.Instance.section2Slots);
             }
             else if (section == 3)
             {
 
-                s_ = Aptitude.GameController.Instance.tripleBetTabIndex * 100;
-                f_ = (Aptitude.GameController.Instance.tripleBetTabIndex + 1) * 100;
+                startIndex = Aptitude.GameController.Instance.tripleBetTabIndex * 100;
+                endIndex = (Aptitude.GameController.Instance.tripleBetTabIndex + 1) * 100;
                 seatList = new List<string>();
 
-                for (int i = s_; i < f_; i++)
+                for (int i = startIndex; i < endIndex; i++)
                 {
                     seatList.Add(Aptitude.GameController.Instance.section3Slots[i]);
                 }
             }
             else if (section == 4)
             {
-                s_ = 0;
-                f_ = Aptitude.GameController.Instance.section4Slots.Count;
+                startIndex = 0;
+                endIndex = Aptitude.GameController.Instance.section4Slots.Count;
                 seatList = new List<string>(Aptitude.GameController.Instance.section4Slots);
             }
             else if (section == 5)
             {
-                s_ = 0;
-                f_ = Aptitude.GameController.Instance.section5Slots.Count;
+                startIndex = 0;
+                endIndex = Aptitude.GameController.Instance.section5Slots.Count;
                 seatList = new List<string>(Aptitude.GameController.Instance.section5Slots);
             }
             else if (section == 6)
             {
-                s_ = 0;
-                f_ = Aptitude.GameController.Instance.section6Slots.Count;
+                startIndex = 0;
+                endIndex = Aptitude.GameController.Instance.section6Slots.Count;
                 seatList = new List<string>(Aptitude.GameController.Instance.section6Slots);
             }
 
@@ -2809,7 +2801,7 @@ public class Game52C : MonoBehaviour, GameCentre
             {
                 if (this.seatBetDict.ContainsKey(seatNo))
                 {
-                    prevReqBets += this.seatBetDict[seatNo];
+                    prevRandBets += this.seatBetDict[seatNo];
                     prevBetSeatList.Add(seatNo);
                 }
             }
@@ -2824,7 +2816,7 @@ public class Game52C : MonoBehaviour, GameCentre
             foreach (string seatNo_ in seatNoArray)
             {
                 proposedAddChips_ = proposedAddChips_ + this.curChip;
-                if (proposedAddChips_ <= Aptitude.GameController.Instance.balance + prevReqBets)
+                if (proposedAddChips_ <= Aptitude.GameController.Instance.balance + prevRandBets)
                 {
                     ISFSObject bets_ = new SFSObject();
                     bets_.PutText("seat", seatNo_);
@@ -2832,7 +2824,7 @@ public class Game52C : MonoBehaviour, GameCentre
                     betArray.AddSFSObject(bets_);
                 }
             }
-            this.SendRandomBetRequest(section, betArray, Aptitude.GameController.Instance.tripleBetTabIndex, prevReqBets, prevBetSeatList, proposedAddChips_, prevReqBets);
+            this.SendRandomBetRequest(section, betArray, Aptitude.GameController.Instance.tripleBetTabIndex, prevRandBets, prevBetSeatList, proposedAddChips_, prevRandBets);
         }
         catch (Exception e)
         {
@@ -2865,7 +2857,7 @@ public class Game52C : MonoBehaviour, GameCentre
     /// </summary>
     private void revertUISelectionSystem(string seatNo)
     {
-        if ((bool)GameObject.Find(seatNo).GetComponent<UISetup>())
+        if (GameObject.Find(seatNo).GetComponent<UISetup>())
         {
             UISetup script = GameObject.Find(seatNo).GetComponent<UISetup>();
             script.clear();
@@ -2923,7 +2915,7 @@ public class Game52C : MonoBehaviour, GameCentre
     /// </summary>
     private void OnUndo(string seatNo, int chip)
     {
-        if ((bool)GameObject.Find(seatNo).GetComponent<Button52C>())
+        if (GameObject.Find(seatNo).GetComponent<Button52C>())
         {
             Button52C script = GameObject.Find(seatNo).GetComponent<Button52C>();
             script.OnUndo(chip);
@@ -2938,7 +2930,7 @@ public class Game52C : MonoBehaviour, GameCentre
     {
         this.EnableWinLabel(false);
         this.SwitchSpritePlayWin(false);
-        if ((bool)GameObject.Find(seatNo).GetComponent<Button52C>())
+        if (GameObject.Find(seatNo).GetComponent<Button52C>())
         {
             Button52C script = GameObject.Find(seatNo).GetComponent<Button52C>();
             script.valueUpdates(chip, false);
@@ -2965,15 +2957,15 @@ public class Game52C : MonoBehaviour, GameCentre
 
         this.UpdateResult(string.Empty);
 
-        string cardValue_ = luckyNo.Substring(1, 1);
-        int cardValue = int.Parse(cardValue_.ToString());
+        string digits_ = luckyNo.Substring(1, 1);
+        int cardValue = int.Parse(digits_);
         if (luckyNo.Length == 3)
         {
-            cardValue_ = luckyNo.Substring(1, 2);
-            cardValue = int.Parse(cardValue_.ToString());
+            digits_ = luckyNo.Substring(1, 2);
+            cardValue = int.Parse(digits_);
         }
-        cardValue_ = luckyNo.Substring(0, 1);
-        int cardSuit = int.Parse(cardValue_.ToString());
+        digits_ = luckyNo.Substring(0, 1);
+        int cardSuit = int.Parse(digits_);
 
         this.spinScriptCS0.temp = cardValue;
         this.spinScriptCS1.temp = cardSuit;
@@ -3042,13 +3034,13 @@ public class Game52C : MonoBehaviour, GameCentre
     }
 
     /// <summary>
-    /// Shows the result three seconds later through resJJ.
+    /// Shows the result three seconds later through RevealResult.
     /// </summary>
     private void showResultTxt(string number, int totalWon)
     {
-        StartCoroutine(resJJ(number));
+        StartCoroutine(RevealResult(number));
     }
-    IEnumerator resJJ(string number)
+    IEnumerator RevealResult(string number)
     {
         yield return new WaitForSeconds(3.0f);
         this.UpdateResult(number);
