@@ -184,12 +184,12 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 	/// test false in that case.
 	/// </summary>
 	public Transform GetResult() {
-		Transform toRev = null;
+		Transform result = null;
 		if (Result)
 		{
-			toRev = Result.transform;
+			result = Result.transform;
 		}
-		return toRev;
+		return result;
 	}
 
 	/// <summary>
@@ -278,27 +278,27 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 	{
 		if (Input.GetKeyUp(KeyCode.LeftArrow))
 		{
-			Selectable ss = EventSystem.current.currentSelectedGameObject.GetComponent<Selectable>().FindSelectableOnLeft();
-			if (ss != null && ss.GetComponent<ButtonSC>())
-				ss.GetComponent<ButtonSC>().numberSelection();
+			Selectable leftSelectable = EventSystem.current.currentSelectedGameObject.GetComponent<Selectable>().FindSelectableOnLeft();
+			if (leftSelectable != null && leftSelectable.GetComponent<ButtonSC>())
+				leftSelectable.GetComponent<ButtonSC>().numberSelection();
 		}
 		else if (Input.GetKeyUp(KeyCode.RightArrow))
 		{
-			Selectable ss = EventSystem.current.currentSelectedGameObject.GetComponent<Selectable>().FindSelectableOnRight();
-			if (ss != null && ss.GetComponent<ButtonSC>())
-				ss.GetComponent<ButtonSC>().numberSelection();
+			Selectable rightSelectable = EventSystem.current.currentSelectedGameObject.GetComponent<Selectable>().FindSelectableOnRight();
+			if (rightSelectable != null && rightSelectable.GetComponent<ButtonSC>())
+				rightSelectable.GetComponent<ButtonSC>().numberSelection();
 		}
 		else if (Input.GetKeyUp(KeyCode.UpArrow))
 		{
-			Selectable ss = EventSystem.current.currentSelectedGameObject.GetComponent<Selectable>().FindSelectableOnUp();
-			if (ss != null && ss.GetComponent<ButtonSC>())
-				ss.GetComponent<ButtonSC>().numberSelection();
+			Selectable upSelectable = EventSystem.current.currentSelectedGameObject.GetComponent<Selectable>().FindSelectableOnUp();
+			if (upSelectable != null && upSelectable.GetComponent<ButtonSC>())
+				upSelectable.GetComponent<ButtonSC>().numberSelection();
 		}
 		else if (Input.GetKeyUp(KeyCode.DownArrow))
 		{
-			Selectable ss = EventSystem.current.currentSelectedGameObject.GetComponent<Selectable>().FindSelectableOnDown();
-			if (ss != null && ss.GetComponent<ButtonSC>())
-				ss.GetComponent<ButtonSC>().numberSelection();
+			Selectable downSelectable = EventSystem.current.currentSelectedGameObject.GetComponent<Selectable>().FindSelectableOnDown();
+			if (downSelectable != null && downSelectable.GetComponent<ButtonSC>())
+				downSelectable.GetComponent<ButtonSC>().numberSelection();
 		}
 		else if (Input.GetKeyUp(KeyCode.C))
 		{
@@ -551,25 +551,25 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 	/// </summary>
 	public void RandBet(int section, int randomChip) {
 		AudioManager.Instance.PlayMusic(Music.BUTTON);
-		RandomBet response = GenRandomBet(section, randomChip, OnError);
-		bool genBet = false;
-		bool showWarning = false;
-		switch (response)
+		RandomBet randomBetResult = GenRandomBet(section, randomChip, OnError);
+		bool isBet = false;
+		bool isPartialBet = false;
+		switch (randomBetResult)
 		{
 		case RandomBet.FULL:
-			genBet = true;
+			isBet = true;
 			break;
 		case RandomBet.PARTIAL:
-			genBet = true;
-			showWarning = true;
+			isBet = true;
+			isPartialBet = true;
 			break;
 		case RandomBet.NONE:
-			genBet = false;
+			isBet = false;
 			break;
 		default:
 			break;
 		}
-		if (!genBet || showWarning)
+		if (!isBet || isPartialBet)
 		{
 			Debug.Log("show warning");
 			UpdateStatusMsg(Constants.NOT_ENOUGH_POINTS);
@@ -627,16 +627,16 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 	/// status message and the win dialog, delayed 4 seconds, occur only when totalWin is above
 	/// zero. The close and info buttons that DisableUI turned off are enabled again here.
 	/// </summary>
-	public void HighlightWonNumber(string number, int totalWin, int s, int d, int t)
+	public void HighlightWonNumber(string number, int totalWin, int singleWin, int doubleWin, int tripleWin)
 	{
 		// singleBetWinChips is reset to 0 here and never set in this class, so the normal win
 		// dialog shows 0 in that field.
 		singleBetWinChips = 0;
 		totalBetWinChips = 0;
 		string outer = number.Substring(0, 1);
-		string inner = number.Substring(1, 1);
-		GameObject seatB = GameObject.Find(outer + inner);
-		seatB.transform.GetChild(1).GetComponent<SpriteChangeJJ>().PlayAnimation();
+		string mid = number.Substring(1, 1);
+		GameObject wonSeat = GameObject.Find(outer + mid);
+		wonSeat.transform.GetChild(1).GetComponent<SpriteChangeJJ>().PlayAnimation();
 		totalBetWinChips = totalWin;
 		if (totalBetWinChips > 0)
 		{
@@ -678,7 +678,7 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 		}
 	}
 
-	private IEnumerator winHighLight(int seat,string bet)
+	private IEnumerator winHighLight(int totalWin, string number)
 	{
 		yield return new WaitForSeconds(4f);
 		ShowWinDialog();
@@ -933,9 +933,9 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 		infoPanel.GetComponent<InfoPanel>().OnHistoryPressed(useDate);
 	}
 
-	public void GameHistoryItemClicked(string a)
+	public void GameHistoryItemClicked(string ticketId)
 	{
-		infoPanel.GetComponent<InfoPanel>().GHClicked(a);
+		infoPanel.GetComponent<InfoPanel>().GHClicked(ticketId);
 	}
 
 	public void ResetHighlight()
@@ -1132,10 +1132,10 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 			if (i == 0)
 			{
 				Debug.Log(lucky + " lucky");
-				int temp = Convert.ToInt32(lucky.Substring(0, 1));
-				int temp1 = Convert.ToInt32(lucky.Substring(1, 1));
-				spinScriptCS0.temp = temp;
-				spinScriptCS1.temp = temp1;
+				int cardValue = Convert.ToInt32(lucky.Substring(0, 1));
+				int cardSuite = Convert.ToInt32(lucky.Substring(1, 1));
+				spinScriptCS0.temp = cardValue;
+				spinScriptCS1.temp = cardSuite;
 				spinScriptCS0.startRotationImmediate(lucky.Substring(0, 1), 1);
 				spinScriptCS1.startRotationImmediate(lucky.Substring(1, 1), 2);
 			}
@@ -1868,34 +1868,34 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 		Debug.Log(seatBetDict.Count + " seat bet count");
 		foreach (KeyValuePair<string, int> keyPairVar in seatBetDict)
 		{
-			ISFSObject bet1 = new SFSObject();
-			ISFSObject bet3 = new SFSObject();
+			ISFSObject seatObj = new SFSObject();
+			ISFSObject seatBet = new SFSObject();
 			ISFSArray seatarray = new SFSArray();
 			Debug.Log(keyPairVar.Key + " seatBet");
-			bet3.PutText("group_id", "SC_GRP1");
-			bet1.PutText("seat", keyPairVar.Key);
-			seatarray.AddSFSObject(bet1);
-			bet3.PutSFSArray("seats", seatarray);
-			bet3.PutInt("bet", keyPairVar.Value);
-			dt.AddSFSObject(bet3);
+			seatBet.PutText("group_id", "SC_GRP1");
+			seatObj.PutText("seat", keyPairVar.Key);
+			seatarray.AddSFSObject(seatObj);
+			seatBet.PutSFSArray("seats", seatarray);
+			seatBet.PutInt("bet", keyPairVar.Value);
+			dt.AddSFSObject(seatBet);
 		}
 		if (groupBetDict.Count > 0)
 		{
 			foreach (KeyValuePair<string, int> keyPairVar in groupBetDict)
 			{
 				GroupButtonSC script = GameObject.Find(keyPairVar.Key).GetComponent<GroupButtonSC>();
-				ISFSObject bet2 = new SFSObject();
+				ISFSObject groupBet = new SFSObject();
 				ISFSArray seatarray = new SFSArray();
-				bet2.PutText("group_id", "SC_GRP" + script.ConnectButtons.Length);
+				groupBet.PutText("group_id", "SC_GRP" + script.ConnectButtons.Length);
 				foreach (var seat in script.ConnectButtons)
 				{
-					ISFSObject bet1 = new SFSObject();
-					bet1.PutText("seat", seat);
-					seatarray.AddSFSObject(bet1);
+					ISFSObject seatObj = new SFSObject();
+					seatObj.PutText("seat", seat);
+					seatarray.AddSFSObject(seatObj);
 				}
-				bet2.PutSFSArray("seats", seatarray);
-				bet2.PutInt("bet", keyPairVar.Value);
-				dt.AddSFSObject(bet2);
+				groupBet.PutSFSArray("seats", seatarray);
+				groupBet.PutInt("bet", keyPairVar.Value);
+				dt.AddSFSObject(groupBet);
 			}
 		}
 
@@ -2360,7 +2360,7 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 	public void ValidateRandBet(int section, int randBetChip)
 	{
 		List<string> slotsArray = null;
-		List<string> countIndex = new List<string>();
+		List<string> pickedSlots = new List<string>();
 		int startIndex = 0;
 		int endIndex = 0;
 
@@ -2421,7 +2421,7 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 		{
 			int random = UnityEngine.Random.Range(0, slotsArray.Count);
 			string slotId = slotsArray[random];
-			countIndex.Add(slotId);
+			pickedSlots.Add(slotId);
 			slotsArray.Remove(slotId);
 
 		}
@@ -2429,7 +2429,7 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 		int reqChips = 0;
 
 
-		foreach (string indexSlotId in countIndex)
+		foreach (string indexSlotId in pickedSlots)
 		{
 			#region REQ_CHIPS
 			reqChips = reqChips + curChip;
@@ -2453,13 +2453,13 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 	public void ValidateDoubleBet()
 	{
 		int chipsSum = 0;
-		List<string> seatToRevert = new List<string>();
+		List<string> doubleSeatList = new List<string>();
 		foreach (KeyValuePair<string, int> keyVal in seatBetDict)
 		{
 			chipsSum = chipsSum + keyVal.Value;
 			if (chipsSum <= GameController.Instance.balance)
 			{
-				seatToRevert.Add(keyVal.Key);
+				doubleSeatList.Add(keyVal.Key);
 			}
 		}
 
@@ -2468,11 +2468,11 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 			chipsSum = chipsSum + keyVal.Value;
 			if (chipsSum <= GameController.Instance.balance)
 			{
-				seatToRevert.Add(keyVal.Key);
+				doubleSeatList.Add(keyVal.Key);
 			}
 		}
 
-		if (seatToRevert.Count <= 0)
+		if (doubleSeatList.Count <= 0)
 		{
 			throw new NotEnoughCoinsException();
 		}
@@ -2484,28 +2484,28 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 	/// </summary>
 	public void ValidateRebet()
 	{
-		int totalPreb = 0;
-		int totalPrevB = 0;
+		int currBetTotalAmt = 0;
+		int prevBetTotal = 0;
 		foreach (KeyValuePair<string, int> itemSeat in seatBetDict)
 		{
-			totalPreb += itemSeat.Value;
+			currBetTotalAmt += itemSeat.Value;
 
 		}
 		foreach (KeyValuePair<string, int> itemSeat in previousBet)
 		{
-			totalPrevB += itemSeat.Value;
+			prevBetTotal += itemSeat.Value;
 		}
 
 		foreach (KeyValuePair<string, int> itemSeat in groupBetDict)
 		{
-			totalPreb += itemSeat.Value;
+			currBetTotalAmt += itemSeat.Value;
 
 		}
 		foreach (KeyValuePair<string, int> itemSeat in previousGroupBet)
 		{
-			totalPrevB += itemSeat.Value;
+			prevBetTotal += itemSeat.Value;
 		}
-		if (totalPrevB > GameController.Instance.balance + totalPreb)
+		if (prevBetTotal > GameController.Instance.balance + currBetTotalAmt)
 		{
 			throw new NotEnoughCoinsException();
 		}
@@ -2711,7 +2711,7 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 		{
 			ValidateRandBet(section, chip);
 			List<string> slotsArray = null;
-			List<string> countIndex = new List<string>();
+			List<string> pickedSlots = new List<string>();
 			int startIndex = 0;
 			int endIndex = 0;
 
@@ -2775,12 +2775,12 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 			{
 				int random = UnityEngine.Random.Range(0, slotsArray.Count);
 				string slotId = slotsArray[random];
-				countIndex.Add(slotId);
+				pickedSlots.Add(slotId);
 				slotsArray.Remove(slotId);
 			}
 
 
-			foreach (string indexSlotId in countIndex)
+			foreach (string indexSlotId in pickedSlots)
 			{
 				#region REQ_CHIPS
 				reqChips = reqChips + curChip;
@@ -2870,13 +2870,13 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 		SwitchSpritePlayWin(false);
 		if (GameObject.Find(seatNo).GetComponent<ButtonSC>())
 		{
-			ButtonSC s = GameObject.Find(seatNo).GetComponent<ButtonSC>();
-			s.valueUpdates(chip, false);
+			ButtonSC buttonScript = GameObject.Find(seatNo).GetComponent<ButtonSC>();
+			buttonScript.valueUpdates(chip, false);
 		}
 		else if ((GameObject.Find(seatNo).GetComponent<GroupButtonSC>()))
 		{
-			GroupButtonSC t = GameObject.Find(seatNo).GetComponent<GroupButtonSC>();
-			t.valueUpdates(chip, false);
+			GroupButtonSC gButtonScript = GameObject.Find(seatNo).GetComponent<GroupButtonSC>();
+			gButtonScript.valueUpdates(chip, false);
 		}
 	}
 	#endregion
@@ -2995,14 +2995,14 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 	}
 
 	/// <summary>
-	/// totalWon is not used; the card appears 3 seconds after this call through resJJ.
+	/// totalWon is not used; the card appears 3 seconds after this call through RevealResult.
 	/// </summary>
 	private void showResultTxt(string number, int totalWon)
 	{
-		StartCoroutine(resJJ(number));
+		StartCoroutine(RevealResult(number));
 	}
 
-	private IEnumerator resJJ(string number)
+	private IEnumerator RevealResult(string number)
 	{
 		yield return new WaitForSeconds(3f);
 		UpdateResult(number);
