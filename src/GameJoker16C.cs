@@ -605,11 +605,9 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 	/// </summary>
 	public void OnClearLeftRandom()
 	{
-		int i = 0;
 		foreach (UnityEngine.UI.Button secBetRandomButton in secLeftRandom)
 		{
 			secBetRandomButton.GetComponent<Image>().sprite = randSpritesDisabled;
-			i++;
 		}
 	}
 
@@ -619,7 +617,7 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 	/// </summary>
 	public GameObject GetSeatBySeatNo(string seatNo)
 	{
-		return (GameObject)GameObject.Find(seatNo);
+		return GameObject.Find(seatNo);
 	}
 
 	/// <summary>
@@ -2226,7 +2224,6 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 					UpdateChipsOnSeat(prevSeat, 0);
 				}
 
-				groupPrevSeats = new List<string>();
 				foreach (KeyValuePair<string, int> itemSeat in groupBetDict)
 				{
 					totalPrevChips += itemSeat.Value;
@@ -2302,7 +2299,7 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 	/// </summary>
 	public void ValidateMultiBet(int section, bool row, int tab, string name)
 	{
-		int totalAmount = curChip * 10;
+		int totalAmount;
 
 		string seat = null;
 		if (row)
@@ -2384,7 +2381,7 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 			slotsArray = new List<string>();
 			for (int i = startIndex; i < endIndex; i++)
 			{
-				slotsArray.Add(GameController.Instance.section3Slots[i].ToString());
+				slotsArray.Add(GameController.Instance.section3Slots[i]);
 			}
 		}
 		else if (section == 4)
@@ -2527,8 +2524,7 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 		UpdateInPlayChips(betInplay);
 		seatBetDict[seat] = chips;
 
-		int seatLen = seat.Length;
-		if (seatLen == 3)
+		if (seat.Length == 3)
 		{
 			int tID = Convert.ToInt32(seat.Substring(0, 1));
 
@@ -2619,11 +2615,7 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 
 	private string gameTypeID()
 	{
-		string HID = string.Empty;
-
-		HID = "SC";
-
-		return HID;
+		return "SC";
 	}
 
 	public void ShowSpinHistory()
@@ -2896,11 +2888,9 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 		wheel.GetComponent<WheelSC>().CancelTweens();
 		Debug.Log(luckyNo + " : lucky number");
 		string outer = luckyNo.Substring(0, 1);
-		int outerIndex = (int.Parse(outer.ToString()));
-		outer = luckyNo.Substring(1, 1);
-		int midIndex = (int.Parse(outer.ToString()));
-		outer = luckyNo.Substring(1, 1);
-		int innerIndex = (int.Parse(outer.ToString()));
+		int outerIndex = int.Parse(outer);
+		string mid = luckyNo.Substring(1, 1);
+		int midIndex = int.Parse(mid);
 		AudioManager.Instance.wheelSpinSound.Play();
 		UpdateResult(string.Empty);
 		switch (outerIndex)
