@@ -2428,9 +2428,7 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 
 		foreach (string indexSlotId in pickedSlots)
 		{
-			#region REQ_CHIPS
 			reqChips = reqChips + curChip;
-			#endregion
 			if (reqChips <= GameController.Instance.balance + alreadyProBets)
 			{
 				count = count + 1;
@@ -2774,9 +2772,7 @@ public class GameJoker16C : MonoBehaviour, GameCentre
 
 			foreach (string indexSlotId in pickedSlots)
 			{
-				#region REQ_CHIPS
 				reqChips = reqChips + curChip;
-				#endregion
 				if (reqChips <= GameController.Instance.balance + alreadyProBets)
 				{
 					ISFSObject bt = new SFSObject();
