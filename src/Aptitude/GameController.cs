@@ -305,7 +305,7 @@ namespace Aptitude
 
                         Debug.Log(DateTime.Now + " spwan request end");
 
-                        int gameWinAmt = 0;
+                        int powerSpinValue = 0;
 
                         int userId = dt.GetInt("id");
                         User user = SFSConnect.Instance.GetUserById(userId);
@@ -325,17 +325,17 @@ namespace Aptitude
                         ISFSArray prizeChips = dt.GetSFSArray("prize_chips");
                         if (prizeChips != null && prizeChips.Count > 0)
                         {
-                            int chips = 0;
-                            int savedSec = 0;
+                            int prize = 0;
+                            int section = 0;
                             foreach (SFSObject obj in prizeChips)
                             {
-                                chips = obj.GetInt("prize");
-                                savedSec = obj.GetInt("section");
+                                prize = obj.GetInt("prize");
+                                section = obj.GetInt("section");
                                 // The first prize value seen for a section is kept. Later "init"
                                 // replies never replace an existing entry.
-                                if (!betPriceMap.ContainsKey(savedSec))
+                                if (!betPriceMap.ContainsKey(section))
                                 {
-                                    betPriceMap.Add(savedSec, chips);
+                                    betPriceMap.Add(section, prize);
                                 }
                             }
                         }
@@ -357,34 +357,34 @@ namespace Aptitude
                             // "TC" + 456. With an odd length the longer half comes second: 12345
                             // becomes 12 + "TC" + 345. Any game type not listed here keeps the
                             // plain number.
-                            int x = spinID.Length / 2;
-                            string n1 = spinID.Substring(0, x);
-                            string n2 = spinID.Substring(x, spinID.Length - x);
+                            int mid = spinID.Length / 2;
+                            string firstHalf = spinID.Substring(0, mid);
+                            string secondHalf = spinID.Substring(mid, spinID.Length - mid);
                             switch (UIManager.Instance.gameType)
                             {
                                 case UIManager.GameType.JEETO:
-                                    spinID = n1 + "TC" + n2;
+                                    spinID = firstHalf + "TC" + secondHalf;
                                     break;
                                 case UIManager.GameType.GameS2W_P:
-                                    spinID = n1 + "SW" + n2;
+                                    spinID = firstHalf + "SW" + secondHalf;
                                     break;
                                 case UIManager.GameType.DOUBLE_CHANCE_P:
-                                    spinID = n1 + "DC" + n2;
+                                    spinID = firstHalf + "DC" + secondHalf;
                                     break;
                                 case UIManager.GameType.GameJJ:
-                                    spinID = n1 + "JJ" + n2;
+                                    spinID = firstHalf + "JJ" + secondHalf;
                                     break;
                                 case UIManager.GameType.GameJJ16C:
-                                    spinID = n1 + "SC" + n2;
+                                    spinID = firstHalf + "SC" + secondHalf;
                                     break;
                                 case UIManager.GameType.GameJJ52C:
-                                    spinID = n1 + "FC" + n2;
+                                    spinID = firstHalf + "FC" + secondHalf;
                                     break;
                                 case UIManager.GameType.RT1:
-                                    spinID = n1 + "RT" + n2;
+                                    spinID = firstHalf + "RT" + secondHalf;
                                     break;
                                 case UIManager.GameType.AB1:
-                                    spinID = n1 + "AB" + n2;
+                                    spinID = firstHalf + "AB" + secondHalf;
                                     break;
 
                             }
@@ -397,13 +397,13 @@ namespace Aptitude
 
 
                         List<SpinHistory> spinHistory = new List<SpinHistory>();
-                        ISFSArray seats = dt.GetSFSArray("result");
+                        ISFSArray spinResults = dt.GetSFSArray("result");
                         // "result" must be present; a null array here throws, and the reply is
                         // dropped by the catch.
-                        foreach (ISFSObject seatArr in seats)
+                        foreach (ISFSObject spinResult in spinResults)
                         {
-                            string drawTime = seatArr.GetText("time");
-                            SpinHistory spin = new SpinHistory(seatArr.GetText("lucky_no"), seatArr.GetInt("bonus"), drawTime);
+                            string drawTime = spinResult.GetText("time");
+                            SpinHistory spin = new SpinHistory(spinResult.GetText("lucky_no"), spinResult.GetInt("bonus"), drawTime);
                             spinHistory.Add(spin);
 
                         }
@@ -412,13 +412,13 @@ namespace Aptitude
 
 
                         int spinNo = dt.GetInt("spin_no");
-                        string _spinNo = spinNo.ToString();
+                        string spinNoText = spinNo.ToString();
                         bool started = dt.GetBool("started");
 
-                        // gameWinAmt is always 0 at this point; "init" never reads a power spin
+                        // powerSpinValue is always 0 at this point; "init" never reads a power spin
                         // value.
-                        UIManager.Instance.UpdateInitResponse(userName, balance, totalInPlayPoints, _spinNo, timeSec,
-                            rules, singleBetLimit, doubleBetLimit, tripleBetLimit, isPowerSpin, gameWinAmt, spinHistory, started, spinID, nextSpin);
+                        UIManager.Instance.UpdateInitResponse(userName, balance, totalInPlayPoints, spinNoText, timeSec,
+                            rules, singleBetLimit, doubleBetLimit, tripleBetLimit, isPowerSpin, powerSpinValue, spinHistory, started, spinID, nextSpin);
 
 
 
@@ -472,20 +472,20 @@ namespace Aptitude
                         string gid = dt.GetInt("gid").ToString();
                         // The drawn round, written as its tickets' game ids are: the auto-claim slips are picked by it.
                         gameID = spinID;
-                        seats = dt.GetSFSArray("lucky_nos");
+                        spinResults = dt.GetSFSArray("lucky_nos");
 
                         spinHistory = new List<SpinHistory>();
-                        foreach (ISFSObject seatArr in seats)
+                        foreach (ISFSObject spinResult in spinResults)
                         {
-                            string drawTime = seatArr.GetText("time");
-                            SpinHistory spin = new SpinHistory(seatArr.GetText("lucky_no"), seatArr.GetInt("bonus"), drawTime);
+                            string drawTime = spinResult.GetText("time");
+                            SpinHistory spin = new SpinHistory(spinResult.GetText("lucky_no"), spinResult.GetInt("bonus"), drawTime);
                             spinHistory.Add(spin);
 
                         }
-                        gameWinAmt = dt.GetInt("psv");
+                        powerSpinValue = dt.GetInt("psv");
                         // The power spin flag is derived from its value: anything above 1 counts
                         // as a power spin.
-                        if (gameWinAmt > 1)
+                        if (powerSpinValue > 1)
                         {
                             isPowerSpin = true;
                         }
@@ -495,7 +495,7 @@ namespace Aptitude
                         }
 
                         UIManager.Instance.UpdateLuckyResponse(luckyNo, hasWon,
-                            win, totalWinAmount, spinHistory, balance, gid, isPowerSpin, gameWinAmt);
+                            win, totalWinAmount, spinHistory, balance, gid, isPowerSpin, powerSpinValue);
                         break;
 
                     case "betting":
@@ -550,16 +550,16 @@ namespace Aptitude
                         isPowerSpin = false;
                         // Prize chips are read here but not stored, so betPriceMap keeps the
                         // values from "init".
-                        gameWinAmt = 1;
+                        powerSpinValue = 1;
                         ISFSArray prizeChips2 = dt.GetSFSArray("prize_chips");
                         if (prizeChips2 != null && prizeChips2.Count > 0)
                         {
-                            int chips = 0;
-                            int savedSec = 0;
+                            int prize = 0;
+                            int section = 0;
                             foreach (SFSObject obj in prizeChips2)
                             {
-                                chips = obj.GetInt("prize");
-                                savedSec = obj.GetInt("section");
+                                prize = obj.GetInt("prize");
+                                section = obj.GetInt("section");
                             }
                         }
                         rules = dt.GetText("rules");
@@ -567,41 +567,41 @@ namespace Aptitude
                         doubleBetLimit = dt.GetInt("double_bet_limit");
                         tripleBetLimit = dt.GetInt("triple_bet_limit");
                         spinNo = dt.GetInt("spin_no");
-                        _spinNo = spinNo.ToString();
+                        spinNoText = spinNo.ToString();
                         timeSec = dt.GetInt("sec");
 
                         spinID = dt.GetLong("game_id").ToString();
                         // This builds spinID the same way as "init": split at half the length and
                         // insert the game code. It is read unconditionally, so a reply without
                         // "game_id" throws and is caught below.
-                        int y = spinID.Length / 2;
-                        string m1 = spinID.Substring(0, y);
-                        string m2 = spinID.Substring(y, spinID.Length - y);
+                        int spinIdMid = spinID.Length / 2;
+                        string spinIdFirstHalf = spinID.Substring(0, spinIdMid);
+                        string spinIdSecondHalf = spinID.Substring(spinIdMid, spinID.Length - spinIdMid);
                         switch (UIManager.Instance.gameType)
                         {
                             case UIManager.GameType.JEETO:
-                                spinID = m1 + "TC" + m2;
+                                spinID = spinIdFirstHalf + "TC" + spinIdSecondHalf;
                                 break;
                             case UIManager.GameType.DOUBLE_CHANCE_P:
-                                spinID = m1 + "DC" + m2;
+                                spinID = spinIdFirstHalf + "DC" + spinIdSecondHalf;
                                 break;
                             case UIManager.GameType.GameS2W_P:
-                                spinID = m1 + "SW" + m2;
+                                spinID = spinIdFirstHalf + "SW" + spinIdSecondHalf;
                                 break;
                             case UIManager.GameType.GameJJ:
-                                spinID = m1 + "JJ" + m2;
+                                spinID = spinIdFirstHalf + "JJ" + spinIdSecondHalf;
                                 break;
                             case UIManager.GameType.GameJJ16C:
-                                spinID = m1 + "SC" + m2;
+                                spinID = spinIdFirstHalf + "SC" + spinIdSecondHalf;
                                 break;
                             case UIManager.GameType.GameJJ52C:
-                                spinID = m1 + "FC" + m2;
+                                spinID = spinIdFirstHalf + "FC" + spinIdSecondHalf;
                                 break;
                             case UIManager.GameType.RT1:
-                                spinID = m1 + "RT" + m2;
+                                spinID = spinIdFirstHalf + "RT" + spinIdSecondHalf;
                                 break;
                             case UIManager.GameType.AB1:
-                                spinID = m1 + "AB" + m2;
+                                spinID = spinIdFirstHalf + "AB" + spinIdSecondHalf;
                                 break;
                         }
                         nextSpin = dt.GetText("next_spin");
@@ -609,13 +609,13 @@ namespace Aptitude
                         isPowerSpin = dt.GetBool("power_spin_mode");
                         if (isPowerSpin)
                         {
-                            gameWinAmt = dt.GetInt("power_spin_value");
+                            powerSpinValue = dt.GetInt("power_spin_value");
                         }
                         else
                         {
-                            gameWinAmt = 1;
+                            powerSpinValue = 1;
                         }
-                        UIManager.Instance.UpdateResetResponse(_spinNo, timeSec, isPowerSpin, gameWinAmt, spinID, nextSpin);
+                        UIManager.Instance.UpdateResetResponse(spinNoText, timeSec, isPowerSpin, powerSpinValue, spinID, nextSpin);
                         break;
 
                     case "history":
@@ -632,52 +632,52 @@ namespace Aptitude
                         string gameId = betData.GetInt("game_id").ToString();
                         // Here the split-and-insert covers one fewer game type than "init" and
                         // "reset": AB1 keeps the bare number in the ticket's game id.
-                        int x2 = gameId.Length / 2;
-                        string g1 = gameId.Substring(0, x2);
-                        string g2 = gameId.Substring(x2, gameId.Length - x2);
+                        int gameIdMid = gameId.Length / 2;
+                        string gameIdFirstHalf = gameId.Substring(0, gameIdMid);
+                        string gameIdSecondHalf = gameId.Substring(gameIdMid, gameId.Length - gameIdMid);
                         switch (UIManager.Instance.gameType)
                         {
                             case UIManager.GameType.JEETO:
-                                gameId = g1 + "TC" + g2;
+                                gameId = gameIdFirstHalf + "TC" + gameIdSecondHalf;
                                 break;
                             case UIManager.GameType.DOUBLE_CHANCE_P:
-                                gameId = g1 + "DC" + g2;
+                                gameId = gameIdFirstHalf + "DC" + gameIdSecondHalf;
                                 break;
                             case UIManager.GameType.GameS2W_P:
-                                gameId = g1 + "SW" + g2;
+                                gameId = gameIdFirstHalf + "SW" + gameIdSecondHalf;
                                 break;
                             case UIManager.GameType.GameJJ:
-                                gameId = g1 + "JJ" + g2;
+                                gameId = gameIdFirstHalf + "JJ" + gameIdSecondHalf;
                                 break;
                             case UIManager.GameType.GameJJ16C:
-                                gameId = g1 + "SC" + g2;
+                                gameId = gameIdFirstHalf + "SC" + gameIdSecondHalf;
                                 break;
                             case UIManager.GameType.GameJJ52C:
-                                gameId = g1 + "FC" + g2;
+                                gameId = gameIdFirstHalf + "FC" + gameIdSecondHalf;
                                 break;
                             case UIManager.GameType.RT1:
-                                gameId = g1 + "RT" + g2;
+                                gameId = gameIdFirstHalf + "RT" + gameIdSecondHalf;
                                 break;
                         }
                         long tickedid = betData.GetLong("ticket_id");
-                        string drawTime1 = betData.GetText("next_spin");
-                        ticketDrawTimes[(int)tickedid] = drawTime1;
+                        string ticketDrawTime = betData.GetText("next_spin");
+                        ticketDrawTimes[(int)tickedid] = ticketDrawTime;
                         string ticketTime = betData.GetText("ticket_time");
                         int playedChips = 0;
-                        ISFSArray seats2 = (SFSArray)betData.GetSFSArray("seats");
+                        ISFSArray betSeats = (SFSArray)betData.GetSFSArray("seats");
                         List<Bets> bets1 = new List<Bets>();
                         List<Bets> bets2 = new List<Bets>();
                         List<Bets> bets3 = new List<Bets>();
                         List<GroupBets> groupBets = new List<GroupBets>();
                         Dictionary<string, int> ticketSeats = new Dictionary<string, int>();
-                        foreach (SFSObject seatArr in seats2)
+                        foreach (SFSObject seat in betSeats)
                         {
 
-                            string seatNo = seatArr.GetText("seat");
+                            string seatNo = seat.GetText("seat");
                             // Chips arrive as a float and are truncated toward zero by the int
                             // cast.
-                            int chips = (int)seatArr.GetFloat("chips");
-                            string group = seatArr.GetText("groupId");
+                            int chips = (int)seat.GetFloat("chips");
+                            string group = seat.GetText("groupId");
                             playedChips = playedChips + chips;
                             ticketSeats[seatNo] = chips;
                             // Group games keep every seat as a group bet. Other games sort bets by
@@ -689,8 +689,8 @@ namespace Aptitude
                                 case UIManager.GameType.RT1:
                                 case UIManager.GameType.GameJJ16C:
                                 case UIManager.GameType.GameJJ52C:
-                                    GroupBets nBets = new GroupBets(group, seatNo, chips, 0);
-                                    groupBets.Add(nBets);
+                                    GroupBets groupBet = new GroupBets(group, seatNo, chips, 0);
+                                    groupBets.Add(groupBet);
                                     break;
                                 default:
                                     Bets bet = new Bets(seatNo, chips, 0);
@@ -713,7 +713,7 @@ namespace Aptitude
                         // The ticket id is narrowed from long to int. Win, claim and prize fields
                         // start at zero for a newly saved ticket.
                         GameHistory gameHistory = new GameHistory(gameId, playedChips, 0, false, (int)tickedid,
-                            bets1, bets2, bets3, string.Empty, 0, drawTime1, ticketTime, false, 0.0, groupBets, true, 0, 0);
+                            bets1, bets2, bets3, string.Empty, 0, ticketDrawTime, ticketTime, false, 0.0, groupBets, true, 0, 0);
 
                         ticketID = dt.GetLong("ticket_id").ToString();
                         balance = (int)dt.GetLong("balance");
@@ -799,11 +799,11 @@ namespace Aptitude
 
                     case "clrsb":
                         balance = dt.GetInt("balance");
-                        string seatsNo1 = dt.GetText("seatno");
-                        int bet1 = dt.GetInt("bet");
+                        string clearedSeatNo = dt.GetText("seatno");
+                        int lastBet = dt.GetInt("bet");
                         inplay = dt.GetInt("inplay");
 
-                        UIManager.Instance.UpdateClrSbResponse(balance, seatsNo1, bet1, inplay);
+                        UIManager.Instance.UpdateClrSbResponse(balance, clearedSeatNo, lastBet, inplay);
 
                         break;
                     case "betarr":
@@ -869,9 +869,9 @@ namespace Aptitude
             // fromDate and toDate are both midnight of today's local date, written as milliseconds
             // since 1970-01-01. The "####" format prints whole milliseconds with no separators.
             // The time parameter, by contrast, is the current UTC time.
-            var timeSpan = new DateTime(1970, 1, 1);
+            var epoch = new DateTime(1970, 1, 1);
             var currentDate = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day);
-            TimeSpan ts = currentDate - timeSpan;
+            TimeSpan ts = currentDate - epoch;
             string timeStamp = ts.TotalMilliseconds.ToString("####");
 
 
@@ -918,17 +918,17 @@ namespace Aptitude
                     break;
             }
 
-            WWW w = new WWW(url);
+            WWW request = new WWW(url);
             Debug.Log(url);
-            StartCoroutine(loadData(w, printType));
+            StartCoroutine(loadData(request, printType));
         }
 
-        string jsonData(WWW url)
+        string jsonData(WWW request)
         {
-            if (url.isDone)
+            if (request.isDone)
             {
 
-                return url.text;
+                return request.text;
             }
             else
             {
@@ -936,15 +936,15 @@ namespace Aptitude
             }
         }
 
-        IEnumerator loadData(WWW url, PrinterJob.PrintType printType)
+        IEnumerator loadData(WWW request, PrinterJob.PrintType printType)
         {
-            while (!url.isDone)
+            while (!request.isDone)
             {
                 yield return null;
             }
 
-            string data = jsonData(url);
-            url.Dispose();
+            string data = jsonData(request);
+            request.Dispose();
 
             // If the request is not finished, jsonData returns "not loaded", which is not valid
             // JSON. The loop above waits until it is done, so that only happens if this order
@@ -977,13 +977,13 @@ namespace Aptitude
             for (int i = 0; i < jdata.Count; i++)
             {
                 int tId = (int)jdata[i]["ticketId"];
-                int pCs = (int)jdata[i]["playedChips"];
-                int wCs = (int)jdata[i]["winChips"];
-                bool claimedd = (bool)jdata[i]["claimed"];
-                int gameIdd = (int)jdata[i]["gameId"];
-                double comm = (double)jdata[i]["stokezPoints"];
-                string LN = (string)jdata[i]["luckyNo"];
-                int PSV = (int)jdata[i]["bonusSpinVal"];
+                int playedChips = (int)jdata[i]["playedChips"];
+                int winChips = (int)jdata[i]["winChips"];
+                bool claimed = (bool)jdata[i]["claimed"];
+                int gameIdNumber = (int)jdata[i]["gameId"];
+                double stokezPoints = (double)jdata[i]["stokezPoints"];
+                string luckyNo = (string)jdata[i]["luckyNo"];
+                int bonusSpinVal = (int)jdata[i]["bonusSpinVal"];
                 // The web response carries no draw time: each ticket takes the one its own
                 // "bet_saved" reply gave, and a ticket not saved in this run shows none.
                 string drawTime;
@@ -991,14 +991,14 @@ namespace Aptitude
                 string ticketTime = (string)jdata[i]["ticketTime"];
                 bool canceled = (bool)jdata[i]["cancelled"];
                 bool hasBonus = (bool)jdata[i]["bonusSpin"];
-                int sPoint = (int)jdata[i]["startChips"];
-                int ePoint = (int)jdata[i]["endChips"];
+                int startChips = (int)jdata[i]["startChips"];
+                int endChips = (int)jdata[i]["endChips"];
                 List<Bets> bet1 = new List<Bets>();
                 List<Bets> bet2 = new List<Bets>();
                 List<Bets> bet3 = new List<Bets>();
                 List<GroupBets> grpBets = new List<GroupBets>();
 
-                string gameId = gameIdd.ToString();
+                string gameId = gameIdNumber.ToString();
 
                 switch (UIManager.Instance.gameType)
                 {
@@ -1007,56 +1007,56 @@ namespace Aptitude
                         // This is the same split as the socket handlers, so these ids can be
                         // matched as strings against gameID in PrintTickets. AB1 has no case here
                         // and keeps its plain number.
-                        int x = gameId.Length / 2;
-                        string n1 = gameId.Substring(0, x);
-                        string n2 = gameId.Substring(x, gameId.Length - x);
-                        gameId = n1 + "TC" + n2;
+                        int mid = gameId.Length / 2;
+                        string firstHalf = gameId.Substring(0, mid);
+                        string secondHalf = gameId.Substring(mid, gameId.Length - mid);
+                        gameId = firstHalf + "TC" + secondHalf;
                         break;
 
                     case UIManager.GameType.GameS2W_P:
 
-                        x = gameId.Length / 2;
-                        n1 = gameId.Substring(0, x);
-                        n2 = gameId.Substring(x, gameId.Length - x);
-                        gameId = n1 + "SW" + n2;
+                        mid = gameId.Length / 2;
+                        firstHalf = gameId.Substring(0, mid);
+                        secondHalf = gameId.Substring(mid, gameId.Length - mid);
+                        gameId = firstHalf + "SW" + secondHalf;
                         break;
 
                     case UIManager.GameType.DOUBLE_CHANCE_P:
 
-                        x = gameId.Length / 2;
-                        n1 = gameId.Substring(0, x);
-                        n2 = gameId.Substring(x, gameId.Length - x);
-                        gameId = n1 + "DC" + n2;
+                        mid = gameId.Length / 2;
+                        firstHalf = gameId.Substring(0, mid);
+                        secondHalf = gameId.Substring(mid, gameId.Length - mid);
+                        gameId = firstHalf + "DC" + secondHalf;
                         break;
 
                     case UIManager.GameType.GameJJ:
 
-                        x = gameId.Length / 2;
-                        n1 = gameId.Substring(0, x);
-                        n2 = gameId.Substring(x, gameId.Length - x);
-                        gameId = n1 + "JJ" + n2;
+                        mid = gameId.Length / 2;
+                        firstHalf = gameId.Substring(0, mid);
+                        secondHalf = gameId.Substring(mid, gameId.Length - mid);
+                        gameId = firstHalf + "JJ" + secondHalf;
                         break;
                     case UIManager.GameType.GameJJ16C:
 
-                        x = gameId.Length / 2;
-                        n1 = gameId.Substring(0, x);
-                        n2 = gameId.Substring(x, gameId.Length - x);
-                        gameId = n1 + "SC" + n2;
+                        mid = gameId.Length / 2;
+                        firstHalf = gameId.Substring(0, mid);
+                        secondHalf = gameId.Substring(mid, gameId.Length - mid);
+                        gameId = firstHalf + "SC" + secondHalf;
                         break;
                     case UIManager.GameType.GameJJ52C:
 
-                        x = gameId.Length / 2;
-                        n1 = gameId.Substring(0, x);
-                        n2 = gameId.Substring(x, gameId.Length - x);
-                        gameId = n1 + "FC" + n2;
+                        mid = gameId.Length / 2;
+                        firstHalf = gameId.Substring(0, mid);
+                        secondHalf = gameId.Substring(mid, gameId.Length - mid);
+                        gameId = firstHalf + "FC" + secondHalf;
                         break;
 
                     case UIManager.GameType.RT1:
 
-                        x = gameId.Length / 2;
-                        n1 = gameId.Substring(0, x);
-                        n2 = gameId.Substring(x, gameId.Length - x);
-                        gameId = n1 + "RT" + n2;
+                        mid = gameId.Length / 2;
+                        firstHalf = gameId.Substring(0, mid);
+                        secondHalf = gameId.Substring(mid, gameId.Length - mid);
+                        gameId = firstHalf + "RT" + secondHalf;
                         break;
 
                 }
@@ -1071,18 +1071,18 @@ namespace Aptitude
                     // LitJson throws.
                     double prize = (int)jdata[i]["bets"][j]["prize"];
 
-                    Bets bets = new Bets(seatNo, chips, prize);
+                    Bets bet = new Bets(seatNo, chips, prize);
                     if (seatNo.Length == 1)
                     {
-                        bet1.Add(bets);
+                        bet1.Add(bet);
                     }
                     else if (seatNo.Length == 2)
                     {
-                        bet2.Add(bets);
+                        bet2.Add(bet);
                     }
                     else if (seatNo.Length == 3)
                     {
-                        bet3.Add(bets);
+                        bet3.Add(bet);
                     }
                 }
                 bet1 = sort(bet1);
@@ -1095,12 +1095,12 @@ namespace Aptitude
                     int chips = (int)jdata[i]["groupBets"][j]["chips"];
                     double prize = (double)jdata[i]["groupBets"][j]["prize"];
 
-                    GroupBets Bets = new GroupBets(group, seatNo, chips, prize);
-                    grpBets.Add(Bets);
+                    GroupBets groupBet = new GroupBets(group, seatNo, chips, prize);
+                    grpBets.Add(groupBet);
 
                 }
-                GameHistory gameHistory = new GameHistory(gameId, pCs, wCs, claimedd, tId,
-                    bet1, bet2, bet3, LN, PSV, drawTime, ticketTime, canceled, comm, grpBets, hasBonus, sPoint, ePoint);
+                GameHistory gameHistory = new GameHistory(gameId, playedChips, winChips, claimed, tId,
+                    bet1, bet2, bet3, luckyNo, bonusSpinVal, drawTime, ticketTime, canceled, stokezPoints, grpBets, hasBonus, startChips, endChips);
                 this.gameHistory.Add(gameHistory);
             }
 
@@ -1110,13 +1110,13 @@ namespace Aptitude
             {
                 if (printType == PrinterJob.PrintType.BETSAVED)
                 {
-                    foreach (GameHistory gameIm in gameHistory)
+                    foreach (GameHistory ticket in gameHistory)
                     {
                         // ticketID holds the id from the most recent "bet_saved" or "claim_ticket"
                         // reply, so only that ticket is printed.
-                        if (gameIm.ticketId.ToString() == ticketID)
+                        if (ticket.ticketId.ToString() == ticketID)
                         {
-                            UIManager.Instance.printJob.CreateData(gameIm, printType);
+                            UIManager.Instance.printJob.CreateData(ticket, printType);
                         }
                     }
 
@@ -1137,13 +1137,13 @@ namespace Aptitude
         void PrintTickets(PrinterJob.PrintType printType)
         {
             int i = 0;
-            foreach (GameHistory gameIm in gameHistory)
+            foreach (GameHistory ticket in gameHistory)
             {
-                if (gameIm.gameId == gameID && gameIm.winChips > 0)
+                if (ticket.gameId == gameID && ticket.winChips > 0)
                 {
                     // Only the won tickets whose formatted game id equals gameID are printed; i counts
                     // the printed tickets, not their position in the list.
-                    UIManager.Instance.printJob.CreateData(gameIm, printType, i);
+                    UIManager.Instance.printJob.CreateData(ticket, printType, i);
                     i++;
                 }
             }
@@ -1155,11 +1155,11 @@ namespace Aptitude
             // when a ticket has no match in gameHistory.
             for (int j = 0; j < allClaimTickets.Count; j++)
             {
-                foreach (GameHistory gameIm in gameHistory)
+                foreach (GameHistory ticket in gameHistory)
                 {
-                    if (gameIm.ticketId == (int)allClaimTickets[j])
+                    if (ticket.ticketId == (int)allClaimTickets[j])
                     {
-                        UIManager.Instance.printJob.CreateData(gameIm, printType, j);
+                        UIManager.Instance.printJob.CreateData(ticket, printType, j);
                     }
                 }
             }
