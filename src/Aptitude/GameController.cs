@@ -139,7 +139,7 @@ namespace Aptitude
 
         private void InitSec2BetSlots()
         {
-            for (int i = 00; i < 100; i++)
+            for (int i = 0; i < 100; i++)
             {
                 // Section 2 holds "00" to "99", zero-padded to two characters.
                 section2Slots.Add(i.ToString("D2"));
@@ -147,7 +147,7 @@ namespace Aptitude
         }
         private void InitSec3BetSlots()
         {
-            for (int i = 00; i < 1000; i++)
+            for (int i = 0; i < 1000; i++)
             {
                 // Section 3 holds "000" to "999", zero-padded to three characters.
                 section3Slots.Add(i.ToString("D3"));
@@ -551,12 +551,12 @@ namespace Aptitude
                         // Prize chips are read here but not stored, so betPriceMap keeps the
                         // values from "init".
                         powerSpinValue = 1;
-                        ISFSArray prizeChips2 = dt.GetSFSArray("prize_chips");
-                        if (prizeChips2 != null && prizeChips2.Count > 0)
+                        prizeChips = dt.GetSFSArray("prize_chips");
+                        if (prizeChips != null && prizeChips.Count > 0)
                         {
                             int prize = 0;
                             int section = 0;
-                            foreach (SFSObject obj in prizeChips2)
+                            foreach (SFSObject obj in prizeChips)
                             {
                                 prize = obj.GetInt("prize");
                                 section = obj.GetInt("section");
@@ -624,7 +624,7 @@ namespace Aptitude
                     case "max":
                         break;
                     case "bet_saved":
-                        SFSObject betData = (SFSObject)dt.GetSFSObject("bet_data");
+                        ISFSObject betData = dt.GetSFSObject("bet_data");
                         for (int i = 0; i < betData.GetKeys().Length; i++)
                         {
                             Debug.Log(betData.GetKeys().GetValue(i));
@@ -664,7 +664,7 @@ namespace Aptitude
                         ticketDrawTimes[(int)tickedid] = ticketDrawTime;
                         string ticketTime = betData.GetText("ticket_time");
                         int playedChips = 0;
-                        ISFSArray betSeats = (SFSArray)betData.GetSFSArray("seats");
+                        ISFSArray betSeats = betData.GetSFSArray("seats");
                         List<Bets> bets1 = new List<Bets>();
                         List<Bets> bets2 = new List<Bets>();
                         List<Bets> bets3 = new List<Bets>();
@@ -790,8 +790,8 @@ namespace Aptitude
 
                     case "reBet":
                         ISFSArray seatArrayRebet = dt.GetSFSArray("seats");
-                        balance = (int)dt.GetInt("balance");
-                        inplay = (int)dt.GetInt("inplay");
+                        balance = dt.GetInt("balance");
+                        inplay = dt.GetInt("inplay");
 
                         UIManager.Instance.UpdateRebetResponse(seatArrayRebet, balance, inplay);
 
@@ -1157,7 +1157,7 @@ namespace Aptitude
             {
                 foreach (GameHistory ticket in gameHistory)
                 {
-                    if (ticket.ticketId == (int)allClaimTickets[j])
+                    if (ticket.ticketId == allClaimTickets[j])
                     {
                         UIManager.Instance.printJob.CreateData(ticket, printType, j);
                     }
