@@ -78,11 +78,11 @@ public class Loader : MonoBehaviour
 	/// Returns the literal "not loaded" instead of the response text while the request is
 	/// unfinished.
 	/// </summary>
-	private string jsonData(WWW url)
+	private string jsonData(WWW request)
 	{
-		if (url.isDone)
+		if (request.isDone)
 		{
-			return url.text;
+			return request.text;
 		}
 		return "not loaded";
 	}
