@@ -24,15 +24,15 @@ public class LobbyCS : MonoBehaviour
         // All buttons are hidden first, so only the assigned games show. A button matches when its
         // GameObject name equals the assigned string, and names with no matching button are
         // ignored.
-        foreach (var item in gameButtons)
+        foreach (var gameButton in gameButtons)
         {
-            item.gameObject.SetActive(false);
+            gameButton.gameObject.SetActive(false);
 		}
-        foreach (var item in GameController.Instance.assginedGames)
+        foreach (var assignedGame in GameController.Instance.assginedGames)
         {
             for (int i = 0; i < gameButtons.Length; i++)
             {
-                if (gameButtons[i].name == item)
+                if (gameButtons[i].name == assignedGame)
                 {
 					gameButtons[i].SetActive(true);
 				}
