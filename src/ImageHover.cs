@@ -37,7 +37,7 @@ public class ImageHover : MonoBehaviour,IPointerEnterHandler,IPointerExitHandler
 	{
 		this.transform.localScale = new Vector3(1.1f,1.1f,1.1f);
 	}
-	string gameNameC()
+	string gameTitle()
     {
 		// Maps a game code to its display title; an unknown code gives an empty string.
 		if(	gameName == "TC1")
