@@ -26,7 +26,7 @@ public class LobbyCS : MonoBehaviour
         // ignored.
         foreach (var gameButton in gameButtons)
         {
-            gameButton.gameObject.SetActive(false);
+            gameButton.SetActive(false);
 		}
         foreach (var assignedGame in GameController.Instance.assginedGames)
         {
