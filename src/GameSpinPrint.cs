@@ -2064,13 +2064,13 @@ public class GameSpinPrint : MonoBehaviour,GameCentre
 	{
 		wheel.GetComponent<WheelSTW>().CancelTweens();
 		// The lucky number must parse as an integer, or a FormatException stops the spin.
-		int outerData = int.Parse(luckyNo.ToString());
-		int midData =  int.Parse(luckyNo.ToString() );
-		int innerData = int.Parse(luckyNo.ToString());
+		int outerData = int.Parse(luckyNo);
+		int midData =  int.Parse(luckyNo);
+		int innerData = int.Parse(luckyNo);
 		AudioManager.Instance.wheelSpinSound.Play();
 		Result.text = String.Empty;
 		spinScriptCS3.temp = innerData;
-		showResultTxt(luckyNo.ToString(),totalWon);
+		showResultTxt(luckyNo,totalWon);
 		spinScriptCS3.startRotation(innerData.ToString(),3);
 
 		if(Aptitude.GameController.Instance.playerBonus)
